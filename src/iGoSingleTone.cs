@@ -1,0 +1,42 @@
+using UnityEngine;
+
+public class iGoSingleTone<T> : MonoBehaviour where T : MonoBehaviour 
+{
+	protected static T s_instance = null;
+	
+	public static T Instance{
+		get{
+			return s_instance;
+		}
+	}
+
+	protected virtual void Awake()
+	{
+		// A second copy of the component destroys its whole GameObject.
+		if(s_instance != null && Instance != this)
+		{
+			Destroy(gameObject);
+			return;
+		}
+
+		// Takes whatever instance the scene search finds first.
+		s_instance = (T)FindObjectOfType(typeof(T));
+		
+		if(s_instance == null)
+		{
+            Debug.LogError ("an instance of " + typeof(T) + "is need in the scene, but ther is none.");
+		}
+	}
+
+	
+	protected virtual void OnDisable()
+	{
+		// Disabling also clears Instance, so it reads null until another Awake runs.
+		s_instance = null;
+	}
+
+	protected virtual void OnDestroy()
+	{
+		s_instance = null;
+	}
+}
