@@ -308,7 +308,7 @@ public abstract class DialogManager : PrinoToSingletonNewGameObject<DialogManage
 
 
 				int value = XMLTable.TableBase.GetTable<XMLTable.ConstantsTable>(Enums.Table.constants)
-					.Where(tbl => tbl.type == (int)Enums.ConstantsTableType.dialogSceneFadeTimeType)
+					.Where(tbl => tbl.type == (int)XMLTable.ConstantsTable.Type.timeFadeIO)
 					.First().Value;
 				if (setSceneBgFlag == false)
 				{

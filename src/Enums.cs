@@ -86,7 +86,7 @@ public class Enums : MonoBehaviour {
 
 	public enum BoyItemType{ basic, uniform, acc, dress0, dress1, couple0, couple1 }
 	public enum StoryEntryType {none, album}
-	public enum StartType { 방송시작, 부실가기, 방송앨범, 로비방송, 프롤로그, 커버방송 }
+	public enum StartType { 방송시작, 부실가기, 방송앨범, 로비방송, 프롤로그, 커버방송, none }
 	public enum AudioCategory { music, sound, voice }
 
 	public enum GoogleLoadType { COMPELETE, EMPTY, FAILE }

@@ -1,4 +1,4 @@
-using Enums;
+using static Enums;
 using System.Linq;
 using UnityEngine;
 using XMLTable;
@@ -21,7 +21,7 @@ public class ItemBcstOnairVoice : MonoBehaviour
     public void UpdateUi()
     {
         var allList = TableBase.GetTable<VoiceTable>(Table.voice)
-            .Where(t => t.type == (int)VoiceType.boyCall && t.boyIdx == idx);
+            .Where(t => t.type == (int)VoiceTable.Type.bcstStory && t.boyIdx == idx);
         // Episode thresholds; the matching position picks which boy-call voice line to show, so
         // the voice table needs at least six per boy.
         int[] chIdx = { 1, 4, 8, 13, 18, 22 };

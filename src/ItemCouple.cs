@@ -1,4 +1,4 @@
-using Enums;
+using static Enums;
 using System.Linq;
 using UnityEngine;
 using XMLTable;
@@ -26,7 +26,7 @@ public class ItemCouple : MonoBehaviour
         // unless exactly one row matches.
         UpdateUI(
             TableBase.GetTable<BoyItemTable>(Table.boyItem).Single(t => t.boyIdx == PData.LobbyIdx &&
-                t.type == (idx == 0 ? (int)BoyItemType.coupleTop : (int)BoyItemType.coupleBottom)));
+                t.type == (idx == 0 ? (int)BoyItemType.couple0 : (int)BoyItemType.couple1)));
     }
 
     void Start()

@@ -1,6 +1,6 @@
 using System.Collections;
 using UnityEngine;
-using Enums;
+using static Enums;
 using XMLTable;
 using FenbeNia;
 

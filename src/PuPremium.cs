@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using BoomlagoonLib.Manager;
-using Enums;
+using static Enums;
 
 using XMLTable;
 

@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 using BoomlagoonLib.Manager;
-using Enums;
+using static Enums;
 
 using XMLTable;
 

@@ -1,6 +1,6 @@
 using UnityEngine;
 using BoomlagoonLib.Manager;
-using Enums;
+using static Enums;
 
 using XMLTable;
 

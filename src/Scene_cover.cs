@@ -5,7 +5,7 @@ using System.Xml.Serialization;
 using UnityEngine;
 using UnityEngine.UI;
 using FenbeNia;
-using Enums;
+using static Enums;
 using XMLTable;
 using Tapjoy;
 

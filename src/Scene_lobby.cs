@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using XMLTable;
-using Enums;
+using static Enums;
 using FenbeNia;
 
 
@@ -416,8 +416,8 @@ public class Scene_lobby : MonoBehaviour
         // Builds the set list from type-5 rows, then type-4 rows except set 4. The grid's children
         // are filled by position from this sequence, so the grid must not hold more children than
         // it has rows.
-        IEnumerable<PlayerPartsTable> sTbl = XMLTable.ItemTable.table[Enums.Table.playerItem].OfType<PlayerPartsTable>().Where(t => t.type == 5);
-        IEnumerable<PlayerPartsTable> tbl = XMLTable.ItemTable.table[Enums.Table.playerItem].OfType<PlayerPartsTable>().Where(t => t.type == 4 && t.setId != 4);
+        IEnumerable<PlayerPartsTable> sTbl = XMLTableManager.table[Enums.Table.playerItem].OfType<PlayerPartsTable>().Where(t => t.type == 5);
+        IEnumerable<PlayerPartsTable> tbl = XMLTableManager.table[Enums.Table.playerItem].OfType<PlayerPartsTable>().Where(t => t.type == 4 && t.setId != 4);
         IEnumerable<PlayerPartsTable> newTbl = sTbl.Union(tbl);
 
         UIGrid grid = GameObject.Find("GridPlayerSet").GetComponent<UIGrid>();
@@ -479,7 +479,7 @@ public class Scene_lobby : MonoBehaviour
         if (idx != -1)
             idSet = idx;
 
-        IEnumerable<PlayerPartsTable> tbl = XMLTable.ItemTable.table[Enums.Table.playerItem].OfType<PlayerPartsTable>().Where(t => t.setId == idSet);
+        IEnumerable<PlayerPartsTable> tbl = XMLTableManager.table[Enums.Table.playerItem].OfType<PlayerPartsTable>().Where(t => t.setId == idSet);
 
         GameObject goGrid = GameObject.Find("GridPlayerParts");
 
@@ -499,7 +499,7 @@ public class Scene_lobby : MonoBehaviour
         // Couple items (type 0) are left out. The first two rows fill the unity and premium slots
         // and the rest fill plain items, so row order in the table decides which slot each row
         // gets.
-        var tbl = XMLTable.ItemTable.table[Enums.Table.boyItem].OfType<BoyItemTable>().Where(t => t.boyIdx == PData.LobbyIdx && t.type != 0);
+        var tbl = XMLTableManager.table[Enums.Table.boyItem].OfType<BoyItemTable>().Where(t => t.boyIdx == PData.LobbyIdx && t.type != 0);
             
         for (int i = 0; i < gridBoyItem.transform.childCount; i++)
         {
@@ -552,9 +552,9 @@ public class Scene_lobby : MonoBehaviour
 
             UILabel uiL = tr.GetComponentInChildren<UILabel>();
             if (PData.ChrItem[PData.LobbyIdx][0] != itemTbl.id) // 0:unity
-                uiL.text = XMLTable.StringTable.GetMent(StringTableType.wear);
+                uiL.text = XMLTable.StringTable.GetMent(StringTableType.onStuff);
             else
-                uiL.text = XMLTable.StringTable.GetMent(StringTableType.wearing);
+                uiL.text = XMLTable.StringTable.GetMent(StringTableType.offStuff);
         }
         else
         {
@@ -582,9 +582,9 @@ public class Scene_lobby : MonoBehaviour
 
             var uiL = tr.GetComponentInChildren<UILabel>();
             if (PData.ChrItem[PData.LobbyIdx][1] != -1) // 1:couple
-                uiL.text = XMLTable.StringTable.GetMent(StringTableType.wearing);
+                uiL.text = XMLTable.StringTable.GetMent(StringTableType.offStuff);
             else
-                uiL.text = XMLTable.StringTable.GetMent(StringTableType.wear);
+                uiL.text = XMLTable.StringTable.GetMent(StringTableType.onStuff);
         }
         else
         {
@@ -685,7 +685,7 @@ public class Scene_lobby : MonoBehaviour
 
 
 
-        IEnumerable<StringTable> tbl = XMLTable.StringTable.table[Enums.Table.strings].OfType<StringTable>().Where(t => t.type == (int)Enums.StringTableType.lobby_playerMent);
+        IEnumerable<StringTable> tbl = XMLTableManager.table[Enums.Table.strings].OfType<StringTable>().Where(t => t.type == (int)Enums.StringTableType.lobby_playerMent);
         
 
         // Picks a random player line from the lobby_playerMent strings. Early episodes leave out
@@ -753,7 +753,7 @@ public class Scene_lobby : MonoBehaviour
         goChild.GetComponent<BoxCollider>().enabled = false;
 
         GameObject.Find("puBuyItem_lbl").GetComponent<UILabel>().text = XMLTable.StringTable.GetMent(Enums.StringTableType.wouldYouLikeToBuy).Replace("{0}", itemName); ;
-		GameObject.Find ("puBuyItem_lblTip").GetComponent<UILabel> ().text = XMLTable.StringTable.GetMent (PData.LobbyIdx != -1 ? ( gui.name.Contains("Couple") ? StringTableType.buyItemCoupleUnselectWarning : StringTableType.buyItemClothesUnselectWarning) : StringTableType.buyItemUnity).Replace("$0", itemName);
+		GameObject.Find ("puBuyItem_lblTip").GetComponent<UILabel> ().text = XMLTable.StringTable.GetMent (PData.LobbyIdx != -1 ? ( gui.name.Contains("Couple") ? StringTableType.lobby_puBuyCoupleLook : StringTableType.lobby_puBuyBoyParts) : StringTableType.lobby_puBuyPlayerParts).Replace("$0", itemName);
     }
 
     void BuyItem()
@@ -791,7 +791,7 @@ public class Scene_lobby : MonoBehaviour
                 {
                     // Type-4 rows are left out because they are set cards, not wearable parts;
                     // each part worn counts one dress mission.
-                    IEnumerable<PlayerPartsTable> tblSet = XMLTable.ItemTable.table[Enums.Table.playerItem].OfType<PlayerPartsTable>().Where(t => t.setId == idSet && t.type != 4);
+                    IEnumerable<PlayerPartsTable> tblSet = XMLTableManager.table[Enums.Table.playerItem].OfType<PlayerPartsTable>().Where(t => t.setId == idSet && t.type != 4);
 
                     foreach (PlayerPartsTable PT in tblSet)
                     {
@@ -858,7 +858,7 @@ public class Scene_lobby : MonoBehaviour
                     //----- boy unity wear for all (turn off top, bottom)
                     PlayerPartsTable playerItemTbl = XMLTable.ItemTable.GetTableFromId<XMLTable.PlayerPartsTable>(Enums.Table.playerItem, tbl.id);
                     PData.Item.BuyPartsItem(playerItemTbl);
-					IEnumerable<PlayerPartsTable> tblSet = XMLTable.ItemTable.table[Enums.Table.playerItem].OfType<PlayerPartsTable>().Where(t => t.setId == tbl.id);
+					IEnumerable<PlayerPartsTable> tblSet = XMLTableManager.table[Enums.Table.playerItem].OfType<PlayerPartsTable>().Where(t => t.setId == tbl.id);
 					foreach (PlayerPartsTable PT in tblSet)
 					{
 						playerObj.GetComponent<UI_Player> ().SetParts ((UI_Player.PartsType)PT.parts, PT.imgBody, PT.extraHair);
@@ -1095,7 +1095,7 @@ public class Scene_lobby : MonoBehaviour
     {
         UIManager.OpenPu("Panel_puLobby");
 
-        IEnumerable<BoyTable> tblByAll = XMLTable.ItemTable.table[Enums.Table.boy].OfType<BoyTable>();
+        IEnumerable<BoyTable> tblByAll = XMLTableManager.table[Enums.Table.boy].OfType<BoyTable>();
 
         Transform tr = GameObject.Find("GridBoyChoice").transform;
         for (int i = 0; i < tblByAll.Count(); i++)
@@ -1152,7 +1152,7 @@ public class Scene_lobby : MonoBehaviour
             HashSet<int> items = PDataBase.items;
 
             idSet = Prisalin.StringRemove0UptoWord(gui.GetComponentInParent<ItemPlayerSet>().name, "itemPlayerSet");
-            IEnumerable<PlayerPartsTable> tbl = XMLTable.ItemTable.table[Enums.Table.playerItem].OfType<PlayerPartsTable>().Where(t => t.setId == idSet);
+            IEnumerable<PlayerPartsTable> tbl = XMLTableManager.table[Enums.Table.playerItem].OfType<PlayerPartsTable>().Where(t => t.setId == idSet);
 
             // A set cannot be bought as a set once any of its parts is owned.
             if (items.Intersect(tbl.Select(t => t.id)).Count() > 0)
@@ -1502,7 +1502,7 @@ public class Scene_lobby : MonoBehaviour
             if (PData.LobbyIdx == -1)
             {
                 // ElementAt(0) throws if no player item has this id.
-                PlayerPartsTable tbl = XMLTable.ItemTable.table[Enums.Table.playerItem].OfType<PlayerPartsTable>().Where(t => t.id == idPuItem).ElementAt(0);
+                PlayerPartsTable tbl = XMLTableManager.table[Enums.Table.playerItem].OfType<PlayerPartsTable>().Where(t => t.id == idPuItem).ElementAt(0);
                 HashSet<int> items = PDataBase.items;
                 if (items.Contains(idPuItem))
                 {
@@ -1588,7 +1588,7 @@ public class Scene_lobby : MonoBehaviour
                     }
                 }
 				PData.Item.SetCouple(tbl);
-				IEnumerable<PlayerPartsTable> tblSet = XMLTable.ItemTable.table[Enums.Table.playerItem].OfType<PlayerPartsTable>().Where(t => t.setId == coupleItem.tbl.id);
+				IEnumerable<PlayerPartsTable> tblSet = XMLTableManager.table[Enums.Table.playerItem].OfType<PlayerPartsTable>().Where(t => t.setId == coupleItem.tbl.id);
 				foreach (PlayerPartsTable PT in tblSet)
 				{
 					playerObj.GetComponent<UI_Player> ().SetParts ((UI_Player.PartsType)PT.parts, PT.imgBody, PT.extraHair);

@@ -14,7 +14,7 @@ public class Scene_lobbyClickEvent : EventManager
 		{
 			// Close the popup before removing the review prompt.
 			UIManager.ClosePu();
-			UIManager.Instance.ReviewDel();
+			UIManager.Instance.ReviewDel(null);
 		}
 	}
 }

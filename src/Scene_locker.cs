@@ -205,7 +205,7 @@ public class Scene_locker : MonoBehaviour
 		// Throws if column 3 is not a plain integer.
 		var price = int.Parse(Constants.lockerItems[_idx, 3]);
 
-		FenbeNia.WealthInfo info = new FenbeNia.WealthInfo(Enums.PriceType.GEM, price);
+		FenbeNia.WealthInfo info = new FenbeNia.WealthInfo(FenbeNia.WealthInfo.Type.cash, price);
 		bool isChargeUiOpenIfNeeded = true;
 		// Nothing is granted unless the gem check succeeds; otherwise the charge popup may open.
 		if (FenbeNia.WealthInfo.CheckWealth(info, isChargeUiOpenIfNeeded, UIManager.OpenChargePuCallback) == FenbeNia.WealthInfo.ErrorCode.S_OK)

@@ -54,7 +54,7 @@ public class Scene_logo : MonoBehaviour
         // Waits for the fade length returned by AniFadeIn minus 0.1 s, so the object is hidden
         // just before the fade ends; a fade shorter than 0.1 s gives a negative wait, which ends
         // on the next frame.
-        yield return new WaitForSeconds(UIFramework.Instance.AniFadeIn(false, 2f) - 0.1f);
+        yield return new WaitForSeconds(FenbeNia.UIFramework.Instance.AniFadeIn(false, 2f) - 0.1f);
         go.SetActive(false);
         UIManager.Instance.InitSceneMain();
     }

@@ -501,7 +501,7 @@ public class Scene_prologue : DialogManager
 				case StoryTable.AniType.fifo:
 					// Uses the first FIFO row of the constants table and waits half of its value,
 					// which is the point where the fade is fully covered.
-					int fifoTime = TableBase.GetTable<ConstantsTable>(Enums.Table.constants).Where((ConstantsTable tbl) => { return tbl.type == (int)ConstantsTable.Type.FIFO; }).ElementAt(0).Value;
+					int fifoTime = TableBase.GetTable<ConstantsTable>(Enums.Table.constants).Where((ConstantsTable tbl) => { return tbl.type == (int)ConstantsTable.Type.timeFadeIO; }).ElementAt(0).Value;
 					UIFramework.Instance.AniFadeInOut(fifoTime);
 					yield return new WaitForSeconds(fifoTime / 2f);
 					break;
@@ -563,7 +563,7 @@ public class Scene_prologue : DialogManager
 					// When the scene has already set the background, the white fade is skipped.
 					if (!setSceneBgFlag)
 					{
-						int whiteFifoTime = TableBase.GetTable<ConstantsTable>(Enums.Table.constants).Where((ConstantsTable tbl) => { return tbl.type == (int)ConstantsTable.Type.FIFO; }).ElementAt(0).Value;
+						int whiteFifoTime = TableBase.GetTable<ConstantsTable>(Enums.Table.constants).Where((ConstantsTable tbl) => { return tbl.type == (int)ConstantsTable.Type.timeFadeIO; }).ElementAt(0).Value;
 						UIFramework.Instance.WhiteAniFadeInOut(whiteFifoTime);
 						yield return new WaitForSeconds(whiteFifoTime / 2f);
 					}
@@ -646,7 +646,7 @@ public class Scene_prologue : DialogManager
 	protected override void EndStory()
 	{
 		// Marks the opening as seen and saves to the cloud before the scene change.
-		UIManager.SendFirstTimeExperience((int)FirstExperienceTable.Type.Story, (int)Enums.Story.PrologueStory);
+		UIManager.SendFirstTimeExperience(0, 0, false, 0);
         PDataBase.IsClearProlog = true;
         CloudDataManager.Instance.TryCloudSave();
 		UIManager.LoadLevel(BCSceneManager.ACTION.ACTION_REPLACE, UIManager.Scene.lobby);

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using UnityEngine;
 using FenbeNia;
-using Enums;
+using static Enums;
 
 
 public class Scene_room : MonoBehaviour

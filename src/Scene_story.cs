@@ -1430,32 +1430,32 @@ public class Scene_story : DialogManager
 			{
 			case 1:
 			{
-				chrNo1 = (int)Enums.ChrList.chr6;
+				chrNo1 = (int)Enums.ChrList.서아인;
 			}
 			break;
 			case 2:
 			{
-				chrNo1 = (int)Enums.ChrList.chr4;
+				chrNo1 = (int)Enums.ChrList.최석영;
 			}
 			break;
 			case 3:
 			{
-				chrNo1 = (int)Enums.ChrList.chr3;
+				chrNo1 = (int)Enums.ChrList.한건우;
 			}
 			break;
 			case 4:
 			{
-				chrNo1 = (int)Enums.ChrList.chr5;
+				chrNo1 = (int)Enums.ChrList.반도재;
 			}
 			break;
 			case 5:
 			{
-				chrNo1 = (int)Enums.ChrList.chr1;
+				chrNo1 = (int)Enums.ChrList.김해성;
 			}
 			break;
 			case 6:
 			{
-				chrNo1 = (int)Enums.ChrList.chr2;
+				chrNo1 = (int)Enums.ChrList.이한;
 			}
 			break;
 			}
@@ -1470,16 +1470,16 @@ public class Scene_story : DialogManager
 			{
 			case 7:
 			{
-				chrNo1 = (int)Enums.ChrList.chr5;
-				chrNo2 = (int)Enums.ChrList.chr2;
-				chrNo3 = (int)Enums.ChrList.chr6;
+				chrNo1 = (int)Enums.ChrList.반도재;
+				chrNo2 = (int)Enums.ChrList.이한;
+				chrNo3 = (int)Enums.ChrList.서아인;
 			}
 			break;
 			case 8:
 			{
-				chrNo1 = (int)Enums.ChrList.chr1;
-				chrNo2 = (int)Enums.ChrList.chr3;
-				chrNo3 = (int)Enums.ChrList.chr4;
+				chrNo1 = (int)Enums.ChrList.김해성;
+				chrNo2 = (int)Enums.ChrList.한건우;
+				chrNo3 = (int)Enums.ChrList.최석영;
 			}
 			break;
 			}

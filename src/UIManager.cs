@@ -8,7 +8,7 @@ using SA.Common.Pattern;
 using UnityEngine.SceneManagement;
 
 using XMLTable;
-using Enums;
+using static Enums;
 using FenbeNia;
 
 public class UIManager : UIManagerBase<UIManager>
@@ -1131,9 +1131,9 @@ public class UIManager : UIManagerBase<UIManager>
                 return;
             }
 
-            // Item shares, from dress_0 on, capture a fresh screenshot. Others post the texture
+            // Item shares, from pDress_0_0 on, capture a fresh screenshot. Others post the texture
             // already stored in snsShareInfo.
-            if ((int)snsShareInfo.idx >= (int)SNSShareList.dress_0)
+            if ((int)snsShareInfo.idx >= (int)SNSShareList.pDress_0_0)
             {
                 snsShareInfo.tex = FindObjectOfType<screenShot>().takeScreenShotTexture();
                 TwitterImageSend(snsShareInfo.ment, snsShareInfo.tex);

@@ -192,8 +192,8 @@ namespace FenbeNia
                 if (isSingleton) result = StorageManager.DeserializePlayerData(stream);
                 else
                 {
-                    this.SetPlayerProperty<PDataBase>(stream);
-                    result = this.SetPlayerProperty<PData>(stream);
+                    SetPlayerProperty<PDataBase>(stream);
+                    result = SetPlayerProperty<PData>(stream);
                 }
                 stream.Close();
 

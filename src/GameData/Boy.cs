@@ -2,7 +2,7 @@ namespace GameData
 {
     using System.Collections.Generic;
     using System.Linq;
-    using Enums;
+    using static Enums;
     using XMLTable;
     using GameData;
     using FenbeNia;
@@ -93,7 +93,7 @@ namespace GameData
         {
             // Single throws unless this boy has exactly one upper item in the table.
             item[0] = tblItem.Single(
-                t => t.type == (int)BoyItemType.upper).id;
+                t => t.type == (int)BoyItemType.basic).id;
         }
 
         public BoyItemTable GetItem(BoyItemType type)

@@ -37,22 +37,22 @@ namespace XMLTable {
         public int chr2 { get; set; }
 
         /// <summary>
-        /// Leaves out slots equal to ChrList.none, so the array holds 0 to 3 entries.
+        /// Leaves out slots equal to -1 (no boy), so the array holds 0 to 3 entries.
         /// </summary>
         public int[] Chr
         {
             get
             {
                 List<int> ret = new List<int>();
-                if (chr0 != (int)Enums.ChrList.none)
+                if (chr0 != -1)
                 {
                     ret.Add(chr0);
                 }
-                if (chr1 != (int)Enums.ChrList.none)
+                if (chr1 != -1)
                 {
                     ret.Add(chr1);
                 }
-                if (chr2 != (int)Enums.ChrList.none)
+                if (chr2 != -1)
                 {
                     ret.Add(chr2);
                 }
@@ -136,6 +136,7 @@ namespace XMLTable {
 
             bcstStoryStart,        //영상/이미지 스토리(스토리 시작 2화 선택지)
             unityN,	                //유니티 미니게임(n의 경우)
+            trial,
         }
 
         public static IEnumerable<StoryInfoTable> GetTable(Type type) { return GetTable<StoryInfoTable>(Enums.Table.storyInfo).Where(t => t.type == (int)type); }

@@ -40,7 +40,9 @@ namespace XMLTable{
 			zoomIn1		=	18,
 			zoomOut		=	19,
 			voice		=	20,
-			whiteFifo	=	21
+			whiteFifo	=	21,
+			gongySelectA	=	22,
+			gongySelectB	=	23
 		};
 		
 		

@@ -2,7 +2,7 @@ namespace XMLTable{
 	using UnityEngine;
 	using System;
 	using System.Linq;
-	using Enums;
+	using static Enums;
 	using FenbeNia;
 	public class StringTable : TableBase{
 		

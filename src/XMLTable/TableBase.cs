@@ -3,7 +3,7 @@ namespace XMLTable{
 	using System.Collections;
 	using System.Collections.Generic;
 	using System.Linq;
-	using Enums;
+	using static Enums;
 	using FenbeNia;
 	
 	public class TableBase {
