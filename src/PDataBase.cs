@@ -5,7 +5,6 @@ using FenbeNia;
 using XMLTable;
 using System;
 using System.Reflection;
-using PrinoToSocial;
 
 public class PDataBase
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using BoomlagoonLib.Manager;
 using static Enums;
 
 using XMLTable;

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using BoomlagoonLib.Manager;
 using static Enums;
 
 using XMLTable;

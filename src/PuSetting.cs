@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using BoomlagoonLib.Manager;
 using static Enums;
 
 using XMLTable;

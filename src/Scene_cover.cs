@@ -3,11 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Serialization;
 using UnityEngine;
-using UnityEngine.UI;
 using FenbeNia;
 using static Enums;
 using XMLTable;
-using Tapjoy;
 
 public partial class Scene_cover : MonoBehaviour {
     State state;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 
 using FenbeNia;
-using bytecode;
 
 public partial class Scene_date : MonoBehaviour
 {

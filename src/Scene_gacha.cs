@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 
-using bytecode;
 using FenbeNia;
 
 public partial class Scene_gacha : MonoBehaviour
