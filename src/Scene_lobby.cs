@@ -371,20 +371,20 @@ public class Scene_lobby : MonoBehaviour
         if (PData.CurEpisode < 25)
         {
             var nextStoryType = StoryInfoTable.GetTable(PData.CurEpisode + 1).ElementAt(0).type;
-            FenbeNia.Prisalin.SetTextUILabel("lblCurEpisode", string.Format(XMLTable.StringTable.GetMent(Enums.StringTableType.lobby_episode, 0), PData.CurEpisode + 1));
+            Prisalin.SetTextUILabel("lblCurEpisode", string.Format(XMLTable.StringTable.GetMent(Enums.StringTableType.lobby_episode, 0), PData.CurEpisode + 1));
 
             if (PDataBase.boolKey.Contains(Enums.PDataBoolKey.bcstEpisode) || PDataBase.integer.ContainsKey(Enums.PDataIntegerKey.bcstEpisode))
             {
                 strType = Enums.StringTableType.onAir;
-                FenbeNia.Prisalin.SetSpriteNameUISprite("spNextEpisode", "btn_p4_1_3");
+                Prisalin.SetSpriteNameUISprite("spNextEpisode", "btn_p4_1_3");
                 UIManager.SetActiveChild("nextEpisode", true, 1);
             }
             else if (nextStoryType == 1 || nextStoryType == 2)
             {
                 strType = Enums.StringTableType.date;
-                FenbeNia.Prisalin.SetNormalSpriteUIButton("nextEpisode", "btn_p4_2_1");
-                FenbeNia.Prisalin.SetSpriteNameUISprite("spNextEpisode", "btn_p4_2_2");
-                FenbeNia.Prisalin.SetTextUILabel("lblCurEpisode", string.Empty);
+                Prisalin.SetNormalSpriteUIButton("nextEpisode", "btn_p4_2_1");
+                Prisalin.SetSpriteNameUISprite("spNextEpisode", "btn_p4_2_2");
+                Prisalin.SetTextUILabel("lblCurEpisode", string.Empty);
             }
 
             print(string.Format("SetStoryBtn() type:{0}, str:{1}",nextStoryType, strType));
@@ -392,9 +392,9 @@ public class Scene_lobby : MonoBehaviour
         else
         {
             strType = Enums.StringTableType.goEnding;
-            FenbeNia.Prisalin.SetNormalSpriteUIButton("nextEpisode", "btn_p4_2_1");
-            FenbeNia.Prisalin.SetSpriteNameUISprite("spNextEpisode", "btn_p4_2_3");
-            FenbeNia.Prisalin.SetTextUILabel("lblCurEpisode", string.Empty);
+            Prisalin.SetNormalSpriteUIButton("nextEpisode", "btn_p4_2_1");
+            Prisalin.SetSpriteNameUISprite("spNextEpisode", "btn_p4_2_3");
+            Prisalin.SetTextUILabel("lblCurEpisode", string.Empty);
 
             UIManager.SetActiveChild("nextEpisode", true, 2);
         }

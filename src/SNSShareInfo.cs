@@ -1,0 +1,18 @@
+using UnityEngine;
+
+/// <summary>
+/// What one SNS share posts: the share slot, the picture and the text.
+/// </summary>
+public class SNSShareInfo
+{
+    public Enums.SNSShareList idx;
+    public Texture2D tex;
+    public string ment;
+
+    public SNSShareInfo(Enums.SNSShareList idx, Texture2D tex, string ment)
+    {
+        this.idx = idx;
+        this.tex = tex;
+        this.ment = ment;
+    }
+}
