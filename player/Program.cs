@@ -1,0 +1,78 @@
+// The start: does the Unity player's part for the game's scripts. It starts the local server
+// stand-in, loads the boot scene (build index 0) with the objects the code looks up there, and
+// runs frames for the seconds given on the command line, printing each scene change and the log.
+using System;
+using System.Globalization;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using FenbeNia;
+
+public static class Program
+{
+    public static int Main(string[] args)
+    {
+        float seconds = args.Length > 0 ? float.Parse(args[0], CultureInfo.InvariantCulture) : 6f;
+
+        Environment.SetEnvironmentVariable("GAME_SERVER", GameServer.Start());
+        Console.WriteLine("data: " + Application.persistentDataPath);
+
+        BootScene.Load();
+        BCSceneManager.Instance.SceneChageEnd += name => Console.WriteLine("scene: " + name);
+
+        EngineHost.Run(seconds);
+
+        GameServer.Stop();
+        return 0;
+    }
+}
+
+// The boot scene of the build: the root "start" with UIManager, UIFramework, BCSceneManager and
+// CloudDataManager, and the children they find by name.
+public static class BootScene
+{
+    public static void Load()
+    {
+        EngineHost.BuildScenes = Enum.GetNames(typeof(UIManager.Scene));
+        SceneManager.LoadScene(UIManager.Scene.start.ToString());
+
+        // Built inactive and activated at the end, so the fields are set before Awake, as a scene
+        // file's are.
+        GameObject start = new GameObject("start");
+        start.SetActive(false);
+
+        UIFramework framework = Child(start, "UIFramework").AddComponent<UIFramework>();
+        Child(framework.gameObject, "bgBanner");
+        framework.bgBlackFade = new GameObject[3];
+        for (int i = 0; i < framework.bgBlackFade.Length; i++)
+        {
+            framework.bgBlackFade[i] = Child(framework.gameObject, "bgBlackFade" + i);
+            framework.bgBlackFade[i].AddComponent<UISprite>();
+            framework.bgBlackFade[i].AddComponent<TweenAlpha>();
+            framework.bgBlackFade[i].SetActive(false);
+        }
+        framework.toast = Child(framework.gameObject, "toast");
+        framework.toast.SetActive(false);
+        framework.notice = Child(framework.gameObject, "notice");
+        framework.notice.SetActive(false);
+
+        UIManager manager = Child(start, "UIManager").AddComponent<UIManager>();
+        manager.mTouchParticleCamera = Child(start, "Camera").AddComponent<Camera>();
+        manager.mTouchParticleObj = new GameObject("touchParticle");
+        manager.mTouchParticleObj.SetActive(false);
+        manager.loadingProgress = Child(start, "loadingProgress");
+        Child(Child(manager.loadingProgress, "bg"), "fill").AddComponent<UI2DSprite>();
+        manager.loadingProgress.SetActive(false);
+
+        Child(start, "BCSceneManager").AddComponent<BCSceneManager>();
+        Child(start, "CloudDataManager").AddComponent<CloudDataManager>();
+
+        start.SetActive(true);
+    }
+
+    static GameObject Child(GameObject parent, string name)
+    {
+        GameObject go = new GameObject(name);
+        go.transform.SetParent(parent.transform);
+        return go;
+    }
+}
