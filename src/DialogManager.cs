@@ -95,7 +95,7 @@ public abstract class DialogManager : PrinoToSingletonNewGameObject<DialogManage
 	public void StartStory(string _filePath = null)
 	{
 		//storyId는 에피소드 번호로 사용된다.
-		if (storyType == XMLTable.StoryInfoTable.Type.bcstStoryStart || storyType == XMLTable.StoryInfoTable.Type.trial)
+		if (storyType == XMLTable.StoryInfoTable.Type.bcstStoryStart || storyType == XMLTable.StoryInfoTable.Type.normal)
 		{
 			storyInfoTable = XMLTable.StoryInfoTable.GetTable(PData.CurEpisode + 1).First();
 		}

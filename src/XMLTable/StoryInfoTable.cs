@@ -136,7 +136,6 @@ namespace XMLTable {
 
             bcstStoryStart,        //영상/이미지 스토리(스토리 시작 2화 선택지)
             unityN,	                //유니티 미니게임(n의 경우)
-            trial,
         }
 
         public static IEnumerable<StoryInfoTable> GetTable(Type type) { return GetTable<StoryInfoTable>(Enums.Table.storyInfo).Where(t => t.type == (int)type); }
