@@ -236,7 +236,7 @@ public class PData : PDataBase
             boy[(int)chrIdx].Fp2 = 0;
         }
 
-        Init();
+        PDataBase.Init();
         InitES2();
     }
 

@@ -420,7 +420,7 @@ public class PDataBase
         if (ES2.Exists(DataKey.ES2ID_pDataBase_isSNSShare))
             isSNSShare = ES2.Load3DArray<bool>(DataKey.ES2ID_pDataBase_isSNSShare);
         else
-            isSNSShare = new bool[71, 2, 2];
+            isSNSShare = new bool[72, 2, 2];
 
         // Volumes are applied after every field has loaded, because they come from setting.
         UIManager.SetAudioVolume(Enums.AudioCategory.music, setting[0]);
@@ -597,8 +597,7 @@ public class PDataBase
 
     public static void BuyInappPackage(Enums.SKU sku)
     {
-        // This throws if the same SKU is recorded twice.
-        buyPkg.Add(sku, true);
+        buyPkg[sku] = true;
         ES2.Save(buyPkg, DataKey.ES2ID_pDataBase_buyPkg);
     }
 

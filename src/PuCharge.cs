@@ -286,13 +286,13 @@ public class PuCharge : MonoBehaviour
 	}
 	#region 무료충전소 비디오보기
 	/// <summary>
-	/// Shows today's video count as "count/count+1" and the reward from row 1 of dailyMissionDatas.
+	/// Shows today's video count against the daily limit and the reward from row 1 of dailyMissionDatas.
 	/// </summary>
 	public void UpdateVideoAD()
 	{
 		gameObject.transform.GetChild(2).GetChild(1).GetChild(2).GetChild(1).GetComponent<UILabel>().text = string.Format("{0} ({1}/{2})",XMLTable.StringTable.GetMent(Enums.StringTableType.mission_daily_title,1),
 		                                                                                                 PDataBase.dailyMission[Enums.DailyMissionType.video],
-		                                                                                                 PDataBase.dailyMission[Enums.DailyMissionType.video] + 1);
+		                                                                                                 Constants.dailyMissionDatas[1,1]);
 		gameObject.transform.GetChild(2).GetChild(1).GetChild(2).GetChild(2).GetChild(1).GetComponent<UILabel>().text = string.Format("+{0}",Constants.dailyMissionDatas[1,2]);
 
 		// Column 1 is parsed as the daily limit on every refresh, so a non-numeric value throws

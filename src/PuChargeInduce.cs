@@ -20,7 +20,7 @@ public class PuChargeInduce : MonoBehaviour
 	{
 		// Same count display as in the shop, with the current count tinted through NGUI colour
 		// markup.
-		transform.GetChild(1).GetChild(2).GetChild(3).GetChild(1).GetComponent<UILabel>().text = string.Format("Play ([81E6CD]{0}[-]/{1})",PDataBase.dailyMission[Enums.DailyMissionType.video],PDataBase.dailyMission[Enums.DailyMissionType.video] + 1);
+		transform.GetChild(1).GetChild(2).GetChild(3).GetChild(1).GetComponent<UILabel>().text = string.Format("Play ([81E6CD]{0}[-]/{1})",PDataBase.dailyMission[Enums.DailyMissionType.video],Constants.dailyMissionDatas[1,1]);
 		// When the daily limit is reached the play button is swapped for its done-state object.
 		if(PDataBase.dailyMission[Enums.DailyMissionType.video] >= int.Parse(Constants.dailyMissionDatas[1,1]))
 		{

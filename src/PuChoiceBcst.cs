@@ -22,13 +22,13 @@ public class PuChoiceBcst : MonoBehaviour
 	{
 		if(UIProgressBar.current != null)
         {
-			// Upper slider limits for the six singers: the first limit above the value wins, so
-			// values of 1.0 and over select nothing.
+			// Upper slider limits for the six singers: the first limit above the value wins, and the
+			// last band includes 1.0.
 			float[] c = new float[]{0.19f, 0.345f, 0.5f, 0.65f, 0.81f, 1.0f};
 			bool flag = false;
 			for (int i = 0; i < c.Length; ++i) {
 				boy[i].color = Color.gray;
-				if(flag == false && UIProgressBar.current.value < c[i])
+				if(flag == false && (UIProgressBar.current.value < c[i] || i == c.Length - 1))
 				{
 					// Outside the broadcast scene, the choice is written to Scene_bcst's static
 					// instead.

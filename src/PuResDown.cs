@@ -59,6 +59,8 @@ public class PuResDown : MonoBehaviour
                 Scene_main.idx = Enums.StartType.로비방송;
             }
         }
+
+        Singleton<AssetBundleManager>.Instance.assetBundleRequestArray(Constants.GetABDefaultUrls(), Constants.GetABDefaultVersion());
     }
 
     void onDownLoadProgress(float f, int index, int totalSize)

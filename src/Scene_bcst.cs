@@ -1592,9 +1592,6 @@ public class Scene_bcst : MonoBehaviour
         {
             if(clickFlag) return;
             bcstNo = Lumi.StringRemove0UptoWord(gui.name, "bcstSpecialVoiceItem");
-            // clickFlag is set even when the voice is not owned, and in that case nothing here
-            // clears it again.
-            clickFlag = true;
             if(PDataBase.items.Contains(bcstNo))
             {
                 limitTimeFlag = false;

@@ -449,9 +449,8 @@ public class Scene_lobby : MonoBehaviour
 
             if (PDataBase.items.Contains(setId))
             {
-                // This test is true for every setId, since no id equals both 24 and 29, so the
-                // else branch below is never reached.
-                if (setId != 24 || setId != 29)
+                // The package sets 24 and 29 take the else branch below.
+                if (setId != 24 && setId != 29)
                 {
                     UI_PriceTag uis = goGrid.transform.GetChild(i).GetComponentInChildren<UI_PriceTag>();
                     if (uis != null)

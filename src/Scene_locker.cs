@@ -54,7 +54,7 @@ public class Scene_locker : MonoBehaviour
 		"b7d891",
 		"a9c9d8",
 		"b14047",
-		"6f71a2,",
+		"6f71a2",
 		"fca126",
 		"97d6bc"
 	};

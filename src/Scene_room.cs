@@ -351,11 +351,11 @@ public class Scene_room : MonoBehaviour
 				switch (itemNo)
 				{
 					case 1:
-					chrArr.Add( (int)ChrList.최석영 );
+					chrArr.Add( (int)ChrList.서아인 );
 					break;
 
 					case 2:
-					chrArr.Add( (int)ChrList.서아인 );
+					chrArr.Add( (int)ChrList.최석영 );
 					break;
 
 					case 3:
@@ -375,15 +375,15 @@ public class Scene_room : MonoBehaviour
 					break;
 
 					case 7:
-					chrArr.Add( (int)ChrList.반도재 );
 					chrArr.Add( (int)ChrList.이한 );
-					chrArr.Add( (int)ChrList.최석영 );
+					chrArr.Add( (int)ChrList.반도재 );
+					chrArr.Add( (int)ChrList.서아인 );
 					break;
 
 					case 8:
 					chrArr.Add( (int)ChrList.김해성 );
 					chrArr.Add( (int)ChrList.한건우 );
-					chrArr.Add( (int)ChrList.서아인 );
+					chrArr.Add( (int)ChrList.최석영 );
 
 					break;
 				}

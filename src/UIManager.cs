@@ -56,6 +56,8 @@ public class UIManager : UIManagerBase<UIManager>
         Day7VideoAdManager.Instance.Day7VideoAdFinished += BecomeVideoAdsFinished;
 
         TwitterManager.Instance.OnTwitterPostSuccess += OnTwitterPost;
+        AndroidTwitterManager.Instance.OnAuthComplete += OnTwitterAuth;
+        AndroidTwitterManager.Instance.OnPostComplete += OnTwitterPost;
     }
 
     private void OnDisable()
@@ -69,6 +71,8 @@ public class UIManager : UIManagerBase<UIManager>
         Day7VideoAdManager.Instance.Day7VideoAdFinished -= BecomeVideoAdsFinished;
 
         TwitterManager.Instance.OnTwitterPostSuccess -= OnTwitterPost;
+        AndroidTwitterManager.Instance.OnAuthComplete -= OnTwitterAuth;
+        AndroidTwitterManager.Instance.OnPostComplete -= OnTwitterPost;
     }
 
     protected override void Start()
