@@ -1,9 +1,10 @@
 using UnityEngine;
 
 /// <summary>
-/// What one SNS share posts: the share slot, the picture and the text.
+/// What one SNS share posts: the share slot, the picture and the text. A struct, so the static
+/// UIManager.snsShareInfo can be written field by field before any share has set it.
 /// </summary>
-public class SNSShareInfo
+public struct SNSShareInfo
 {
     public Enums.SNSShareList idx;
     public Texture2D tex;
