@@ -51,8 +51,10 @@ public static class BootScene
             framework.bgBlackFade[i].SetActive(false);
         }
         framework.toast = Child(framework.gameObject, "toast");
+        Child(framework.toast, "label").AddComponent<UILabel>();
         framework.toast.SetActive(false);
         framework.notice = Child(framework.gameObject, "notice");
+        Child(framework.notice, "label").AddComponent<UILabel>();
         framework.notice.SetActive(false);
 
         UIManager manager = Child(start, "UIManager").AddComponent<UIManager>();

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -31,8 +32,30 @@ public static class TestWorld
         for (int i = 0; i < PDataBase.wealth.Length; i++)
             PDataBase.wealth[i].SetValue(0);
         PlayerPrefs.DeleteAll();
+        ResetFlags();
         PDataBase.Init();
         PData.InitES2();
+    }
+
+    /// <summary>
+    /// PDataBase.Init only loads a flag whose key exists, so the flags go back to their initial
+    /// values here, as in a new process.
+    /// </summary>
+    static void ResetFlags()
+    {
+        foreach (Type t in new[] { typeof(PDataBase), typeof(PData) })
+        {
+            foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly))
+            {
+                if (f.FieldType == typeof(bool))
+                    f.SetValue(null, false);
+                else if (f.FieldType == typeof(DateTime))
+                    f.SetValue(null, DateTime.MinValue);
+            }
+        }
+        typeof(PDataBase).GetField("loginFlag", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, "0");
+        foreach (string name in new[] { "dailyReward", "dailyPackage", "freeGachaTime" })
+            typeof(PDataBase).GetField(name, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, DateTime.MinValue.ToString());
     }
 
     /// <summary>Fresh save data, then the boot scene as the player loads it, run to the logo.</summary>

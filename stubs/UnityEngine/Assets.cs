@@ -38,15 +38,13 @@ namespace UnityEngine
         internal int widthField;
         internal int heightField;
 
-        public virtual int width { get { return widthField; } set { widthField = value; } }
-        public virtual int height { get { return heightField; } set { heightField = value; } }
+        public int width { get { return widthField; } }
+        public int height { get { return heightField; } }
     }
 
     // Blank: no pixels are kept.
     public class Texture2D : Texture
     {
-        public TextureFormat format { get; private set; }
-
         Texture2D() : this(0, 0)
         {
         }
@@ -59,7 +57,6 @@ namespace UnityEngine
         {
             widthField = width;
             heightField = height;
-            this.format = format;
         }
 
         // There is no screen to read from.
@@ -81,21 +78,6 @@ namespace UnityEngine
         }
 
         public Texture2D texture { get { return textureField; } }
-
-        public Rect rect
-        {
-            get { return textureField != null ? new Rect(0f, 0f, textureField.width, textureField.height) : new Rect(0f, 0f, 0f, 0f); }
-        }
-    }
-
-    // A silent clip of no length.
-    public class AudioClip : Object
-    {
-        AudioClip()
-        {
-        }
-
-        public float length { get { return 0f; } }
     }
 
     // An orthographic camera over the 720x1280 screen.
@@ -194,7 +176,5 @@ namespace UnityEngine
 
     public class BoxCollider : Collider
     {
-        public Vector3 center { get; set; }
-        public Vector3 size { get; set; } = Vector3.one;
     }
 }

@@ -108,22 +108,6 @@ namespace UnityEngine
     {
     }
 
-    public abstract class CustomYieldInstruction : IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
-
-        public object Current { get { return null; } }
-
-        public bool MoveNext()
-        {
-            return keepWaiting;
-        }
-
-        public void Reset()
-        {
-        }
-    }
-
     public sealed class Coroutine : YieldInstruction
     {
         internal readonly MonoBehaviour owner;
@@ -153,7 +137,6 @@ namespace UnityEngine
 
         public bool isDone { get; internal set; }
         public float progress { get { return isDone ? 1f : 0f; } }
-        public bool allowSceneActivation = true;
     }
 
     internal sealed class SceneData
@@ -169,7 +152,6 @@ namespace UnityEngine
         public static double time;
         public static float deltaTime;
         public static int frameCount;
-        public static bool inEndOfFramePhase;
 
         public static readonly List<SceneData> scenes = new List<SceneData>();
         public static SceneData activeScene;
@@ -248,9 +230,7 @@ namespace UnityEngine
                 }
             }
 
-            inEndOfFramePhase = true;
             RunCoroutines(true);
-            inEndOfFramePhase = false;
 
             RunDestroys();
 
@@ -807,7 +787,8 @@ namespace UnityEngine
             }
         }
 
-        public static void SendMessage(GameObject go, string name, object value, SendMessageOptions options)
+        // Every script on the object with a method of that name gets it; none is an error, as in Unity.
+        public static void SendMessage(GameObject go, string name, object value)
         {
             bool received = false;
             foreach (Component c in go.components.ToArray())
@@ -830,7 +811,7 @@ namespace UnityEngine
                 }
                 Invoke(m, c, args);
             }
-            if (!received && options == SendMessageOptions.RequireReceiver)
+            if (!received)
             {
                 Debug.LogError("SendMessage " + name + " has no receiver!");
             }
@@ -1000,14 +981,9 @@ namespace UnityEngine
             invokes.Add(new InvokeEntry { owner = owner, methodName = methodName, due = time + delay, repeatRate = repeatRate });
         }
 
-        public static void CancelInvokes(MonoBehaviour owner, string methodName)
+        public static void CancelInvokes(MonoBehaviour owner)
         {
-            invokes.RemoveAll(e => ReferenceEquals(e.owner, owner) && (methodName == null || e.methodName == methodName));
-        }
-
-        public static bool IsInvoking(MonoBehaviour owner, string methodName)
-        {
-            return invokes.Exists(e => ReferenceEquals(e.owner, owner) && e.methodName == methodName);
+            invokes.RemoveAll(e => ReferenceEquals(e.owner, owner));
         }
 
         static void RunInvokes()
@@ -1105,7 +1081,6 @@ namespace UnityEngine
             GameObject go = new GameObject(source.name, false);
             go.activeSelfField = source.activeSelfField;
             go.tag = source.tag;
-            go.layer = source.layer;
             map[source] = go;
             Transform st = source.transform;
             Transform t = go.transform;

@@ -130,26 +130,6 @@ namespace UnityEngine
             return (T)Engine.Clone(original, null, false, null, null);
         }
 
-        public static T Instantiate<T>(T original, Transform parent) where T : Object
-        {
-            return (T)Engine.Clone(original, parent, false, null, null);
-        }
-
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
-        {
-            return (T)Engine.Clone(original, parent, worldPositionStays, null, null);
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            return (T)Engine.Clone(original, null, false, position, rotation);
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-        {
-            return (T)Engine.Clone(original, parent, false, position, rotation);
-        }
-
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
         {
             return Engine.Clone(original, null, false, position, rotation);
@@ -204,11 +184,6 @@ namespace UnityEngine
         readonly Transform transformField;
 
         public string tag = "Untagged";
-        public int layer;
-
-        public GameObject() : this("New Game Object")
-        {
-        }
 
         public GameObject(string name) : this(name, true)
         {
@@ -259,11 +234,6 @@ namespace UnityEngine
         }
 
         public Scene scene { get { return new Scene(transformField.root.gameObjectField.sceneData); } }
-
-        public bool CompareTag(string t)
-        {
-            return tag == t;
-        }
 
         public void SetActive(bool value)
         {
@@ -361,27 +331,23 @@ namespace UnityEngine
             return default(T);
         }
 
+        // Active objects only, the object itself included.
         public T[] GetComponentsInChildren<T>()
         {
-            return GetComponentsInChildren<T>(false);
-        }
-
-        public T[] GetComponentsInChildren<T>(bool includeInactive)
-        {
             List<T> result = new List<T>();
-            CollectInChildren(this, includeInactive, result);
+            CollectInChildren(this, result);
             return result.ToArray();
         }
 
-        static void CollectInChildren<T>(GameObject go, bool includeInactive, List<T> result)
+        static void CollectInChildren<T>(GameObject go, List<T> result)
         {
-            if (includeInactive || go.activeInHierarchy)
+            if (go.activeInHierarchy)
             {
                 result.AddRange(go.GetComponents<T>());
             }
             foreach (Transform child in go.transformField.children)
             {
-                CollectInChildren(child.gameObjectField, includeInactive, result);
+                CollectInChildren(child.gameObjectField, result);
             }
         }
 
@@ -404,17 +370,12 @@ namespace UnityEngine
 
         public void SendMessage(string methodName)
         {
-            Engine.SendMessage(this, methodName, null, SendMessageOptions.RequireReceiver);
+            Engine.SendMessage(this, methodName, null);
         }
 
         public void SendMessage(string methodName, object value)
         {
-            Engine.SendMessage(this, methodName, value, SendMessageOptions.RequireReceiver);
-        }
-
-        public void SendMessage(string methodName, object value, SendMessageOptions options)
-        {
-            Engine.SendMessage(this, methodName, value, options);
+            Engine.SendMessage(this, methodName, value);
         }
 
         // Active objects only; "a/b" walks a path, "/a/b" starts at a root.
@@ -469,18 +430,12 @@ namespace UnityEngine
             set { gameObjectField.tag = value; }
         }
 
-        public bool CompareTag(string t)
-        {
-            return gameObjectField.tag == t;
-        }
-
         public T GetComponent<T>() { return gameObjectField.GetComponent<T>(); }
         public Component GetComponent(Type type) { return gameObjectField.GetComponent(type); }
         public T[] GetComponents<T>() { return gameObjectField.GetComponents<T>(); }
         public T GetComponentInChildren<T>() { return gameObjectField.GetComponentInChildren<T>(false); }
         public T GetComponentInChildren<T>(bool includeInactive) { return gameObjectField.GetComponentInChildren<T>(includeInactive); }
-        public T[] GetComponentsInChildren<T>() { return gameObjectField.GetComponentsInChildren<T>(false); }
-        public T[] GetComponentsInChildren<T>(bool includeInactive) { return gameObjectField.GetComponentsInChildren<T>(includeInactive); }
+        public T[] GetComponentsInChildren<T>() { return gameObjectField.GetComponentsInChildren<T>(); }
         public T GetComponentInParent<T>() { return gameObjectField.GetComponentInParent<T>(); }
 
         public void SendMessage(string methodName)
@@ -491,11 +446,6 @@ namespace UnityEngine
         public void SendMessage(string methodName, object value)
         {
             gameObjectField.SendMessage(methodName, value);
-        }
-
-        public void SendMessage(string methodName, object value, SendMessageOptions options)
-        {
-            gameObjectField.SendMessage(methodName, value, options);
         }
     }
 
@@ -525,11 +475,6 @@ namespace UnityEngine
                     }
                 }
             }
-        }
-
-        public bool isActiveAndEnabled
-        {
-            get { return enabledField && gameObjectField.activeInHierarchy; }
         }
     }
 
@@ -597,21 +542,12 @@ namespace UnityEngine
 
         public void CancelInvoke()
         {
-            Engine.CancelInvokes(this, null);
+            Engine.CancelInvokes(this);
         }
 
-        public void CancelInvoke(string methodName)
-        {
-            Engine.CancelInvokes(this, methodName);
-        }
-
-        public bool IsInvoking(string methodName)
-        {
-            return Engine.IsInvoking(this, methodName);
-        }
     }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal Transform parentField;
         internal readonly List<Transform> children = new List<Transform>();
@@ -635,12 +571,6 @@ namespace UnityEngine
         {
             get { return localScaleField; }
             set { localScaleField = value; }
-        }
-
-        public Vector3 localEulerAngles
-        {
-            get { return localRotationField.eulerAngles; }
-            set { localRotationField = Quaternion.Euler(value); }
         }
 
         public Vector3 position
@@ -795,49 +725,6 @@ namespace UnityEngine
                 current = next;
             }
             return current;
-        }
-
-        public bool IsChildOf(Transform p)
-        {
-            for (Transform t = this; t != null; t = t.parentField)
-            {
-                if (t == p)
-                {
-                    return true;
-                }
-            }
-            return false;
-        }
-
-        public int GetSiblingIndex()
-        {
-            return parentField != null ? parentField.children.IndexOf(this) : 0;
-        }
-
-        public void SetSiblingIndex(int index)
-        {
-            if (parentField == null)
-            {
-                return;
-            }
-            List<Transform> list = parentField.children;
-            list.Remove(this);
-            list.Insert(Math.Max(0, Math.Min(index, list.Count)), this);
-        }
-
-        public void SetAsFirstSibling()
-        {
-            SetSiblingIndex(0);
-        }
-
-        public void SetAsLastSibling()
-        {
-            SetSiblingIndex(int.MaxValue);
-        }
-
-        public IEnumerator GetEnumerator()
-        {
-            return children.ToArray().GetEnumerator();
         }
     }
 }

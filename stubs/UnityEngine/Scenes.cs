@@ -25,7 +25,6 @@ namespace UnityEngine.SceneManagement
         public string name { get { return data != null ? data.name : null; } }
         public int buildIndex { get { return data != null ? data.buildIndex : -1; } }
         public bool isLoaded { get { return data != null && data.isLoaded; } }
-        public int rootCount { get { return data != null ? data.roots.Count : 0; } }
 
         public bool IsValid()
         {
@@ -47,12 +46,10 @@ namespace UnityEngine.SceneManagement
     public static class SceneManager
     {
         public static event Action<Scene, LoadSceneMode> sceneLoaded;
-        public static event Action<Scene> sceneUnloaded;
 
         internal static void ClearEvents()
         {
             sceneLoaded = null;
-            sceneUnloaded = null;
         }
 
         public static int sceneCount { get { return Engine.scenes.Count; } }
@@ -203,11 +200,6 @@ namespace UnityEngine.SceneManagement
             if (Engine.activeScene == data)
             {
                 Engine.activeScene = Engine.scenes.Count > 0 ? Engine.scenes[0] : null;
-            }
-            Action<Scene> handler = sceneUnloaded;
-            if (handler != null)
-            {
-                handler(new Scene(data));
             }
         }
     }

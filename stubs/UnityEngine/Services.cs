@@ -18,8 +18,6 @@ namespace UnityEngine
         public static float time { get { return (float)Engine.time; } }
         public static float deltaTime { get { return Engine.deltaTime; } }
         public static int frameCount { get { return Engine.frameCount; } }
-        // No wall clock here: real time is the host's frame time too.
-        public static float realtimeSinceStartup { get { return (float)Engine.time; } }
     }
 
     // Presses come from the host (EngineHost.PressKey / PressMouse) and last one frame.
@@ -49,24 +47,9 @@ namespace UnityEngine
 
     public static class Debug
     {
-        // GAME_DEBUG "1" or "true" makes a debug build.
-        public static bool isDebugBuild
-        {
-            get
-            {
-                string v = Environment.GetEnvironmentVariable("GAME_DEBUG");
-                return v == "1" || string.Equals(v, "true", StringComparison.OrdinalIgnoreCase);
-            }
-        }
-
         public static void Log(object message)
         {
             Write(Text(message), "", LogType.Log);
-        }
-
-        public static void Log(object message, Object context)
-        {
-            Log(message);
         }
 
         public static void LogWarning(object message)
@@ -74,19 +57,9 @@ namespace UnityEngine
             Write(Text(message), "", LogType.Warning);
         }
 
-        public static void LogWarning(object message, Object context)
-        {
-            LogWarning(message);
-        }
-
         public static void LogError(object message)
         {
             Write(Text(message), Environment.StackTrace, LogType.Error);
-        }
-
-        public static void LogError(object message, Object context)
-        {
-            LogError(message);
         }
 
         public static void LogException(Exception exception)
@@ -130,8 +103,6 @@ namespace UnityEngine
                 handler(condition, stackTrace, type);
             }
         }
-
-        public static bool isPlaying { get { return true; } }
 
         public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
 
@@ -449,7 +420,6 @@ namespace UnityEngine
 
         public string url { get; private set; }
         public bool isDone { get { return done; } }
-        public float progress { get { return done ? 1f : 0f; } }
         public string error { get { return done ? errorText : null; } }
         public byte[] bytes { get { return done ? body : new byte[0]; } }
         public string text { get { return done ? Encoding.UTF8.GetString(body) : ""; } }
