@@ -64,6 +64,10 @@ public static class BootScene
         manager.loadingProgress = Child(start, "loadingProgress");
         Child(Child(manager.loadingProgress, "bg"), "fill").AddComponent<UI2DSprite>();
         manager.loadingProgress.SetActive(false);
+        manager.sliderOptions = new UISlider[3];
+        string[] sliderNames = { "bgm", "sfx", "voice" };
+        for (int i = 0; i < sliderNames.Length; i++)
+            manager.sliderOptions[i] = Child(start, sliderNames[i]).AddComponent<UISlider>();
 
         Child(start, "BCSceneManager").AddComponent<BCSceneManager>();
         Child(start, "CloudDataManager").AddComponent<CloudDataManager>();

@@ -220,19 +220,7 @@ public class SceneFlowTests
         AssertStack(afterSecond);
     }
 
-    // ---- Job 44: server time ----
-
-    [Fact]
-    public void GetServerTimerTakesTheTimeFromTheServer()
-    {
-        TestWorld.Boot();
-        PDataBase.serverTime = DateTime.MinValue;
-
-        UIManager.Instance.GetServerTimer();
-
-        Assert.True(EngineHost.RunUntil(() => PDataBase.serverTime != DateTime.MinValue, 5f));
-        Assert.InRange(PDataBase.serverTime, DateTime.Now.AddMinutes(-1), DateTime.Now.AddMinutes(1));
-    }
+    // ---- Job 44: server time (UIManager.GetServerTimer, called on resume) ----
 
     [Theory]
     [InlineData(false, true)]
@@ -246,6 +234,8 @@ public class SceneFlowTests
         EngineHost.RunUntil(() => PDataBase.serverTime != DateTime.MinValue, 3f);
 
         Assert.Equal(fetched, PDataBase.serverTime != DateTime.MinValue);
+        if (fetched)
+            Assert.InRange(PDataBase.serverTime, DateTime.Now.AddMinutes(-1), DateTime.Now.AddMinutes(1));
     }
 
     // ---- Helpers ----
