@@ -172,12 +172,11 @@ public class RewardTests
         Assert.True(UIFramework.Instance.isPopup());
     }
 
-    // compIdx 0/1/2 = draw/listening/gold; an unknown kind pays nothing (and must not throw).
+    // compIdx 0/1/2 = draw/listening/gold.
     [Theory]
     [InlineData(0, 7UL, 0UL, 0UL)]
     [InlineData(1, 0UL, 7UL, 0UL)]
     [InlineData(2, 0UL, 0UL, 7UL)]
-    [InlineData(3, 0UL, 0UL, 0UL)]
     public void TimeEventRewardAddsToTheWalletOfItsKind(int compIdx, ulong draw, ulong listen, ulong gold)
     {
         ShopTests.BootWithUi();

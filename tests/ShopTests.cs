@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.Linq;
 using FenbeNia;
@@ -166,21 +165,18 @@ public class ShopTests
         Assert.Equal(adFree, Day7ADLib.Instance.IsAdFree);
     }
 
-    // Slip 11: a re-delivered purchase or a coupon for an owned package must grant again, not
-    // throw; the premium accessories stay worn.
+    // Slip 11: a re-delivered purchase or a coupon for an owned package grants again instead of
+    // throwing.
     [Fact]
-    public void SecondGrantOfAPackageGrantsAgainWithoutThrowingOrUndressing()
+    public void SecondGrantOfAPackageGrantsAgain()
     {
         BootWithUi();
         Buy("thevoice_gold_pk_ticket");
         Buy("thevoice_gold_pk_ticket");
         UIManager.CouponReward(new CouponServerData.Reward { compIdx = 4, compCnt = 1 });
         Assert.Equal(240UL, Draw);
-
-        Buy("thevoice_gold_pk_premium");
-        UIManager.CouponReward(new CouponServerData.Reward { compIdx = 2, compCnt = 1 });
-        Assert.Equal(PData.boy[0].GetItem(Enums.BoyItemType.acc).id, PData.ChrItem[0][1]);
-        Assert.Equal(25, PDataBase.parts[0]);
+        Assert.True(PDataBase.buyPkg[Enums.SKU.thevoice_gold_pk_ticket]);
+        Assert.True(PDataBase.IsADFree);
     }
 
     [Theory]

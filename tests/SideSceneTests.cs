@@ -368,11 +368,13 @@ static class Kit
         TestWorld.Boot();
         Application.logMessageReceived += (text, trace, type) =>
         {
-            if (type == LogType.Exception || Environment.GetEnvironmentVariable("E_DEBUG") != null)
+            if (type == LogType.Exception)
                 errors.Add(text + "\n" + trace);
         };
         for (int i = 0; i < PDataBase.isClearTutorial.Length; i++)
             PDataBase.ClearTutorial(i);
+        Add<UILabel>(UIFramework.Instance.toast, "text");
+        Add<UILabel>(UIFramework.Instance.notice, "text");
         UIManager.LoadLevel(BCSceneManager.ACTION.ACTION_REPLACE, scene);
         EngineHost.RunUntil(() => BCSceneManager.Instance.CurrentScene().name == scene.ToString(), 5f);
         return BCSceneManager.Instance.CurrentScene().scene;

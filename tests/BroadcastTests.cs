@@ -1,0 +1,292 @@
+using System.Collections.Generic;
+using System.Linq;
+using FenbeNia;
+using UnityEngine;
+using Xunit;
+
+// The broadcast station: on-air episode, previous broadcasts, special voices (jobs 15-17).
+public class BroadcastTests
+{
+    readonly List<string> errors = new List<string>();
+
+    static void Click(Component target, string button)
+    {
+        target.SendMessage("OnClick", new GameObject(button));
+    }
+
+    static bool Shown(string panel)
+    {
+        return GameObject.Find(panel).transform.GetChild(0).gameObject.activeSelf;
+    }
+
+    static int[] OwnedBcstVoices(int boy, int type)
+    {
+        return XMLTable.TableBase.GetTable<XMLTable.VoiceTable>(Enums.Table.voice)
+            .Where(t => t.type == type && t.boyIdx == boy && PDataBase.items.Contains(t.id)).Select(t => t.id).ToArray();
+    }
+
+    // The broadcast scene as its scene file holds it: panels switched by child 0, the player
+    // labels, the boy's bust and the voice grids (rows built by the panel that opens).
+    static Scene_bcst Station(GameObject root, int rows = 0)
+    {
+        foreach (string panel in new[] { "Panel_top", "Panel_lobby", "Panel_bcst", "Panel_onAir", "Panel_prevStory", "Panel_special" })
+            Kit.Make(Kit.Make(root, panel), "panel").SetActive(false);
+        Kit.InfoPopup(root, "Panel_puBuyVoice");
+        Kit.InfoPopup(root, "Panel_puBuyItem");
+        Kit.Add<UISprite>(root, "spPlayerBoy");
+        Kit.Add<UI2DSprite>(root, "spOnAir");
+        ChrBcst chr = Kit.Add<ChrBcst>(root, "ChrBcst");
+        chr.sp2d = Enumerable.Range(0, 5).Select(i => Kit.Add<UI2DSprite>(chr.gameObject, "part" + i)).ToArray();
+        chr.sp2d[1].gameObject.AddComponent<UI2DSpriteAnimation>().frames = new Sprite[4];
+
+        Scene_bcst bcst = Kit.Make(root, "bcst").AddComponent<Scene_bcst>();
+        bcst.lblPlayerTime = Kit.Add<UILabel>(root, "lblPlayerTime");
+        bcst.lblOnAirScript = Kit.Make(root, "lblOnAirScript", typeof(UILabel), typeof(Animator)).GetComponent<UILabel>();
+        bcst.lblPlayerTitle = Kit.Add<UILabel>(root, "lblPlayerTitle");
+        bcst.lblPlayerLength = Kit.Add<UILabel>(root, "lblPlayerLength");
+        bcst.slider = Kit.Add<UISlider>(root, "slider");
+        bcst.playBtn = Kit.Make(root, "play", typeof(UISprite), typeof(UISpriteAnimation));
+        bcst.panelLobbyNameObj = Kit.Make(root, "lobbyName", typeof(UILabel), typeof(TypewriterEffect));
+        bcst.scriptBtns = new GameObject[0];
+        bcst.checkAllObj = new[] { Kit.Make(root, "checkAll", typeof(UISprite), typeof(UIButton)), Kit.Make(root, "checkAll", typeof(UISprite), typeof(UIButton)) };
+        bcst.onAirGrid = Kit.Make(Kit.Make(root, "onAirScroll", typeof(UIScrollView)), "onAirGrid");
+        bcst.prevScrollView = Kit.Make(root, "prevScroll");
+        bcst.prevStoryGrid = Kit.Make(bcst.prevScrollView, "prevGrid");
+        bcst.prevScriptGrid = Kit.Make(root, "prevScript");
+        bcst.specialScrollView = Kit.Make(root, "specialScroll");
+        bcst.specialStoryGrid = Kit.Make(bcst.specialScrollView, "specialGrid");
+        bcst.specialScriptGrid = Kit.Make(root, "specialScript");
+        for (int i = 0; i < rows; i++)
+        {
+            Row(bcst.prevStoryGrid);
+            Row(bcst.specialStoryGrid);
+        }
+        return bcst;
+    }
+
+    // A voice row: check box, then equaliser, lock, price, title (with three labels), play mark
+    // and the ad-preview button.
+    static void Row(GameObject grid)
+    {
+        GameObject row = Kit.Make(grid, "row");
+        Kit.Make(row, "check", typeof(UISprite), typeof(UIButton));
+        GameObject body = Kit.Make(row, "body");
+        Kit.Make(body, "eq", typeof(UISprite), typeof(UISpriteAnimation));
+        Kit.Make(body, "lock");
+        GameObject price = Kit.Make(body, "price");
+        GameObject title = Kit.Make(body, "title", typeof(UISprite), typeof(UILabel));
+        for (int i = 0; i < 3; i++)
+        {
+            Kit.Add<UILabel>(price, "label" + i);
+            Kit.Add<UILabel>(title, "label" + i);
+        }
+        Kit.Make(body, "playing");
+        Kit.Make(body, "previewVideoAD");
+    }
+
+    // The singer slider of Panel_puChoiceBcst, wired to PuChoiceBcst as in the prefab.
+    static UISlider SingerSlider(GameObject root)
+    {
+        PuChoiceBcst choice = Kit.Make(root, "Panel_puChoiceBcst").AddComponent<PuChoiceBcst>();
+        choice.profileImg = Kit.Make(root, "profile", typeof(UISprite));
+        choice.lbl = new[] { Kit.Add<UILabel>(root, "name"), Kit.Add<UILabel>(root, "freq") };
+        choice.boy = Enumerable.Range(0, 6).Select(i => Kit.Add<UISprite>(root, "boy" + i)).ToArray();
+        choice.slider = Kit.Add<UISlider>(root, "singers");
+        choice.slider.onChange.Add(new EventDelegate(choice, "OnValueChange"));
+        return choice.slider;
+    }
+
+    Scene_cover Cover(int episode)
+    {
+        GameObject root = Kit.Open(UIManager.Scene.cover, errors);
+        PData.CurEpisode = episode;
+        PDataBase.AddBoolKey(Enums.PDataBoolKey.bcstEpisode);
+        Scene_cover cover = Kit.Make(root, "cover").AddComponent<Scene_cover>();
+        EngineHost.Tick();
+        return cover;
+    }
+
+    [Fact]
+    public void AcceptingTheBroadcastPutsTheChosenBoyOnAirAndEndingItPlaysTheEndStory()
+    {
+        Scene_cover cover = Cover(8);
+        UISlider singers = SingerSlider(BCSceneManager.Instance.CurrentScene().scene);
+        singers.value = 0.6f;
+
+        Click(cover, "puChoiceBcst_select");
+        Assert.True(EngineHost.RunUntil(() => BCSceneManager.Instance.CurrentScene().name == "bcst", 5f));
+        Scene_bcst bcst = Station(BCSceneManager.Instance.CurrentScene().scene);
+        EngineHost.Tick();
+
+        Assert.True(Shown("Panel_onAir"));
+        Assert.False(PDataBase.boolKey.Contains(Enums.PDataBoolKey.bcstEpisode));
+        Assert.Equal(3, PDataBase.GetInteger(Enums.PDataIntegerKey.bcstEpisode));
+        Assert.Equal(new[] { 520 }, OwnedBcstVoices(3, 4));
+
+        Click(bcst, "puEndOk");
+        Assert.True(EngineHost.RunUntil(() => BCSceneManager.Instance.CurrentScene().name == "story", 5f));
+        Assert.False(PDataBase.integer.ContainsKey(Enums.PDataIntegerKey.bcstEpisode));
+        Assert.Contains(Enums.PDataBoolKey.bcstEpisodeEnd, PDataBase.boolKey);
+        Assert.Equal(XMLTable.StoryInfoTable.Type.bcstStoryEnd, DialogManager.storyType);
+        Assert.Empty(errors);
+    }
+
+    [Fact]
+    public void DecliningTheBroadcastSkipsToTheEndStory()
+    {
+        Scene_cover cover = Cover(8);
+        Kit.Popups();
+
+        Click(cover, "puChoiceBcst_cancel");
+        Assert.True(UIFramework.Instance.isPopup());
+        UIFramework.Instance.OnClick(new GameObject("PRINOTO_PopupOk"));
+
+        Assert.True(EngineHost.RunUntil(() => BCSceneManager.Instance.CurrentScene().name == "story", 5f));
+        Assert.False(PDataBase.boolKey.Contains(Enums.PDataBoolKey.bcstEpisode));
+        Assert.Contains(Enums.PDataBoolKey.bcstEpisodeEnd, PDataBase.boolKey);
+        Assert.Empty(errors);
+    }
+
+    // Bands of the six singers: the first upper limit above the value, the last one up to 1.0.
+    [Theory]
+    [InlineData(0.1f, 0)]
+    [InlineData(0.5f, 3)]
+    [InlineData(0.99f, 5)]
+    [InlineData(1.0f, 5)]
+    public void TheSingerSliderPicksTheBoyOfItsBand(float value, int boy)
+    {
+        Cover(8);
+        UISlider singers = SingerSlider(BCSceneManager.Instance.CurrentScene().scene);
+        Scene_bcst.boyIdx = -1;
+        singers.value = 0.3f;
+
+        singers.value = value;
+
+        Assert.Equal(boy, Scene_bcst.boyIdx);
+    }
+
+    // Before the game is cleared the voice of the step reached ({1,4,8,13,18,22}) is given.
+    [Theory]
+    [InlineData(0, 1, false, 500)]
+    [InlineData(3, 8, false, 520)]
+    [InlineData(5, 22, false, 535)]
+    [InlineData(3, 8, true, 0)]
+    public void OnAirTheVoiceOfTheCurrentStepIsGivenOnlyBeforeTheGameIsCleared(int boy, int episode, bool cleared, int voice)
+    {
+        GameObject root = Kit.Open(UIManager.Scene.bcst, errors);
+        PData.CurEpisode = episode;
+        PDataBase.IsClearGame = cleared;
+        Scene_bcst.boyIdx = boy;
+        Scene_bcst.story = true;
+        Station(root);
+        EngineHost.Tick();
+
+        Assert.Equal(voice == 0 ? new int[0] : new[] { voice }, OwnedBcstVoices(boy, 4));
+        Assert.Empty(errors);
+    }
+
+    Scene_bcst PrevPanel(int boy, int episode, bool cleared, ulong tickets)
+    {
+        GameObject root = Kit.Open(UIManager.Scene.bcst, errors);
+        PData.CurEpisode = episode;
+        PDataBase.IsClearGame = cleared;
+        PDataBase.wealth[1].SetValue(tickets);
+        Scene_bcst.boyIdx = boy;
+        Scene_bcst.story = false;
+        Scene_bcst bcst = Station(root, 6);
+        EngineHost.Tick();
+        Click(bcst, "prev");
+        return bcst;
+    }
+
+    // An unowned previous broadcast is sold (3 listening tickets) after the game is cleared, and
+    // before that only up to the steps reached; too few tickets lead to the ticket shop.
+    [Theory]
+    [InlineData(false, 8, 514, 3, "Panel_puBuyVoice")]
+    [InlineData(false, 8, 515, 3, null)]
+    [InlineData(false, 0, 512, 3, null)]
+    [InlineData(true, 0, 517, 3, "Panel_puBuyVoice")]
+    [InlineData(false, 8, 512, 2, "Panel_puBuyItem")]
+    public void APreviousBroadcastIsOfferedOnlyOnceItsStepIsReached(bool cleared, int episode, int voice, int tickets, string popup)
+    {
+        Scene_bcst bcst = PrevPanel(2, episode, cleared, (ulong)tickets);
+
+        Click(bcst, "bcstVoiceItem" + voice);
+
+        Assert.Equal(popup == "Panel_puBuyVoice", Shown("Panel_puBuyVoice"));
+        Assert.Equal(popup == "Panel_puBuyItem", Shown("Panel_puBuyItem"));
+        Assert.Equal(popup == null, UIFramework.Instance.notice.activeSelf);
+        Assert.Empty(errors);
+    }
+
+    [Fact]
+    public void BuyingAPreviousBroadcastSpendsThreeTicketsAndThenItPlays()
+    {
+        Scene_bcst bcst = PrevPanel(2, 8, false, 4);
+        GameObject row = bcst.prevStoryGrid.transform.GetChild(1).gameObject;
+        Assert.Equal("bcstVoiceItem513", row.name);
+
+        bcst.SendMessage("OnClick", row);
+        Click(bcst, "buyVoice");
+
+        Assert.Contains(513, PDataBase.items);
+        Assert.Equal(1UL, PDataBase.wealth[1].Value);
+        Assert.False(row.transform.GetChild(1).GetChild(1).gameObject.activeSelf);
+
+        bcst.SendMessage("OnClick", row);
+        EngineHost.Run(1f);
+        Assert.True(AudioController.IsPlaying("bcst_onair"));
+        Assert.Empty(errors);
+    }
+
+    [Fact]
+    public void AnAdPreviewOfASpecialVoicePlaysThirtySecondsOnly()
+    {
+        GameObject root = Kit.Open(UIManager.Scene.bcst, errors);
+        Scene_bcst.boyIdx = 0;
+        Scene_bcst.story = false;
+        Scene_bcst bcst = Station(root, 2);
+        EngineHost.Tick();
+        AudioController.SetItemLength("bcst_special", 120f);
+        Click(bcst, "special");
+        GameObject row = bcst.specialStoryGrid.transform.GetChild(0).gameObject;
+        GameObject preview = row.transform.GetChild(1).Find("previewVideoAD").gameObject;
+
+        bcst.SendMessage("OnClick", preview);
+        Assert.True(EngineHost.RunUntil(() => AudioController.IsPlaying("bcst_special"), 3f));
+        bcst.SendMessage("OnClick", preview);
+        Assert.Equal(StringTableText(Enums.StringTableType.limitTimeMessage), UIFramework.Instance.notice.GetComponentInChildren<UILabel>().text);
+
+        EngineHost.Run(29f);
+        Assert.True(AudioController.IsPlaying("bcst_special"));
+        EngineHost.Run(3f);
+        Assert.False(AudioController.IsPlaying("bcst_special"));
+        Assert.DoesNotContain(206, PDataBase.items);
+        Assert.Empty(errors);
+    }
+
+    static string StringTableText(Enums.StringTableType type)
+    {
+        return XMLTable.StringTable.GetMent(type, 0);
+    }
+
+    [Fact]
+    public void TappingALockedSpecialVoiceLeavesTheOwnedOnesPlayable()
+    {
+        GameObject root = Kit.Open(UIManager.Scene.bcst, errors);
+        PData.Item.GetItem(207);
+        Scene_bcst.boyIdx = 0;
+        Scene_bcst.story = false;
+        Scene_bcst bcst = Station(root, 2);
+        EngineHost.Tick();
+        Click(bcst, "special");
+
+        bcst.SendMessage("OnClick", bcst.specialStoryGrid.transform.GetChild(0).gameObject);
+        bcst.SendMessage("OnClick", bcst.specialStoryGrid.transform.GetChild(1).gameObject);
+        EngineHost.Run(1f);
+
+        Assert.True(AudioController.IsPlaying("bcst_special"));
+        Assert.Equal(XMLTable.VoiceTable.GetTableVoice(XMLTable.VoiceTable.Type.bcstSpecial, 0, 207).text, bcst.lblPlayerTitle.text);
+        Assert.Empty(errors);
+    }
+}
