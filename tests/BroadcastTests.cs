@@ -30,32 +30,32 @@ public class BroadcastTests
     static Scene_bcst Station(GameObject root, int rows = 0)
     {
         foreach (string panel in new[] { "Panel_top", "Panel_lobby", "Panel_bcst", "Panel_onAir", "Panel_prevStory", "Panel_special" })
-            Kit.Make(Kit.Make(root, panel), "panel").SetActive(false);
-        Kit.InfoPopup(root, "Panel_puBuyVoice");
-        Kit.InfoPopup(root, "Panel_puBuyItem");
-        Kit.Add<UISprite>(root, "spPlayerBoy");
-        Kit.Add<UI2DSprite>(root, "spOnAir");
-        ChrBcst chr = Kit.Add<ChrBcst>(root, "ChrBcst");
-        chr.sp2d = Enumerable.Range(0, 5).Select(i => Kit.Add<UI2DSprite>(chr.gameObject, "part" + i)).ToArray();
+            SceneKitE.Make(SceneKitE.Make(root, panel), "panel").SetActive(false);
+        SceneKitE.InfoPopup(root, "Panel_puBuyVoice");
+        SceneKitE.InfoPopup(root, "Panel_puBuyItem");
+        SceneKitE.Add<UISprite>(root, "spPlayerBoy");
+        SceneKitE.Add<UI2DSprite>(root, "spOnAir");
+        ChrBcst chr = SceneKitE.Add<ChrBcst>(root, "ChrBcst");
+        chr.sp2d = Enumerable.Range(0, 5).Select(i => SceneKitE.Add<UI2DSprite>(chr.gameObject, "part" + i)).ToArray();
         chr.sp2d[1].gameObject.AddComponent<UI2DSpriteAnimation>().frames = new Sprite[4];
 
-        Scene_bcst bcst = Kit.Make(root, "bcst").AddComponent<Scene_bcst>();
-        bcst.lblPlayerTime = Kit.Add<UILabel>(root, "lblPlayerTime");
-        bcst.lblOnAirScript = Kit.Make(root, "lblOnAirScript", typeof(UILabel), typeof(Animator)).GetComponent<UILabel>();
-        bcst.lblPlayerTitle = Kit.Add<UILabel>(root, "lblPlayerTitle");
-        bcst.lblPlayerLength = Kit.Add<UILabel>(root, "lblPlayerLength");
-        bcst.slider = Kit.Add<UISlider>(root, "slider");
-        bcst.playBtn = Kit.Make(root, "play", typeof(UISprite), typeof(UISpriteAnimation));
-        bcst.panelLobbyNameObj = Kit.Make(root, "lobbyName", typeof(UILabel), typeof(TypewriterEffect));
+        Scene_bcst bcst = SceneKitE.Make(root, "bcst").AddComponent<Scene_bcst>();
+        bcst.lblPlayerTime = SceneKitE.Add<UILabel>(root, "lblPlayerTime");
+        bcst.lblOnAirScript = SceneKitE.Make(root, "lblOnAirScript", typeof(UILabel), typeof(Animator)).GetComponent<UILabel>();
+        bcst.lblPlayerTitle = SceneKitE.Add<UILabel>(root, "lblPlayerTitle");
+        bcst.lblPlayerLength = SceneKitE.Add<UILabel>(root, "lblPlayerLength");
+        bcst.slider = SceneKitE.Add<UISlider>(root, "slider");
+        bcst.playBtn = SceneKitE.Make(root, "play", typeof(UISprite), typeof(UISpriteAnimation));
+        bcst.panelLobbyNameObj = SceneKitE.Make(root, "lobbyName", typeof(UILabel), typeof(TypewriterEffect));
         bcst.scriptBtns = new GameObject[0];
-        bcst.checkAllObj = new[] { Kit.Make(root, "checkAll", typeof(UISprite), typeof(UIButton)), Kit.Make(root, "checkAll", typeof(UISprite), typeof(UIButton)) };
-        bcst.onAirGrid = Kit.Make(Kit.Make(root, "onAirScroll", typeof(UIScrollView)), "onAirGrid");
-        bcst.prevScrollView = Kit.Make(root, "prevScroll");
-        bcst.prevStoryGrid = Kit.Make(bcst.prevScrollView, "prevGrid");
-        bcst.prevScriptGrid = Kit.Make(root, "prevScript");
-        bcst.specialScrollView = Kit.Make(root, "specialScroll");
-        bcst.specialStoryGrid = Kit.Make(bcst.specialScrollView, "specialGrid");
-        bcst.specialScriptGrid = Kit.Make(root, "specialScript");
+        bcst.checkAllObj = new[] { SceneKitE.Make(root, "checkAll", typeof(UISprite), typeof(UIButton)), SceneKitE.Make(root, "checkAll", typeof(UISprite), typeof(UIButton)) };
+        bcst.onAirGrid = SceneKitE.Make(SceneKitE.Make(root, "onAirScroll", typeof(UIScrollView)), "onAirGrid");
+        bcst.prevScrollView = SceneKitE.Make(root, "prevScroll");
+        bcst.prevStoryGrid = SceneKitE.Make(bcst.prevScrollView, "prevGrid");
+        bcst.prevScriptGrid = SceneKitE.Make(root, "prevScript");
+        bcst.specialScrollView = SceneKitE.Make(root, "specialScroll");
+        bcst.specialStoryGrid = SceneKitE.Make(bcst.specialScrollView, "specialGrid");
+        bcst.specialScriptGrid = SceneKitE.Make(root, "specialScript");
         for (int i = 0; i < rows; i++)
         {
             Row(bcst.prevStoryGrid);
@@ -68,40 +68,44 @@ public class BroadcastTests
     // and the ad-preview button.
     static void Row(GameObject grid)
     {
-        GameObject row = Kit.Make(grid, "row");
-        Kit.Make(row, "check", typeof(UISprite), typeof(UIButton));
-        GameObject body = Kit.Make(row, "body");
-        Kit.Make(body, "eq", typeof(UISprite), typeof(UISpriteAnimation));
-        Kit.Make(body, "lock");
-        GameObject price = Kit.Make(body, "price");
-        GameObject title = Kit.Make(body, "title", typeof(UISprite), typeof(UILabel));
+        GameObject row = SceneKitE.Make(grid, "row");
+        SceneKitE.Make(row, "check", typeof(UISprite), typeof(UIButton));
+        GameObject body = SceneKitE.Make(row, "body");
+        SceneKitE.Make(body, "eq", typeof(UISprite), typeof(UISpriteAnimation));
+        SceneKitE.Make(body, "lock");
+        GameObject price = SceneKitE.Make(body, "price");
+        GameObject title = SceneKitE.Make(body, "title", typeof(UISprite), typeof(UILabel));
         for (int i = 0; i < 3; i++)
         {
-            Kit.Add<UILabel>(price, "label" + i);
-            Kit.Add<UILabel>(title, "label" + i);
+            SceneKitE.Add<UILabel>(price, "label" + i);
+            SceneKitE.Add<UILabel>(title, "label" + i);
         }
-        Kit.Make(body, "playing");
-        Kit.Make(body, "previewVideoAD");
+        SceneKitE.Make(body, "playing");
+        SceneKitE.Make(body, "previewVideoAD");
     }
 
     // The singer slider of Panel_puChoiceBcst, wired to PuChoiceBcst as in the prefab.
     static UISlider SingerSlider(GameObject root)
     {
-        PuChoiceBcst choice = Kit.Make(root, "Panel_puChoiceBcst").AddComponent<PuChoiceBcst>();
-        choice.profileImg = Kit.Make(root, "profile", typeof(UISprite));
-        choice.lbl = new[] { Kit.Add<UILabel>(root, "name"), Kit.Add<UILabel>(root, "freq") };
-        choice.boy = Enumerable.Range(0, 6).Select(i => Kit.Add<UISprite>(root, "boy" + i)).ToArray();
-        choice.slider = Kit.Add<UISlider>(root, "singers");
+        PuChoiceBcst choice = SceneKitE.Make(root, "Panel_puChoiceBcst").AddComponent<PuChoiceBcst>();
+        choice.profileImg = SceneKitE.Make(root, "profile", typeof(UISprite));
+        choice.lbl = new[] { SceneKitE.Add<UILabel>(root, "name"), SceneKitE.Add<UILabel>(root, "freq") };
+        choice.boy = Enumerable.Range(0, 6).Select(i => SceneKitE.Add<UISprite>(root, "boy" + i)).ToArray();
+        choice.slider = SceneKitE.Add<UISlider>(root, "singers");
         choice.slider.onChange.Add(new EventDelegate(choice, "OnValueChange"));
         return choice.slider;
     }
 
     Scene_cover Cover(int episode)
     {
-        GameObject root = Kit.Open(UIManager.Scene.cover, errors);
+        GameObject root = SceneKitE.Open(UIManager.Scene.cover, errors);
         PData.CurEpisode = episode;
         PDataBase.AddBoolKey(Enums.PDataBoolKey.bcstEpisode);
-        Scene_cover cover = Kit.Make(root, "cover").AddComponent<Scene_cover>();
+        Scene_cover.coverFlagNo = 0;
+        foreach (string label in new[] { "lblTitle", "lblName", "lblMent" })
+            SceneKitE.Add<UILabel>(root, label);
+        SceneKitE.Make(root, "Panel_player");
+        Scene_cover cover = SceneKitE.Make(root, "cover").AddComponent<Scene_cover>();
         EngineHost.Tick();
         return cover;
     }
@@ -128,14 +132,14 @@ public class BroadcastTests
         Assert.False(PDataBase.integer.ContainsKey(Enums.PDataIntegerKey.bcstEpisode));
         Assert.Contains(Enums.PDataBoolKey.bcstEpisodeEnd, PDataBase.boolKey);
         Assert.Equal(XMLTable.StoryInfoTable.Type.bcstStoryEnd, DialogManager.storyType);
-        Assert.Empty(errors);
+        SceneKitE.NoErrors(errors);
     }
 
     [Fact]
     public void DecliningTheBroadcastSkipsToTheEndStory()
     {
         Scene_cover cover = Cover(8);
-        Kit.Popups();
+        SceneKitE.Popups();
 
         Click(cover, "puChoiceBcst_cancel");
         Assert.True(UIFramework.Instance.isPopup());
@@ -144,7 +148,7 @@ public class BroadcastTests
         Assert.True(EngineHost.RunUntil(() => BCSceneManager.Instance.CurrentScene().name == "story", 5f));
         Assert.False(PDataBase.boolKey.Contains(Enums.PDataBoolKey.bcstEpisode));
         Assert.Contains(Enums.PDataBoolKey.bcstEpisodeEnd, PDataBase.boolKey);
-        Assert.Empty(errors);
+        SceneKitE.NoErrors(errors);
     }
 
     // Bands of the six singers: the first upper limit above the value, the last one up to 1.0.
@@ -173,7 +177,7 @@ public class BroadcastTests
     [InlineData(3, 8, true, 0)]
     public void OnAirTheVoiceOfTheCurrentStepIsGivenOnlyBeforeTheGameIsCleared(int boy, int episode, bool cleared, int voice)
     {
-        GameObject root = Kit.Open(UIManager.Scene.bcst, errors);
+        GameObject root = SceneKitE.Open(UIManager.Scene.bcst, errors);
         PData.CurEpisode = episode;
         PDataBase.IsClearGame = cleared;
         Scene_bcst.boyIdx = boy;
@@ -182,12 +186,12 @@ public class BroadcastTests
         EngineHost.Tick();
 
         Assert.Equal(voice == 0 ? new int[0] : new[] { voice }, OwnedBcstVoices(boy, 4));
-        Assert.Empty(errors);
+        SceneKitE.NoErrors(errors);
     }
 
     Scene_bcst PrevPanel(int boy, int episode, bool cleared, ulong tickets)
     {
-        GameObject root = Kit.Open(UIManager.Scene.bcst, errors);
+        GameObject root = SceneKitE.Open(UIManager.Scene.bcst, errors);
         PData.CurEpisode = episode;
         PDataBase.IsClearGame = cleared;
         PDataBase.wealth[1].SetValue(tickets);
@@ -216,7 +220,7 @@ public class BroadcastTests
         Assert.Equal(popup == "Panel_puBuyVoice", Shown("Panel_puBuyVoice"));
         Assert.Equal(popup == "Panel_puBuyItem", Shown("Panel_puBuyItem"));
         Assert.Equal(popup == null, UIFramework.Instance.notice.activeSelf);
-        Assert.Empty(errors);
+        SceneKitE.NoErrors(errors);
     }
 
     [Fact]
@@ -236,13 +240,13 @@ public class BroadcastTests
         bcst.SendMessage("OnClick", row);
         EngineHost.Run(1f);
         Assert.True(AudioController.IsPlaying("bcst_onair"));
-        Assert.Empty(errors);
+        SceneKitE.NoErrors(errors);
     }
 
     [Fact]
     public void AnAdPreviewOfASpecialVoicePlaysThirtySecondsOnly()
     {
-        GameObject root = Kit.Open(UIManager.Scene.bcst, errors);
+        GameObject root = SceneKitE.Open(UIManager.Scene.bcst, errors);
         Scene_bcst.boyIdx = 0;
         Scene_bcst.story = false;
         Scene_bcst bcst = Station(root, 2);
@@ -255,25 +259,20 @@ public class BroadcastTests
         bcst.SendMessage("OnClick", preview);
         Assert.True(EngineHost.RunUntil(() => AudioController.IsPlaying("bcst_special"), 3f));
         bcst.SendMessage("OnClick", preview);
-        Assert.Equal(StringTableText(Enums.StringTableType.limitTimeMessage), UIFramework.Instance.notice.GetComponentInChildren<UILabel>().text);
+        Assert.Equal(XMLTable.StringTable.GetMent(Enums.StringTableType.limitTimeMessage, 0), UIFramework.Instance.notice.GetComponentInChildren<UILabel>().text);
 
         EngineHost.Run(29f);
         Assert.True(AudioController.IsPlaying("bcst_special"));
         EngineHost.Run(3f);
         Assert.False(AudioController.IsPlaying("bcst_special"));
         Assert.DoesNotContain(206, PDataBase.items);
-        Assert.Empty(errors);
-    }
-
-    static string StringTableText(Enums.StringTableType type)
-    {
-        return XMLTable.StringTable.GetMent(type, 0);
+        SceneKitE.NoErrors(errors);
     }
 
     [Fact]
     public void TappingALockedSpecialVoiceLeavesTheOwnedOnesPlayable()
     {
-        GameObject root = Kit.Open(UIManager.Scene.bcst, errors);
+        GameObject root = SceneKitE.Open(UIManager.Scene.bcst, errors);
         PData.Item.GetItem(207);
         Scene_bcst.boyIdx = 0;
         Scene_bcst.story = false;
@@ -287,6 +286,6 @@ public class BroadcastTests
 
         Assert.True(AudioController.IsPlaying("bcst_special"));
         Assert.Equal(XMLTable.VoiceTable.GetTableVoice(XMLTable.VoiceTable.Type.bcstSpecial, 0, 207).text, bcst.lblPlayerTitle.text);
-        Assert.Empty(errors);
+        SceneKitE.NoErrors(errors);
     }
 }

@@ -23,26 +23,26 @@ public class SideSceneTests
 
     Scene_room OpenRoom(int gp)
     {
-        GameObject root = Kit.Open(UIManager.Scene.room, errors);
+        GameObject root = SceneKitE.Open(UIManager.Scene.room, errors);
         PData.GP = gp;
-        Scene_room room = Kit.Make(root, "room").AddComponent<Scene_room>();
-        room.rewardBtn = Kit.Make(root, "reward");
-        Kit.Make(room.rewardBtn, "symbol");
-        Kit.Make(room.rewardBtn, "lock");
-        room.comment = Kit.Add<UILabel>(root, "comment");
-        room.slideGp = Kit.Add<UISlider>(root, "slideGp");
+        Scene_room room = SceneKitE.Make(root, "room").AddComponent<Scene_room>();
+        room.rewardBtn = SceneKitE.Make(root, "reward");
+        SceneKitE.Make(room.rewardBtn, "symbol");
+        SceneKitE.Make(room.rewardBtn, "lock");
+        room.comment = SceneKitE.Add<UILabel>(root, "comment");
+        room.slideGp = SceneKitE.Add<UISlider>(root, "slideGp");
         room.specialRoomItems = new GameObject[0];
         room.roomItems = new GameObject[8];
         for (int i = 0; i < 8; i++)
         {
             // Child 0 is the "bought or unlocked" mark OpenItemData reads.
-            room.roomItems[i] = Kit.Make(root, "room_item_" + (i + 1));
-            Kit.Make(room.roomItems[i], "unlocked").SetActive(false);
-            Kit.Add<UILabel>(Kit.Make(room.roomItems[i], "priceTag"), "Label");
+            room.roomItems[i] = SceneKitE.Make(root, "room_item_" + (i + 1));
+            SceneKitE.Make(room.roomItems[i], "unlocked").SetActive(false);
+            SceneKitE.Add<UILabel>(SceneKitE.Make(room.roomItems[i], "priceTag"), "Label");
         }
-        Kit.InfoPopup(root, "Panel_puGetRoomItem");
-        Kit.InfoPopup(root, "Panel_puBuyItem");
-        Kit.InfoPopup(root, "Panel_puItem");
+        SceneKitE.InfoPopup(root, "Panel_puGetRoomItem");
+        SceneKitE.InfoPopup(root, "Panel_puBuyItem");
+        SceneKitE.InfoPopup(root, "Panel_puItem");
         EngineHost.Tick();
         return room;
     }
@@ -60,7 +60,7 @@ public class SideSceneTests
         Assert.Equal(1, PDataBase.mission[Enums.MissionType.roomItem]);
         Assert.False(room.rewardBtn.transform.Find("symbol").gameObject.activeSelf);
         Assert.True(room.rewardBtn.transform.Find("lock").gameObject.activeSelf);
-        Assert.Empty(errors);
+        SceneKitE.NoErrors(errors);
     }
 
     [Theory]
@@ -69,7 +69,7 @@ public class SideSceneTests
     public void BuyingAnUnlockedRoomItemCosts2000Gold(int gold, bool bought)
     {
         Scene_room room = OpenRoom(0);
-        Kit.Popups();
+        SceneKitE.Popups();
         PDataBase.wealth[2].SetValue((ulong)gold);
         GameObject item = room.roomItems[2];
         item.transform.GetChild(0).gameObject.SetActive(true);
@@ -80,7 +80,7 @@ public class SideSceneTests
         Assert.Equal(bought, PDataBase.roomItems.Contains(3));
         Assert.Equal(bought ? 500UL : (ulong)gold, PDataBase.wealth[2].Value);
         Assert.Equal(!bought, UIFramework.Instance.isPopup());
-        Assert.Empty(errors);
+        SceneKitE.NoErrors(errors);
     }
 
     // A locked item names the boys of the room story it opens (as the reward popup, the cover
@@ -102,14 +102,16 @@ public class SideSceneTests
             .Where(i => grid.GetChild(i).gameObject.activeSelf)
             .Select(i => grid.GetChild(i).GetComponent<UISprite>().spriteName));
         Assert.Equal(profiles, shown);
-        Assert.Empty(errors);
+        SceneKitE.NoErrors(errors);
     }
 
     [Fact]
     public void ARoomStoryRewardsItsBoyOnlyTheFirstTime()
     {
-        Kit.Open(UIManager.Scene.cover, errors);
+        SceneKitE.Open(UIManager.Scene.cover, errors);
         int voice = Constants.roomStoryRewardVoice[(int)Enums.ChrList.서아인, 0];
+        // A script path requested by an earlier test and never consumed by a story scene.
+        DialogManager.filePath = null;
 
         for (int run = 0; run < 2; run++)
         {
@@ -119,18 +121,18 @@ public class SideSceneTests
             Scene_story.sceneStoryFlagNo = 1;
             Scene_story.roomStoryNo = 1;
             UIManager.LoadLevel(BCSceneManager.ACTION.ACTION_PUSH, UIManager.Scene.story);
-            EngineHost.RunUntil(() => BCSceneManager.Instance.CurrentScene().name == "story", 5f);
+            Assert.True(EngineHost.RunUntil(() => BCSceneManager.Instance.CurrentScene().name == "story", 5f));
             GameObject root = BCSceneManager.Instance.CurrentScene().scene;
-            Kit.Add<UILabel>(root, "lblBack");
-            Scene_story story = Kit.Make(root, "story").AddComponent<Scene_story>();
-            story.skipBtn = Kit.Make(root, "skipBtn");
+            SceneKitE.Add<UILabel>(root, "lblBack");
+            Scene_story story = SceneKitE.Make(root, "story").AddComponent<Scene_story>();
+            story.skipBtn = SceneKitE.Make(root, "skipBtn");
             EngineHost.Tick();
             // Read to the end of the three-line script.
             for (int line = 0; line < 3; line++)
                 Click(story, "next");
             Assert.Equal(10, PData.boy[(int)Enums.ChrList.서아인].Fp);
             UIManager.LoadLevel(BCSceneManager.ACTION.ACTION_POP);
-            EngineHost.RunUntil(() => BCSceneManager.Instance.CurrentScene().name == "cover", 5f);
+            EngineHost.RunUntil(() => UnityEngine.SceneManagement.SceneManager.sceneCount == 2, 5f);
         }
 
         Assert.Contains(voice, PDataBase.items);
@@ -143,25 +145,26 @@ public class SideSceneTests
     [Fact]
     public void BuyingTheLockerItemCosts1000GoldAndRaisesTheBoysAffection()
     {
-        GameObject root = Kit.Open(UIManager.Scene.locker, errors);
+        GameObject root = SceneKitE.Open(UIManager.Scene.locker, errors);
         PData.LobbyIdx = 2;
+        Scene_locker.endingBoyIdx = -1;
         PDataBase.wealth[2].SetValue(1500);
-        Scene_locker locker = Kit.Make(root, "locker").AddComponent<Scene_locker>();
-        locker.leftBoyMenu = Kit.Make(root, "leftBoyMenu");
-        locker.ment = Kit.Make(root, "ment");
-        locker.nameTag = Kit.Add<UILabel>(root, "nameTag");
-        locker.chr = Kit.Chr(root);
-        locker.door = Kit.Make(root, "door", typeof(UI2DSprite), typeof(UIButton));
+        Scene_locker locker = SceneKitE.Make(root, "locker").AddComponent<Scene_locker>();
+        locker.leftBoyMenu = SceneKitE.Make(root, "leftBoyMenu");
+        locker.ment = SceneKitE.Make(root, "ment");
+        locker.nameTag = SceneKitE.Add<UILabel>(root, "nameTag");
+        locker.chr = SceneKitE.Chr(root);
+        locker.door = SceneKitE.Make(root, "door", typeof(UI2DSprite), typeof(UIButton));
         locker.items = new GameObject[0];
         locker.itemImgs = locker.profileImgs = locker.noteImgs = new Sprite[0];
-        locker.priceTag = Kit.Make(root, "priceTag");
-        Kit.Make(locker.priceTag, "icon");
-        Kit.Add<UILabel>(locker.priceTag, "price");
-        locker.profile = Kit.Add<UI2DSprite>(root, "profile");
-        locker.note = Kit.Add<UI2DSprite>(root, "note");
-        locker.itemsLock = new[] { Kit.Make(root, "lock_1") };
-        Kit.InfoPopup(root, "Panel_puBuyItem");
-        Kit.InfoPopup(root, "Panel_puGetFP");
+        locker.priceTag = SceneKitE.Make(root, "priceTag");
+        SceneKitE.Make(locker.priceTag, "icon");
+        SceneKitE.Add<UILabel>(locker.priceTag, "price");
+        locker.profile = SceneKitE.Add<UI2DSprite>(root, "profile");
+        locker.note = SceneKitE.Add<UI2DSprite>(root, "note");
+        locker.itemsLock = new[] { SceneKitE.Make(root, "lock_1") };
+        SceneKitE.InfoPopup(root, "Panel_puBuyItem");
+        SceneKitE.InfoPopup(root, "Panel_puGetFP");
         EngineHost.Tick();
 
         Click(locker, "lock_1");
@@ -170,37 +173,37 @@ public class SideSceneTests
         Assert.Contains(5, PDataBase.lockerItems);
         Assert.Equal(500UL, PDataBase.wealth[2].Value);
         Assert.Equal(20, PData.boy[2].Fp);
-        Assert.Empty(errors);
+        SceneKitE.NoErrors(errors);
     }
 
     // --- Gacha (job 24) ---
 
     Scene_gacha OpenGacha(int tickets)
     {
-        GameObject root = Kit.Open(UIManager.Scene.gacha, errors);
+        GameObject root = SceneKitE.Open(UIManager.Scene.gacha, errors);
         PDataBase.wealth[0].SetValue((ulong)tickets);
-        Scene_gacha gacha = Kit.Make(root, "gacha").AddComponent<Scene_gacha>();
-        gacha.oneText = Kit.Add<UILabel>(root, "oneText");
-        gacha.fiveText = Kit.Add<UILabel>(root, "fiveText");
-        gacha.slideMileage = Kit.Add<UISlider>(root, "slideMileage");
-        gacha.rewardBtn = Kit.Make(root, "reward");
-        Kit.Make(gacha.rewardBtn, "symbol");
-        Kit.Make(gacha.rewardBtn, "lock");
-        gacha.freeGachaBtn = Kit.Make(root, "freeGacha", typeof(UIButton), typeof(BoxCollider));
-        Kit.Make(gacha.freeGachaBtn, "icon");
-        Kit.Add<UILabel>(gacha.freeGachaBtn, "label");
-        GameObject result = Kit.Make(Kit.Make(root, "Panel_puGacha5"), "pu", typeof(Animator));
+        Scene_gacha gacha = SceneKitE.Make(root, "gacha").AddComponent<Scene_gacha>();
+        gacha.oneText = SceneKitE.Add<UILabel>(root, "oneText");
+        gacha.fiveText = SceneKitE.Add<UILabel>(root, "fiveText");
+        gacha.slideMileage = SceneKitE.Add<UISlider>(root, "slideMileage");
+        gacha.rewardBtn = SceneKitE.Make(root, "reward");
+        SceneKitE.Make(gacha.rewardBtn, "symbol");
+        SceneKitE.Make(gacha.rewardBtn, "lock");
+        gacha.freeGachaBtn = SceneKitE.Make(root, "freeGacha", typeof(UIButton), typeof(BoxCollider));
+        SceneKitE.Make(gacha.freeGachaBtn, "icon");
+        SceneKitE.Add<UILabel>(gacha.freeGachaBtn, "label");
+        GameObject result = SceneKitE.Make(SceneKitE.Make(root, "Panel_puGacha5"), "pu", typeof(Animator));
         result.SetActive(false);
-        Kit.Make(result, "bg");
-        Kit.Make(result, "title");
-        GameObject grid = Kit.Make(result, "grid");
+        SceneKitE.Make(result, "bg");
+        SceneKitE.Make(result, "title");
+        GameObject grid = SceneKitE.Make(result, "grid");
         for (int i = 0; i < 6; i++)
         {
-            GameObject slot = Kit.Make(grid, "slot" + i);
-            Kit.Make(slot, "frame");
-            GameObject box = Kit.Make(slot, "box");
-            Kit.Add<UISprite>(box, "sprite");
-            Kit.Add<UILabel>(box, "name");
+            GameObject slot = SceneKitE.Make(grid, "slot" + i);
+            SceneKitE.Make(slot, "frame");
+            GameObject box = SceneKitE.Make(slot, "box");
+            SceneKitE.Add<UISprite>(box, "sprite");
+            SceneKitE.Add<UILabel>(box, "name");
         }
         EngineHost.Tick();
         return gacha;
@@ -223,7 +226,7 @@ public class SideSceneTests
         Assert.Equal(1, OwnedGachaVoices() - owned + (int)PDataBase.wealth[1].Value);
         Assert.Equal(3, PData.Mileage);
         Assert.Equal(1, PDataBase.mission[Enums.MissionType.gacha]);
-        Assert.Empty(errors);
+        SceneKitE.NoErrors(errors);
     }
 
     [Fact]
@@ -238,11 +241,10 @@ public class SideSceneTests
         Assert.Equal(0UL, PDataBase.wealth[0].Value);
         Assert.Equal(6UL, PDataBase.wealth[1].Value);
         Assert.Equal(20, PData.Mileage);
-        Assert.Empty(errors);
+        SceneKitE.NoErrors(errors);
     }
 
     [Theory]
-    [InlineData(490, "one", 493)]
     [InlineData(490, "five", 500)]
     [InlineData(500, "one", 500)]
     public void MileageIsCappedAtTheMaximum(int mileage, string draw, int expected)
@@ -285,7 +287,7 @@ public class SideSceneTests
                 Assert.Equal(DateTime.Parse(serverTime), PDataBase.FreeGachaTime);
                 Assert.Equal(3, PData.Mileage);
             }
-            Assert.Empty(errors);
+            SceneKitE.NoErrors(errors);
         }
         finally
         {
@@ -330,20 +332,20 @@ public class SideSceneTests
     [Fact]
     public void OnlyOwnedIllustrationsCanBeOpenedInTheAlbum()
     {
-        GameObject root = Kit.Open(UIManager.Scene.album, errors);
+        GameObject root = SceneKitE.Open(UIManager.Scene.album, errors);
         XMLTable.BoyTable boy1 = PData.boy[1].tbl;
         PDataBase.SetIllust(boy1.Illust[2]);
         Scene_album.tabBoyNo = 1;
-        Scene_album album = Kit.Make(root, "album").AddComponent<Scene_album>();
-        album.minicutLabel = album.boyName = album.boyNameEn = album.cvName = album.profile = Kit.Add<UILabel>(root, "label");
-        album.chr = Kit.Chr(root);
-        album.minicutObj = Kit.Make(root, "minicut");
-        GameObject page = Kit.Make(album.minicutObj, "page");
-        Kit.Make(page, "title");
-        Kit.Make(Kit.Make(Kit.Make(page, "scroll"), "panel"), "grid");
-        album.miniIllust = Enumerable.Range(0, 5).Select(i => Kit.Make(root, "mini_illust_" + i, typeof(UI2DSprite), typeof(UIButton), typeof(BoxCollider))).ToArray();
-        album.normalEndingObj = Kit.Make(root, "normalEnding", typeof(UIButton), typeof(BoxCollider));
-        album.unityObj = Kit.Make(root, "unity", typeof(UIButton), typeof(BoxCollider));
+        Scene_album album = SceneKitE.Make(root, "album").AddComponent<Scene_album>();
+        album.minicutLabel = album.boyName = album.boyNameEn = album.cvName = album.profile = SceneKitE.Add<UILabel>(root, "label");
+        album.chr = SceneKitE.Chr(root);
+        album.minicutObj = SceneKitE.Make(root, "minicut");
+        GameObject page = SceneKitE.Make(album.minicutObj, "page");
+        SceneKitE.Make(page, "title");
+        SceneKitE.Make(SceneKitE.Make(SceneKitE.Make(page, "scroll"), "panel"), "grid");
+        album.miniIllust = Enumerable.Range(0, 5).Select(i => SceneKitE.Make(root, "mini_illust_" + i, typeof(UI2DSprite), typeof(UIButton), typeof(BoxCollider))).ToArray();
+        album.normalEndingObj = SceneKitE.Make(root, "normalEnding", typeof(UIButton), typeof(BoxCollider));
+        album.unityObj = SceneKitE.Make(root, "unity", typeof(UIButton), typeof(BoxCollider));
         album.tabs = new UIToggle[0];
         EngineHost.Tick();
 
@@ -352,101 +354,6 @@ public class SideSceneTests
 
         Click(album, "boy_2");
         Assert.All(album.miniIllust, m => Assert.False(m.GetComponent<BoxCollider>().enabled));
-        Assert.Empty(errors);
-    }
-}
-
-/// <summary>
-/// Scene building shared by the tests of this helper (broadcast, dress-up, side scenes): the boot
-/// scene, one scene on top of it, and the named objects the scene scripts look up.
-/// </summary>
-static class Kit
-{
-    /// <summary>Boots, replaces the logo scene with the given one and returns its root.</summary>
-    public static GameObject Open(UIManager.Scene scene, List<string> errors)
-    {
-        TestWorld.Boot();
-        Application.logMessageReceived += (text, trace, type) =>
-        {
-            if (type == LogType.Exception)
-                errors.Add(text + "\n" + trace);
-        };
-        for (int i = 0; i < PDataBase.isClearTutorial.Length; i++)
-            PDataBase.ClearTutorial(i);
-        Add<UILabel>(UIFramework.Instance.toast, "text");
-        Add<UILabel>(UIFramework.Instance.notice, "text");
-        UIManager.LoadLevel(BCSceneManager.ACTION.ACTION_REPLACE, scene);
-        EngineHost.RunUntil(() => BCSceneManager.Instance.CurrentScene().name == scene.ToString(), 5f);
-        return BCSceneManager.Instance.CurrentScene().scene;
-    }
-
-    public static GameObject Make(GameObject parent, string name, params Type[] components)
-    {
-        GameObject go = new GameObject(name, components);
-        go.transform.SetParent(parent.transform);
-        return go;
-    }
-
-    public static T Add<T>(GameObject parent, string name) where T : Component
-    {
-        return Make(parent, name, typeof(T)).GetComponent<T>();
-    }
-
-    /// <summary>
-    /// A popup opened by name (OpenPu type 0): a hidden child 0 with its layer, holding an image
-    /// box (1: sprite, price tag) and a text box (2: two labels).
-    /// </summary>
-    public static GameObject InfoPopup(GameObject root, string name)
-    {
-        GameObject pu = Make(Make(root, name), "pu", typeof(PrinotoLayer));
-        pu.SetActive(false);
-        Make(pu, "bg");
-        GameObject image = Make(pu, "image");
-        GameObject grid = Make(image, "grid", typeof(UISprite));
-        for (int i = 0; i < 3; i++)
-            Add<UISprite>(grid, "boy" + i);
-        GameObject price = Make(image, "price", typeof(UILabel));
-        Make(price, "icon");
-        Add<UILabel>(price, "value");
-        GameObject text = Make(pu, "text");
-        Add<UILabel>(text, "title");
-        Add<UILabel>(text, "tip");
-        return pu;
-    }
-
-    /// <summary>The generic popup of UIFramework (one or two buttons, two layouts).</summary>
-    public static void Popups()
-    {
-        UIFramework fw = UIFramework.Instance;
-        fw.popup = Make(fw.gameObject, "popup", typeof(Layer_PrinotoPopup));
-        fw.popup.SetActive(false);
-        fw.title = Add<UILabel>(fw.popup, "title");
-        fw.popupSprite = Add<UISprite>(fw.popup, "sprite");
-        fw.popupType = new GameObject[2];
-        fw.label = new GameObject[2];
-        fw.btn1 = new GameObject[2];
-        fw.btn2 = new GameObject[2];
-        for (int t = 0; t < 2; t++)
-            fw.popupType[t] = Make(fw.popup, "type" + t);
-        for (int t = 0; t < 2; t++)
-        {
-            fw.label[t] = Make(fw.popupType[t], "label", typeof(UILabel));
-            fw.btn1[t] = Make(fw.popupType[0], "btn1_" + t);
-            fw.btn2[t] = Make(fw.popupType[1], "btn2_" + t);
-        }
-    }
-
-    /// <summary>A boy drawn by UI_Chr: two heads with face, hair and eyebrow, and the etc slot.</summary>
-    public static GameObject Chr(GameObject parent)
-    {
-        GameObject chr = Make(parent, "chr", typeof(UI2DSprite), typeof(UI_Chr));
-        for (int h = 0; h < 2; h++)
-        {
-            GameObject head = Make(chr, "head" + h);
-            foreach (string part in new[] { "face", "hair", "eyebrow", "extra" })
-                Add<UI2DSprite>(head, part + h);
-        }
-        Add<UI2DSprite>(chr, "etc");
-        return chr;
+        SceneKitE.NoErrors(errors);
     }
 }

@@ -5,47 +5,433 @@ using FenbeNia;
 using UnityEngine;
 using XMLTable;
 using Xunit;
+using Type = XMLTable.StoryInfoTable.Type;
 
 /// <summary>
-/// Story jobs 6-14: prologue, story playback, choices, in-story purchases, episode ends, endings,
-/// cover, lobby "next episode" and date selection, through the scene scripts with the few named
-/// objects each path looks up.
+/// Story jobs 6-14 (prologue, story playback, choices, in-story purchases, episode ends, ending
+/// candidates, cover, lobby "next episode", date selection) through the scene scripts, with the
+/// few named objects each path looks up.
 /// </summary>
 public class StoryTests
 {
-    static readonly List<string> exceptions = new List<string>();
+    readonly List<string> exceptions = new List<string>();
+
+    // ---- Job 6: prologue ----
 
     [Fact]
-    public void ProbeStory()
+    public void PrologueNameFormSavesTheNameAndTheEndClearsThePrologueIntoTheLobby()
     {
-        Start(2);
-        Scene_story story = OpenStory(StoryInfoTable.Type.normal);
-        Assert.Equal("Episode 3 title", story.storyInfoTable.title);
-        EngineHost.Run(0.5f);
-        GameObject next = new GameObject("next");
-        for (int i = 0; i < 3; i++) { story.SendMessage("OnClick", next); EngineHost.Run(1.5f); }
-        Assert.Equal(2, story.curTable.idx);
-        System.IO.File.WriteAllText("/tmp/testsD/log.txt", string.Join("\n----\n", exceptions));
-        Assert.Empty(exceptions);
+        Scene_prologue prologue = OpenPrologue();
+        Path<UIInput>("Panel_file/form/1/1/1/1").value = "Kim";
+        Path<UIInput>("Panel_file/form/1/1/1/2").value = "Mina";
+        Click(prologue, "goFileNext");
+        EngineHost.Run(0.2f);
+        NoExceptions();
+
+        Assert.Equal(7, prologue.curTable.idx);
+        Assert.Equal("KimMina", prologue.lblName.text);
+        PDataBase.Init();
+        Assert.Equal("KimMina", PDataBase.FullName);
+
+        prologue.Next(prologue.table.Length);
+        Assert.True(EngineHost.RunUntil(() => CurrentScene() == "lobby", 5f));
+        PDataBase.Init();
+        Assert.True(PDataBase.IsClearProlog);
+        NoExceptions();
+    }
+
+    [Theory]
+    [InlineData("", "Mina")]
+    [InlineData("Kim", "")]
+    [InlineData("\n", "\n")]
+    public void PrologueNameFormWithAnEmptyFieldStaysOpenWithANotice(string last, string first)
+    {
+        Scene_prologue prologue = OpenPrologue();
+        Path<UIInput>("Panel_file/form/1/1/1/1").value = last;
+        Path<UIInput>("Panel_file/form/1/1/1/2").value = first;
+        Click(prologue, "goFileNext");
+        Click(prologue, "next");
+        EngineHost.Run(0.2f);
+
+        Assert.Equal(6, prologue.curTable.idx);
+        Assert.Equal(string.Empty, PDataBase.FullName);
+        Assert.True(UIFramework.Instance.notice.activeSelf);
+        NoExceptions();
+    }
+
+    // ---- Job 7: playback engine ----
+
+    [Theory]
+    [InlineData(Type.normal, 2, 0, null, "Episode 3 title", "Episode narration", null)]
+    [InlineData(Type.dateN, 5, 2, null, "Episode 6 title", "Date intro line", Enums.PDataIntegerKey.storyDateIdx)]
+    [InlineData(Type.dateS, 10, 4, null, "Episode 11 title", "Episode 11 date with Boy 5 line 1", Enums.PDataIntegerKey.storySDateIdx)]
+    [InlineData(Type.bcstStoryEnd, 1, 0, null, "Episode 2 title", "Episode narration", null)]
+    [InlineData(Type.endingH, 0, 3, null, "Happy ending with Boy 4 title", "Happy ending with Boy 4 line 1", Enums.PDataIntegerKey.storyHEndingIdx)]
+    [InlineData(Type.unityN, 15, 0, "Story_4_normal", "Episode 16 title", "Unity normal narration", null)]
+    public void StoryStartsTheScriptOfTheRowForItsTypeAndEpisode(Type type, int curEpisode, int chr, string file, string title, string firstLine, Enums.PDataIntegerKey? resumeKey)
+    {
+        Scene_story story = OpenStory(curEpisode, type, chr, file);
+
+        Assert.Equal(title, story.storyInfoTable.title);
+        Assert.Equal(title, Path<UILabel>("lblBack").text);
+        Assert.Equal(firstLine, story.table[0].line0);
+        Assert.Equal(0, story.curTable.idx);
+        if (resumeKey != null)
+            Assert.Equal(chr, PDataBase.GetInteger(resumeKey.Value));
+        NoExceptions();
+    }
+
+    // The key saved after a choice resumes only its own kind of story, at the saved line.
+    [Theory]
+    [InlineData(Type.normal, null, Enums.PDataIntegerKey.storyStartIdx, 1)]
+    [InlineData(Type.unityN, "Story_4_normal", Enums.PDataIntegerKey.unityNStoryStartIdx, 1)]
+    [InlineData(Type.unityS, "Story_4_special", Enums.PDataIntegerKey.unityNStoryStartIdx, 0)]
+    [InlineData(Type.room, null, Enums.PDataIntegerKey.storyStartIdx, 0)]
+    public void StoryResumesAtTheSavedLineOfItsKind(Type type, string file, Enums.PDataIntegerKey key, int expectedLine)
+    {
+        DialogManager.SetStory(Type.room, new[] { (Enums.ChrList)5 });
+        Scene_story story = OpenStory(15, type, 0, file, () => PDataBase.ChangeInteger(key, 1));
+
+        Assert.Equal(expectedLine, story.curTable.idx);
+    }
+
+    // ---- Job 8: choices ----
+
+    [Theory]
+    [InlineData(Type.normal, 2, null, Enums.PDataIntegerKey.storyStartIdx)]
+    [InlineData(Type.unityN, 15, "Story_4_normal", Enums.PDataIntegerKey.unityNStoryStartIdx)]
+    [InlineData(Type.unityS, 15, "Story_4_special", Enums.PDataIntegerKey.unitySStoryStartIdx)]
+    public void ChoiceKeepsTheFirstPointsPerBoyAndSavesTheResumeLine(Type type, int curEpisode, string file, Enums.PDataIntegerKey key)
+    {
+        Scene_story story = OpenStory(curEpisode, type, 0, file);
+        ToChoice(story);
+        Choose(story, 1);
+
+        Assert.Equal(10, PDataBase.storyChoice[0]);
+        Assert.Equal(5, PDataBase.GetInteger(key));
+        Assert.Equal(5, story.curTable.idx);
+
+        // Back at the same choice, another answer moves the resume line but not the points.
+        story.Next(2);
+        EngineHost.Run(1.3f);
+        Choose(story, 0);
+        Assert.Equal(10, PDataBase.storyChoice[0]);
+        Assert.Equal(3, PDataBase.GetInteger(key));
+        Assert.Equal(key == Enums.PDataIntegerKey.storyStartIdx, PDataBase.integer.ContainsKey(Enums.PDataIntegerKey.storyStartIdx));
+        NoExceptions();
+    }
+
+    // ---- Job 9: in-story purchases ----
+
+    [Theory]
+    [InlineData(600ul, true)]
+    [InlineData(400ul, false)]
+    public void HintIsBoughtWithGoldAndMarksTheBestChoice(ulong gold, bool bought)
+    {
+        Scene_story story = OpenStory(2, Type.normal);
+        PDataBase.AddWealth(gold, WealthInfo.Type.cash, false);
+        for (int i = 0; i < 6; i++)
+        {
+            Path("Grid-itemHint/itemHint" + i + "/box", typeof(UISprite));
+            Path("Grid-itemHint/itemHint" + i + "/lock");
+            PriceTag(Path("Grid-itemHint/itemHint" + i + "/puBuyHint"));
+        }
+        Popup("Panel_puBuyHint");
+        Path("Panel_puBuyHint/pu/1", typeof(UISprite));
+        Path("Panel_puBuyHint/pu/1/0/0/1", typeof(UILabel));
+        Path("Panel_puBuyHint/pu/2/0", typeof(UILabel));
+        ToChoice(story);
+
+        story.SendMessage("OnClick", Path("Grid-itemHint/itemHint0/puBuyHint"));
+        Click(story, "buyItem");
+
+        Assert.Equal(bought, PDataBase.items.Contains(600));
+        Assert.Equal(bought ? 100ul : gold, PDataBase.wealth[2].Value);
+        Assert.Equal(bought, story.lblChoice[0].text.StartsWith("[ffffff]"));
+        Assert.StartsWith("[000000]", story.lblChoice[1].text);
+        Assert.Equal(!bought, UIFramework.Instance.popup.activeSelf);
+        NoExceptions();
+    }
+
+    [Theory]
+    [InlineData(2000ul, "choiceDate0", 500ul, 2, "Episode 6 date with Boy 3 line 1")]
+    [InlineData(1000ul, "choiceDate0", 1000ul, 0, "Date intro line")]
+    [InlineData(0ul, "choiceDate1", 0ul, 1, "Side story narration")]
+    public void DateChoiceBuysThePaidScriptOrPlaysTheFreeOne(ulong gold, string button, ulong goldAfter, int step, string firstLine)
+    {
+        Scene_story story = OpenStory(5, Type.dateN, 2);
+        PDataBase.AddWealth(gold, WealthInfo.Type.cash, false);
+        Click(story, "next");
+        EngineHost.Run(1.3f);
+        story.SendMessage("OnClick", Path("choice date/content/" + button));
+        EngineHost.Run(1.5f);
+
+        Assert.Equal(goldAfter, PDataBase.wealth[2].Value);
+        Assert.Equal(step == 2, PDataBase.items.Contains(611));
+        Assert.Equal(step, story.dateStepNo);
+        Assert.Equal(firstLine, story.table[0].line0);
+        NoExceptions();
+    }
+
+    // ---- Job 10: episode end ----
+
+    [Fact]
+    public void NormalEpisodePlayedToItsEndAdvancesAndMovesChoicePointsToAffection()
+    {
+        Scene_story story = OpenStory(2, Type.normal);
+        ToChoice(story);
+        Choose(story, 2);
+        for (int i = 0; i < 2; i++)
+        {
+            Click(story, "next");
+            EngineHost.Run(0.3f);
+        }
+        Assert.Equal(9, story.curTable.idx);
+        EngineHost.Run(2.6f);
+        Click(story, "minicut");
+        EngineHost.Run(1.5f);
+        Click(story, "next");
+        Click(story, "home");
+        Assert.True(EngineHost.RunUntil(() => CurrentScene() == "logo", 5f));
+
+        PDataBase.Init();
+        PData.InitES2();
+        Assert.Equal(3, PData.CurEpisode);
+        Assert.Equal(5, PData.boy[0].Fp2);
+        Assert.Empty(PDataBase.storyChoice);
+        Assert.False(PDataBase.integer.ContainsKey(Enums.PDataIntegerKey.storyStartIdx));
+        Assert.Contains("minicut_episode_1", PDataBase.minicut);
+        NoExceptions();
+    }
+
+    [Theory]
+    [InlineData(Type.dateN, 5, 0, null, 0, 5, 0, 0, 0)]
+    [InlineData(Type.dateN, 5, 0, null, 1, 6, 0, 0, 0)]
+    [InlineData(Type.dateN, 5, 0, null, 2, 6, 0, 2, 15)]
+    [InlineData(Type.dateS, 10, 1, null, 0, 11, 0, 0, 20)]
+    [InlineData(Type.bcstStoryEnd, 1, 0, null, 0, 2, 20, 0, 0)]
+    [InlineData(Type.bcstStoryEnd, 22, 0, null, 0, 23, 30, 0, 0)]
+    [InlineData(Type.unityN, 15, 0, "Story_4_normal", 0, 16, 30, 0, 0)]
+    [InlineData(Type.unityS, 15, 0, "Story_4_special", 0, 16, 50, 0, 0)]
+    [InlineData(Type.bcstStoryStart, 1, 0, null, 0, 1, 0, 0, 0)]
+    public void StoryEndAdvancesAndRewardsByStoryType(Type type, int curEpisode, int chr, string file, int dateStep, int episodeAfter, int gp, int gacha, int fp2)
+    {
+        Scene_story story = OpenStory(curEpisode, type, chr, file);
+        story.dateStepNo = dateStep;
+        Click(story, "home");
+        Click(story, "home");
+        EngineHost.Run(3.5f);
+
+        Assert.Equal(episodeAfter, PData.CurEpisode);
+        Assert.Equal(gp, PData.GP);
+        Assert.Equal((ulong)gacha, PDataBase.wealth[0].Value);
+        Assert.Equal(fp2, PData.boy[chr].Fp2);
+        if (type == Type.dateS)
+            Assert.Contains(Constants.sDateStoryRewardVoice[chr, 0], PDataBase.items);
+        if (gacha > 0 || type == Type.dateS)
+            Assert.True(PDataBase.ContainsDateClear(episodeAfter, chr));
+        Assert.Equal(type == Type.unityN, PDataBase.IsClearUnityN);
+        Assert.Equal(type == Type.unityS, PDataBase.IsClearUnityS && PDataBase.IsUnityIllust);
+        Assert.Equal(type == Type.bcstStoryStart, PDataBase.boolKey.Contains(Enums.PDataBoolKey.bcstEpisode));
+        NoExceptions();
+    }
+
+    // ---- Job 11: happy-ending candidates ----
+
+    [Fact]
+    public void EndingPopupOffersTheHappyEndingOnlyWithBoysAtFullAffection()
+    {
+        Start(25);
+        PData.boy[1].Fp = 150;
+        PData.boy[3].Fp = 100;
+        PData.boy[3].Fp2 = 49;
+        PData.boy[4].Fp2 = 150;
+        Scene_lobby lobby = OpenLobby();
+        Popup("Panel_puEnding");
+        Path("Panel_puEnding/pu/1/4/1");
+        for (int i = 0; i < 6; i++)
+        {
+            GameObject item = Path("Panel_puEnding/pu/1/5/" + i, typeof(BoxCollider), typeof(UIButton), typeof(UIToggle));
+            At(item, "2/0", typeof(UILabel));
+            At(item, "2", typeof(UI2DSprite));
+        }
+        Click(lobby, "nextEpisode");
+
+        Transform grid = Path("Panel_puEnding/pu/1/5").transform;
+        bool[] open = Enumerable.Range(0, 6).Select(i => grid.GetChild(i).GetComponent<BoxCollider>().enabled).ToArray();
+        Assert.Equal(new[] { false, true, false, false, true, false }, open);
+        lobby.SendMessage("OnClick", grid.GetChild(4).gameObject);
+        Click(lobby, "goEndingH");
+        Assert.True(EngineHost.RunUntil(() => CurrentScene() == "cover", 5f));
+        Assert.Equal(4, Scene_cover.endingHBoyNo);
+        NoExceptions();
+    }
+
+    // ---- Job 12: cover ----
+
+    [Theory]
+    [InlineData(0, false, -1, "Panel_main")]
+    [InlineData(1, true, -1, "Panel_bcst")]
+    [InlineData(1, false, -1, "Panel_main")]
+    [InlineData(5, false, -1, "Panel_dateN")]
+    [InlineData(10, false, -1, "Panel_dateS")]
+    [InlineData(15, false, -1, "Panel_unity")]
+    [InlineData(25, false, -1, "Panel_endingN")]
+    [InlineData(25, false, 2, "Panel_endingH")]
+    public void CoverShowsThePanelForTheNextEpisodesType(int curEpisode, bool onAir, int endingBoy, string panel)
+    {
+        string[] panels = { "Panel_main", "Panel_bcst", "Panel_dateN", "Panel_dateS", "Panel_unity", "Panel_endingN", "Panel_endingH" };
+        Start(curEpisode);
+        if (onAir)
+            PDataBase.AddBoolKey(Enums.PDataBoolKey.bcstEpisode);
+        Scene_cover.endingHBoyNo = endingBoy;
+        DialogManager.SetStory(Type.dateN, (Enums.ChrList)2);
+        Push(UIManager.Scene.cover);
+        BuildCharacterPrefabs();
+        foreach (string p in panels)
+            Path(p + "/content").SetActive(false);
+        foreach (string label in new[] { "lblTitle", "lblName", "lblMent" })
+            Path(label, typeof(UILabel));
+        Path("Panel_player");
+        Path("Panel_chr");
+        GameObject go = Path("Scene_cover");
+        go.SetActive(false);
+        Scene_cover cover = go.AddComponent<Scene_cover>();
+        cover.dateSSprite = Path<UI2DSprite>("dateSSprite");
+        cover.endingHappySprite = Path<UI2DSprite>("endingHappySprite");
+        cover.unitySprite = Path<UI2DSprite>("unitySprite");
+        go.SetActive(true);
+        EngineHost.Tick();
+
+        foreach (string p in panels)
+            Assert.True(Path(p + "/content").activeSelf == (p == panel), p);
+        if (panel == "Panel_main" || panel == "Panel_bcst")
+            Assert.Contains("Episode " + (curEpisode + 1) + " title", Path<UILabel>("lblTitle").text);
+        NoExceptions();
+    }
+
+    // ---- Job 13: lobby "next episode" ----
+
+    [Theory]
+    [InlineData(0, null, 0, "cover", Type.normal, 0)]
+    [InlineData(1, "bcstEpisode", -1, "cover", Type.normal, 0)]
+    [InlineData(1, "bcstEpisode", 3, "bcst", Type.normal, 0)]
+    [InlineData(1, "bcstEpisodeEnd", -1, "story", Type.bcstStoryEnd, 0)]
+    [InlineData(5, null, 0, "date", Type.normal, 0)]
+    [InlineData(5, "storyDateIdx", 2, "cover", Type.dateN, 2)]
+    [InlineData(10, null, 0, "date", Type.normal, 0)]
+    [InlineData(10, "storySDateIdx", 1, "cover", Type.dateS, 1)]
+    [InlineData(25, "storyHEndingIdx", 4, "cover", Type.normal, 0)]
+    public void NextEpisodeRoutesByTheNextRowsTypeAndSavedProgress(int curEpisode, string key, int value, string scene, Type storyType, int chr)
+    {
+        Start(curEpisode);
+        DialogManager.SetStory(Type.normal, Enums.ChrList.김해성);
+        Scene_bcst.story = false;
+        if (key != null && value < 0)
+            PDataBase.AddBoolKey((Enums.PDataBoolKey)Enum.Parse(typeof(Enums.PDataBoolKey), key));
+        else if (key != null)
+            PDataBase.ChangeInteger((Enums.PDataIntegerKey)Enum.Parse(typeof(Enums.PDataIntegerKey), key), value);
+        Click(OpenLobby(), "nextEpisode");
+
+        Assert.True(EngineHost.RunUntil(() => CurrentScene() == scene, 5f));
+        Assert.Equal(storyType, DialogManager.storyType);
+        Assert.Equal((Enums.ChrList)chr, DialogManager.chrIdx);
+        Assert.Equal(scene == "bcst", Scene_bcst.story && Scene_bcst.boyIdx == value);
+        Assert.Equal(curEpisode == 25 ? value : -1, Scene_cover.endingHBoyNo);
+        if (storyType == Type.dateS)
+            Assert.Equal(PData.boy[chr].GetItem(Enums.BoyItemType.couple0).id, PData.ChrItem[chr][0]);
+        NoExceptions();
+    }
+
+    // ---- Job 14: date partner ----
+
+    [Theory]
+    [InlineData(5, false, new[] { 0, 2, 3 })]
+    [InlineData(10, true, new[] { 0, 1, 2, 3, 4, 5 })]
+    public void DateShowsACardPerBoyOfTheNextEpisodeAndSkipsOnlySpecialDates(int curEpisode, bool skip, int[] boys)
+    {
+        Scene_date date = OpenDate(curEpisode);
+        Transform grid = Path("GridItemDate").transform;
+        int[] shown = Enumerable.Range(0, 6).Where(slot => grid.GetChild(slot).GetChild(1).childCount > 0)
+            .Select(slot => int.Parse(grid.GetChild(slot).GetChild(1).GetChild(0).name.Substring("itemDate(Clone)".Length))).ToArray();
+        Assert.Equal(boys, shown);
+        Assert.Equal(skip, date.puSkip.activeSelf);
+
+        if (skip)
+        {
+            Click(date, "skip");
+            Assert.True(EngineHost.RunUntil(() => CurrentScene() == "logo", 5f));
+            Assert.Equal(curEpisode + 1, PData.CurEpisode);
+        }
+        NoExceptions();
+    }
+
+    [Fact]
+    public void SpecialDateSellsTheCoupleOutfitAndGoesOnTheDateWearingIt()
+    {
+        Scene_date date = OpenDate(10);
+        PDataBase.AddWealth(3500, WealthInfo.Type.cash, false);
+        GameObject card = Path("GridItemDate/1/1").transform.GetChild(0).gameObject;
+        date.SendMessage("OnClick", card);
+        Click(date, "buyItem");
+        date.SendMessage("OnClick", card);
+        Click(date, "goDate");
+
+        Assert.True(EngineHost.RunUntil(() => CurrentScene() == "cover", 5f));
+        Assert.Equal(500ul, PDataBase.wealth[2].Value);
+        Assert.Contains(112, PDataBase.items);
+        Assert.Equal(112, PData.ChrItem[1][0]);
+        Assert.Equal(112, PDataBase.parts[0]);
+        Assert.Equal(Type.dateS, DialogManager.storyType);
+        Assert.Equal((Enums.ChrList)1, DialogManager.chrIdx);
+        Assert.True(GameObject.Find("Panel_share").transform.GetChild(0).gameObject.activeSelf);
+        NoExceptions();
     }
 
     // ---- helpers ----
 
-    /// <summary>Boot to the logo, then the given number of finished episodes.</summary>
-    static void Start(int curEpisode)
+    /// <summary>Boot to the logo with the given number of finished episodes.</summary>
+    void Start(int curEpisode)
     {
         TestWorld.Boot();
-        exceptions.Clear();
         Application.logMessageReceived += (msg, trace, type) =>
         {
             if (type == LogType.Exception)
-                exceptions.Add(msg + trace);
+                exceptions.Add(msg + "\n" + trace);
         };
         PData.CurEpisode = curEpisode;
         Scene_story.entryType = Enums.StoryEntryType.none;
         Scene_story.sceneStoryFlagNo = 0;
         Scene_cover.coverFlagNo = 0;
         Scene_cover.endingHBoyNo = -1;
+
+        // The popup, toast and notice children of the start scene's UIFramework.
+        UIFramework fw = UIFramework.Instance;
+        fw.popup = Child(fw.gameObject, "popup");
+        fw.popup.SetActive(false);
+        fw.popupType = new[] { Child(fw.popup, "type0"), Child(fw.popup, "type1") };
+        fw.title = Child(fw.popup, "title").AddComponent<UILabel>();
+        fw.popupSprite = Child(fw.popup, "sprite").AddComponent<UISprite>();
+        fw.label = new[] { Child(fw.popup, "label0"), Child(fw.popup, "label1") };
+        foreach (GameObject label in fw.label)
+            label.AddComponent<UILabel>();
+        fw.btn1 = Enumerable.Range(0, 3).Select(i => Child(fw.popup, "btn1_" + i)).ToArray();
+        fw.btn2 = Enumerable.Range(0, 3).Select(i => Child(fw.popup, "btn2_" + i)).ToArray();
+        Child(fw.toast, "label").AddComponent<UILabel>();
+        Child(fw.notice, "label").AddComponent<UILabel>();
+    }
+
+    /// <summary>Scripts' exceptions are logged by the engine, not thrown; none is expected.</summary>
+    void NoExceptions()
+    {
+        Assert.True(exceptions.Count == 0, string.Join("\n", exceptions));
+    }
+
+    static GameObject Child(GameObject parent, string name)
+    {
+        GameObject go = new GameObject(name);
+        go.transform.SetParent(parent.transform);
+        return go;
     }
 
     static void Push(UIManager.Scene scene)
@@ -59,61 +445,254 @@ public class StoryTests
         return BCSceneManager.Instance.CurrentScene().name;
     }
 
-    /// <summary>A named object under parent (the current scene root by default).</summary>
-    static GameObject Ui(string name, GameObject parent = null, params Type[] components)
+    /// <summary>
+    /// The object at "a/b/c" under the current scene root, made where missing, children in the
+    /// order first named; a number is a child the scripts reach only by that index.
+    /// </summary>
+    static GameObject Path(string path, params System.Type[] components)
     {
-        GameObject go = new GameObject(name, components);
-        go.transform.SetParent((parent ?? BCSceneManager.Instance.CurrentScene().scene).transform);
-        return go;
+        return At(BCSceneManager.Instance.CurrentScene().scene, path, components);
     }
 
-    static T Ui<T>(string name, GameObject parent = null) where T : Component
+    static T Path<T>(string path) where T : Component
     {
-        return Ui(name, parent, typeof(T)).GetComponent<T>();
+        return Path(path, typeof(T)).GetComponent<T>();
     }
 
-    /// <summary>The story scene as its scene file holds it, started on the story set before.</summary>
-    static Scene_story OpenStory(StoryInfoTable.Type type, Enums.ChrList chr = Enums.ChrList.김해성, string file = null)
+    static GameObject At(GameObject root, string path, params System.Type[] components)
     {
-        DialogManager.SetStory(type, chr, 0, file);
-        Push(UIManager.Scene.story);
-        Ui<UILabel>("lblBack");
-        Ui("fx", Ui("flashback")).SetActive(false);
-        Ui("Panel_char");
-        Ui("content", Ui("Panel_top")).SetActive(false);
+        Transform t = root.transform;
+        foreach (string part in path.Split('/'))
+        {
+            int index;
+            if (int.TryParse(part, out index))
+            {
+                while (t.childCount <= index)
+                    Child(t.gameObject, t.childCount.ToString());
+                t = t.GetChild(index);
+            }
+            else
+            {
+                t = t.Find(part) ?? Child(t.gameObject, part).transform;
+            }
+        }
+        foreach (System.Type c in components)
+        {
+            if (t.GetComponent(c) == null)
+                t.gameObject.AddComponent(c);
+        }
+        return t.gameObject;
+    }
+
+    /// <summary>A popup panel: its child "pu", hidden, with the popup layer.</summary>
+    static GameObject Popup(string panel)
+    {
+        GameObject pu = Path(panel + "/pu");
+        pu.SetActive(false);
+        pu.AddComponent<PrinotoLayer>();
+        return pu;
+    }
+
+    static UI_PriceTag PriceTag(GameObject go)
+    {
+        UI_PriceTag tag = go.AddComponent<UI_PriceTag>();
+        tag.img = At(go, "img");
+        tag.lbl = new[] { At(go, "lbl0", typeof(UILabel)).GetComponent<UILabel>(), At(go, "lbl1", typeof(UILabel)).GetComponent<UILabel>() };
+        return tag;
+    }
+
+    /// <summary>An NGUI click on a button of that name.</summary>
+    static void Click(Component target, string button)
+    {
+        target.SendMessage("OnClick", Path("buttons/" + button));
+    }
+
+    /// <summary>The lobby script; its Start builds the whole lobby, so only its clicks run.</summary>
+    static Scene_lobby OpenLobby()
+    {
+        Push(UIManager.Scene.lobby);
+        Scene_lobby lobby = Path<Scene_lobby>("Scene_lobby");
+        lobby.enabled = false;
+        return lobby;
+    }
+
+    Scene_date OpenDate(int curEpisode)
+    {
+        Start(curEpisode);
+        Push(UIManager.Scene.date);
+        foreach (string label in new[] { "lblBack", "tip/lbl", "lblGirlMent" })
+            Path(label, typeof(UILabel));
+        Path("sp2dDateS");
+        for (int i = 0; i < 6; i++)
+            Path("GridItemDate/" + i + "/1");
+        GameObject card = Resources.Load<GameObject>("prefab/itemDate");
+        card.AddComponent<UISprite>();
+        At(card, "0/0").SetActive(false);
+
+        GameObject buy = Popup("Panel_puBuyCouple");
+        ItemCouple item = At(buy, "itemCouple(Clone)", typeof(UIButton), typeof(BoxCollider)).AddComponent<ItemCouple>();
+        item.sp2d = At(buy, "itemCouple(Clone)/sp2d", typeof(UI2DSprite)).GetComponent<UI2DSprite>();
+        item.lbl = At(buy, "itemCouple(Clone)/lbl", typeof(UILabel)).GetComponent<UILabel>();
+        item.pt = PriceTag(At(buy, "itemCouple(Clone)/price"));
+        At(buy, "puBuyCouple_lbl", typeof(UILabel));
+        GameObject go = Popup("Panel_puGoDate");
+        At(go, "puGoDate_sp", typeof(UISprite));
+        At(go, "puGoDate_lbl", typeof(UILabel));
+        At(go, "puGoDate_lblMent", typeof(UILabel));
+
+        // The start scene's share popup, as the couple purchase shows it (type 2: player and boy).
+        GameObject start = GameObject.Find("start");
         BuildCharacterPrefabs();
+        At(start, "Panel_share/1/1");
+        At(start, "Panel_share/0/2", typeof(UILabel));
+        At(start, "Panel_share/0/5/1/1/0/0", typeof(UILabel));
+        NGUITools.AddChild(At(start, "Panel_share/0/4/0"), Resources.Load<GameObject>("prefab/char/player"));
+        NGUITools.AddChild(At(start, "Panel_share/0/4/1"), Resources.Load<GameObject>("prefab/char/chr"));
+        At(start, "Panel_share/0").SetActive(false);
 
-        GameObject go = Ui("Scene_story");
+        GameObject root = Path("Scene_date");
+        root.SetActive(false);
+        Scene_date date = root.AddComponent<Scene_date>();
+        date.puSkip = Path("puSkip");
+        root.SetActive(true);
+        EngineHost.Tick();
+        return date;
+    }
+
+    Scene_prologue OpenPrologue()
+    {
+        Start(0);
+        Push(UIManager.Scene.prologue);
+        BuildCharacterPrefabs();
+        Path<UILabel>("lblBack");
+        Path("Panel_char");
+        Path<UIInput>("Panel_file/form/1/1/1/1");
+        Path<UIInput>("Panel_file/form/1/1/1/2");
+        Path("Panel_file/form").SetActive(false);
+
+        GameObject go = Path("Scene_prologue");
+        go.SetActive(false);
+        Scene_prologue prologue = go.AddComponent<Scene_prologue>();
+        prologue.narration = Path("narration");
+        for (int i = 0; i < 3; i++)
+            Path("narration/" + i + "/lbl", typeof(UILabel));
+        prologue.doors = new[] { Path("door") };
+        prologue.textBox = Path("textBox");
+        prologue.sp2dScene = Path<UI2DSprite>("bg");
+        prologue.lblName = Path<UILabel>("lblName");
+        prologue.lblLine = Path<UILabel>("lblLine");
+        prologue.goChr = new[] { Path("chr0"), Path("chr1") };
+        prologue.voiceBoys = Enumerable.Range(0, 6).Select(i => Path("voiceBoy" + i)).ToArray();
+        Path("flashback/fx").SetActive(false);
+        go.SetActive(true);
+        EngineHost.Tick();
+
+        // Row 6 is the name form.
+        prologue.Next(6);
+        EngineHost.Tick();
+        NoExceptions();
+        Assert.True(Path("Panel_file/form").activeSelf);
+        return prologue;
+    }
+
+    /// <summary>The story scene as its scene file holds it, started on the story given.</summary>
+    Scene_story OpenStory(int curEpisode, Type type, int chr = 0, string file = null, Action setup = null)
+    {
+        Start(curEpisode);
+        if (setup != null)
+            setup();
+        DialogManager.SetStory(type, (Enums.ChrList)chr, 0, file);
+        Push(UIManager.Scene.story);
+        BuildCharacterPrefabs();
+        Path<UILabel>("lblBack");
+        Path("flashback/fx").SetActive(false);
+        Path("Panel_char");
+        Path("Panel_top/content").SetActive(false);
+
+        for (int i = 0; i < 3; i++)
+            Path("choice episode/content/buttons/choice_" + i + "/lbl", typeof(UILabel)).transform.parent.gameObject.AddComponent<UISprite>();
+        Path("choice episode/content/fx/plus/lbl", typeof(UILabel));
+        Path("choice episode/content/fx/plus").SetActive(false);
+        Path("choice episode/content").SetActive(false);
+
+        GameObject date = Path("choice date/content", typeof(Animation));
+        foreach (string name in new[] { "choiceDate0", "choiceDate1", "spChoiceTip" })
+            At(date, name);
+        At(date, "lblChoice0", typeof(UILabel));
+        At(date, "lblChoice1", typeof(UILabel));
+        PriceTag(Path("choice date/content/price"));
+        date.SetActive(false);
+
+        Path("Panel_illustMini/content/1/0", typeof(UI2DSprite));
+        Path("Panel_illustMini/content/2/0/0", typeof(UI2DSprite));
+        Path("Panel_illustMini/content").SetActive(false);
+
+        // The end popups: affection per boy, voice reward, draw-ticket reward.
+        Path("Panel_puGetFP/content/puGetFP_lbl");
+        Path("Panel_puGetFP/content").SetActive(false);
+        for (int i = 0; i < 3; i++)
+            Path("GridBoyFp/" + i, typeof(UISprite)).SetActive(false);
+        Path("GridBoyFp", typeof(UIGrid));
+        At(Resources.Load<GameObject>("prefab/SpriteMoveUpAni2"), "lbl", typeof(UILabel));
+        Path("Panel_puGetVoice/content/1", typeof(UISprite));
+        Path("Panel_puGetVoice/content/3/0");
+        Path("Panel_puGetVoice/content").SetActive(false);
+        GameObject gacha = Popup("Panel_puGetGacha");
+        At(gacha, "puGetGacha_lbl0", typeof(UILabel));
+        At(gacha, "puGetGacha_lbl1", typeof(UILabel));
+
+        GameObject go = Path("Scene_story");
         go.SetActive(false);
         Scene_story story = go.AddComponent<Scene_story>();
-        story.sp2dScene = Ui<UI2DSprite>("bg");
-        story.lblName = Ui<UILabel>("lblName");
-        story.lblLine = Ui<UILabel>("lblLine");
+        story.sp2dScene = Path<UI2DSprite>("bg");
+        story.lblName = Path<UILabel>("lblName");
+        story.lblLine = Path<UILabel>("lblLine");
+        story.lblChoice = Enumerable.Range(0, 3).Select(i => Path<UILabel>("choice episode/content/buttons/choice_" + i + "/lbl")).ToArray();
         story.goChr = new GameObject[2];
-        story.skipBtn = Ui("skipBtn");
-        story.choiceAnimation = Ui<Animation>("choiceAnimation");
+        story.skipBtn = Path("skipBtn");
+        story.choiceAnimation = Path<Animation>("choiceAnimation");
+        go.AddComponent<Scene_storyClickEvent>().scene_Story = story;
         go.SetActive(true);
         EngineHost.Tick();
         return story;
+    }
+
+    /// <summary>Plays lines 0 and 1 to the choice on line 2 and waits until it takes taps.</summary>
+    static void ToChoice(Scene_story story)
+    {
+        for (int i = 0; i < 2; i++)
+        {
+            Click(story, "next");
+            EngineHost.Run(0.3f);
+        }
+        Assert.Equal(2, story.curTable.idx);
+        EngineHost.Run(1.3f);
+    }
+
+    static void Choose(Scene_story story, int choice)
+    {
+        story.SendMessage("OnClick", Path("choice episode/content/buttons/choice_" + choice));
+        EngineHost.Run(2f);
     }
 
     /// <summary>The player and boy prefabs with the child sprites UI_Player and UI_Chr draw on.</summary>
     static void BuildCharacterPrefabs()
     {
         GameObject player = Resources.Load<GameObject>("prefab/char/player");
+        if (player.GetComponent<UI_Player>() != null)
+            return;
         player.AddComponent<UI_Player>();
-        GameObject body = Ui("body", player, typeof(UI2DSprite));
-        foreach (string part in new[] { "face", "hair", "acc", "eyebrow" })
-            Ui(part, body, typeof(UI2DSprite));
-        Ui("extraHair", body.transform.Find("hair").gameObject, typeof(UI2DSprite));
+        foreach (string part in new[] { "face", "hair", "hair/extraHair", "acc", "eyebrow" })
+            At(player, "body/" + part, typeof(UI2DSprite));
+        At(player, "body", typeof(UI2DSprite));
 
-        GameObject chr = Ui("body", Resources.Load<GameObject>("prefab/char/chr"), typeof(UI_Chr), typeof(UI2DSprite));
+        GameObject chr = At(Resources.Load<GameObject>("prefab/char/chr"), "body", typeof(UI_Chr), typeof(UI2DSprite));
         for (int head = 0; head < 2; head++)
         {
-            GameObject h = Ui("head" + head, chr);
-            foreach (string part in new[] { "face", "hair", "eyebrow", "extra" })
-                Ui(part == "extra" ? part : part + head, h, typeof(UI2DSprite));
+            foreach (string part in new[] { "face", "hair", "eyebrow" })
+                At(chr, "head" + head + "/" + part + head, typeof(UI2DSprite));
+            At(chr, "head" + head + "/extra");
         }
-        Ui("etc", chr, typeof(UI2DSprite));
+        At(chr, "etc", typeof(UI2DSprite));
     }
 }
