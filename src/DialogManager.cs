@@ -144,17 +144,17 @@ public abstract class DialogManager : PrinoToSingletonNewGameObject<DialogManage
 		table = XMLTableManager.Load<XMLTable.StoryTable>("story/" + _filePath);
 
 		bool storyStart = false;
-		if (PDataBase.integer.ContainsKey(Enums.PDataIntegerKey.storyStartIdx) && storyType != XMLTable.StoryInfoTable.Type.room)
+		if (PDataBase.integer.ContainsKey(Enums.PDataIntegerKey.storyStartIdx) && storyType != XMLTable.StoryInfoTable.Type.room && Scene_story.entryType != Enums.StoryEntryType.album)
 		{
 			storyStart = true;
 			curDialogIdx = PDataBase.GetInteger(Enums.PDataIntegerKey.storyStartIdx);
 		}
-		else if (PDataBase.integer.ContainsKey(Enums.PDataIntegerKey.unityNStoryStartIdx) && storyType == XMLTable.StoryInfoTable.Type.unityN)
+		else if (PDataBase.integer.ContainsKey(Enums.PDataIntegerKey.unityNStoryStartIdx) && storyType == XMLTable.StoryInfoTable.Type.unityN && Scene_story.entryType != Enums.StoryEntryType.album)
 		{
 			storyStart = true;
 			curDialogIdx = PDataBase.GetInteger(Enums.PDataIntegerKey.unityNStoryStartIdx);
 		}
-		else if (PDataBase.integer.ContainsKey(Enums.PDataIntegerKey.unitySStoryStartIdx) && storyType == XMLTable.StoryInfoTable.Type.unityS)
+		else if (PDataBase.integer.ContainsKey(Enums.PDataIntegerKey.unitySStoryStartIdx) && storyType == XMLTable.StoryInfoTable.Type.unityS && Scene_story.entryType != Enums.StoryEntryType.album)
 		{
 			storyStart = true;
 			curDialogIdx = PDataBase.GetInteger(Enums.PDataIntegerKey.unitySStoryStartIdx);
@@ -182,7 +182,7 @@ public abstract class DialogManager : PrinoToSingletonNewGameObject<DialogManage
 			}
 			if (!string.Empty.Equals(nextBgm))
 				UIManager.Instance.AudioPlayMusic(nextBgm, true);
-			Next(-1);
+			Next(curDialogIdx);
 		}
 		else
 			Next(0);

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using FenbeNia;
 using UnityEngine;
-using XMLTable;
 using Xunit;
 using Type = XMLTable.StoryInfoTable.Type;
 
@@ -22,11 +21,10 @@ public class StoryTests
     public void PrologueNameFormSavesTheNameAndTheEndClearsThePrologueIntoTheLobby()
     {
         Scene_prologue prologue = OpenPrologue();
-        Path<UIInput>("Panel_file/form/1/1/1/1").value = "Kim";
-        Path<UIInput>("Panel_file/form/1/1/1/2").value = "Mina";
+        Get<UIInput>("Panel_file/form/1/1/1/1").value = "Kim";
+        Get<UIInput>("Panel_file/form/1/1/1/2").value = "Mina";
         Click(prologue, "goFileNext");
         EngineHost.Run(0.2f);
-        NoExceptions();
 
         Assert.Equal(7, prologue.curTable.idx);
         Assert.Equal("KimMina", prologue.lblName.text);
@@ -47,8 +45,8 @@ public class StoryTests
     public void PrologueNameFormWithAnEmptyFieldStaysOpenWithANotice(string last, string first)
     {
         Scene_prologue prologue = OpenPrologue();
-        Path<UIInput>("Panel_file/form/1/1/1/1").value = last;
-        Path<UIInput>("Panel_file/form/1/1/1/2").value = first;
+        Get<UIInput>("Panel_file/form/1/1/1/1").value = last;
+        Get<UIInput>("Panel_file/form/1/1/1/2").value = first;
         Click(prologue, "goFileNext");
         Click(prologue, "next");
         EngineHost.Run(0.2f);
@@ -73,7 +71,7 @@ public class StoryTests
         Scene_story story = OpenStory(curEpisode, type, chr, file);
 
         Assert.Equal(title, story.storyInfoTable.title);
-        Assert.Equal(title, Path<UILabel>("lblBack").text);
+        Assert.Equal(title, Get<UILabel>("lblBack").text);
         Assert.Equal(firstLine, story.table[0].line0);
         Assert.Equal(0, story.curTable.idx);
         if (resumeKey != null)
@@ -81,7 +79,8 @@ public class StoryTests
         NoExceptions();
     }
 
-    // The key saved after a choice resumes only its own kind of story, at the saved line.
+    // The key a choice saves resumes only its own kind of story, at the saved line (the line the
+    // choice jumped to).
     [Theory]
     [InlineData(Type.normal, null, Enums.PDataIntegerKey.storyStartIdx, 1)]
     [InlineData(Type.unityN, "Story_4_normal", Enums.PDataIntegerKey.unityNStoryStartIdx, 1)]
@@ -89,10 +88,27 @@ public class StoryTests
     [InlineData(Type.room, null, Enums.PDataIntegerKey.storyStartIdx, 0)]
     public void StoryResumesAtTheSavedLineOfItsKind(Type type, string file, Enums.PDataIntegerKey key, int expectedLine)
     {
-        DialogManager.SetStory(Type.room, new[] { (Enums.ChrList)5 });
-        Scene_story story = OpenStory(15, type, 0, file, () => PDataBase.ChangeInteger(key, 1));
+        Scene_story story = OpenStory(15, type, 0, file, () =>
+        {
+            DialogManager.SetStory(Type.room, new[] { (Enums.ChrList)5 });
+            PDataBase.ChangeInteger(key, 1);
+        });
 
         Assert.Equal(expectedLine, story.curTable.idx);
+    }
+
+    // jobs.md 4.1 slip 2: an album replay does not start at the episode's resume line.
+    [Fact]
+    public void AlbumReplayStartsAtTheTop()
+    {
+        Scene_story story = OpenStory(2, Type.dateS, 4, null, () =>
+        {
+            PDataBase.ChangeInteger(Enums.PDataIntegerKey.storyStartIdx, 1);
+            Scene_story.entryType = Enums.StoryEntryType.album;
+            DialogManager.SetStory(Type.dateS, 11, (Enums.ChrList)4);
+        });
+        Assert.Equal("Episode 11 date with Boy 5 line 1", story.table[0].line0);
+        Assert.Equal(0, story.curTable.idx);
     }
 
     // ---- Job 8: choices ----
@@ -132,14 +148,11 @@ public class StoryTests
         PDataBase.AddWealth(gold, WealthInfo.Type.cash, false);
         for (int i = 0; i < 6; i++)
         {
-            Path("Grid-itemHint/itemHint" + i + "/box", typeof(UISprite));
-            Path("Grid-itemHint/itemHint" + i + "/lock");
-            PriceTag(Path("Grid-itemHint/itemHint" + i + "/puBuyHint"));
+            Build("Grid-itemHint/itemHint" + i + "/box:UISprite", "Grid-itemHint/itemHint" + i + "/lock");
+            PriceTag("Grid-itemHint/itemHint" + i + "/puBuyHint");
         }
-        Popup("Panel_puBuyHint");
-        Path("Panel_puBuyHint/pu/1", typeof(UISprite));
-        Path("Panel_puBuyHint/pu/1/0/0/1", typeof(UILabel));
-        Path("Panel_puBuyHint/pu/2/0", typeof(UILabel));
+        Build("Panel_puBuyHint/pu:PrinotoLayer", "Panel_puBuyHint/pu/1:UISprite", "Panel_puBuyHint/pu/1/0/0/1:UILabel",
+            "Panel_puBuyHint/pu/2/0:UILabel", "Panel_puBuyHint/pu!");
         ToChoice(story);
 
         story.SendMessage("OnClick", Path("Grid-itemHint/itemHint0/puBuyHint"));
@@ -219,7 +232,7 @@ public class StoryTests
         Scene_story story = OpenStory(curEpisode, type, chr, file);
         story.dateStepNo = dateStep;
         Click(story, "home");
-        Click(story, "home");
+        Click(story, "home"); // a second tap must not end it twice
         EngineHost.Run(3.5f);
 
         Assert.Equal(episodeAfter, PData.CurEpisode);
@@ -247,14 +260,10 @@ public class StoryTests
         PData.boy[3].Fp2 = 49;
         PData.boy[4].Fp2 = 150;
         Scene_lobby lobby = OpenLobby();
-        Popup("Panel_puEnding");
-        Path("Panel_puEnding/pu/1/4/1");
+        Build("Panel_puEnding/pu:PrinotoLayer", "Panel_puEnding/pu/1/4/1");
         for (int i = 0; i < 6; i++)
-        {
-            GameObject item = Path("Panel_puEnding/pu/1/5/" + i, typeof(BoxCollider), typeof(UIButton), typeof(UIToggle));
-            At(item, "2/0", typeof(UILabel));
-            At(item, "2", typeof(UI2DSprite));
-        }
+            Build("Panel_puEnding/pu/1/5/" + i + ":BoxCollider,UIButton,UIToggle", "Panel_puEnding/pu/1/5/" + i + "/2:UI2DSprite", "Panel_puEnding/pu/1/5/" + i + "/2/0:UILabel");
+        Build("Panel_puEnding/pu!");
         Click(lobby, "nextEpisode");
 
         Transform grid = Path("Panel_puEnding/pu/1/5").transform;
@@ -288,25 +297,20 @@ public class StoryTests
         DialogManager.SetStory(Type.dateN, (Enums.ChrList)2);
         Push(UIManager.Scene.cover);
         BuildCharacterPrefabs();
-        foreach (string p in panels)
-            Path(p + "/content").SetActive(false);
-        foreach (string label in new[] { "lblTitle", "lblName", "lblMent" })
-            Path(label, typeof(UILabel));
-        Path("Panel_player");
-        Path("Panel_chr");
-        GameObject go = Path("Scene_cover");
-        go.SetActive(false);
-        Scene_cover cover = go.AddComponent<Scene_cover>();
-        cover.dateSSprite = Path<UI2DSprite>("dateSSprite");
-        cover.endingHappySprite = Path<UI2DSprite>("endingHappySprite");
-        cover.unitySprite = Path<UI2DSprite>("unitySprite");
-        go.SetActive(true);
-        EngineHost.Tick();
+        Build(panels.Select(p => p + "/content!").ToArray());
+        Build("lblTitle:UILabel", "lblName:UILabel", "lblMent:UILabel", "Panel_player", "Panel_chr",
+            "dateSSprite:UI2DSprite", "endingHappySprite:UI2DSprite", "unitySprite:UI2DSprite");
+        Script<Scene_cover>(cover =>
+        {
+            cover.dateSSprite = Get<UI2DSprite>("dateSSprite");
+            cover.endingHappySprite = Get<UI2DSprite>("endingHappySprite");
+            cover.unitySprite = Get<UI2DSprite>("unitySprite");
+        });
 
         foreach (string p in panels)
             Assert.True(Path(p + "/content").activeSelf == (p == panel), p);
         if (panel == "Panel_main" || panel == "Panel_bcst")
-            Assert.Contains("Episode " + (curEpisode + 1) + " title", Path<UILabel>("lblTitle").text);
+            Assert.Contains("Episode " + (curEpisode + 1) + " title", Get<UILabel>("lblTitle").text);
         NoExceptions();
     }
 
@@ -405,33 +409,23 @@ public class StoryTests
         Scene_cover.coverFlagNo = 0;
         Scene_cover.endingHBoyNo = -1;
 
-        // The popup, toast and notice children of the start scene's UIFramework.
+        // The start scene's UIFramework: its popup (as CheckWealth opens it), toast and notice.
         UIFramework fw = UIFramework.Instance;
-        fw.popup = Child(fw.gameObject, "popup");
-        fw.popup.SetActive(false);
-        fw.popupType = new[] { Child(fw.popup, "type0"), Child(fw.popup, "type1") };
-        fw.title = Child(fw.popup, "title").AddComponent<UILabel>();
-        fw.popupSprite = Child(fw.popup, "sprite").AddComponent<UISprite>();
-        fw.label = new[] { Child(fw.popup, "label0"), Child(fw.popup, "label1") };
-        foreach (GameObject label in fw.label)
-            label.AddComponent<UILabel>();
-        fw.btn1 = Enumerable.Range(0, 3).Select(i => Child(fw.popup, "btn1_" + i)).ToArray();
-        fw.btn2 = Enumerable.Range(0, 3).Select(i => Child(fw.popup, "btn2_" + i)).ToArray();
-        Child(fw.toast, "label").AddComponent<UILabel>();
-        Child(fw.notice, "label").AddComponent<UILabel>();
+        BuildAt(fw.gameObject, "popup/type0", "popup/type1", "popup/title:UILabel", "popup/sprite:UISprite",
+            "popup/label0:UILabel", "popup/label1:UILabel", "popup!", "toast/label:UILabel", "notice/label:UILabel");
+        fw.popup = At(fw.gameObject, "popup");
+        fw.popupType = new[] { At(fw.popup, "type0"), At(fw.popup, "type1") };
+        fw.title = At(fw.popup, "title").GetComponent<UILabel>();
+        fw.popupSprite = At(fw.popup, "sprite").GetComponent<UISprite>();
+        fw.label = new[] { At(fw.popup, "label0"), At(fw.popup, "label1") };
+        fw.btn1 = Enumerable.Range(0, 3).Select(i => At(fw.popup, "btn1_" + i)).ToArray();
+        fw.btn2 = Enumerable.Range(0, 3).Select(i => At(fw.popup, "btn2_" + i)).ToArray();
     }
 
     /// <summary>Scripts' exceptions are logged by the engine, not thrown; none is expected.</summary>
     void NoExceptions()
     {
         Assert.True(exceptions.Count == 0, string.Join("\n", exceptions));
-    }
-
-    static GameObject Child(GameObject parent, string name)
-    {
-        GameObject go = new GameObject(name);
-        go.transform.SetParent(parent.transform);
-        return go;
     }
 
     static void Push(UIManager.Scene scene)
@@ -445,60 +439,76 @@ public class StoryTests
         return BCSceneManager.Instance.CurrentScene().name;
     }
 
+    static readonly System.Type[] scriptTypes = typeof(UILabel).Assembly.GetTypes().Concat(typeof(Scene_story).Assembly.GetTypes()).ToArray();
+
     /// <summary>
-    /// The object at "a/b/c" under the current scene root, made where missing, children in the
-    /// order first named; a number is a child the scripts reach only by that index.
+    /// The objects a scene file holds, under the current scene root: "path:Component,Component",
+    /// ending in "!" for an object that starts hidden.
     /// </summary>
-    static GameObject Path(string path, params System.Type[] components)
+    static void Build(params string[] specs)
     {
-        return At(BCSceneManager.Instance.CurrentScene().scene, path, components);
+        BuildAt(BCSceneManager.Instance.CurrentScene().scene, specs);
     }
 
-    static T Path<T>(string path) where T : Component
+    static void BuildAt(GameObject root, params string[] specs)
     {
-        return Path(path, typeof(T)).GetComponent<T>();
+        foreach (string spec in specs)
+        {
+            string[] parts = spec.TrimEnd('!').Split(':');
+            GameObject go = At(root, parts[0]);
+            foreach (string c in parts.Skip(1).SelectMany(p => p.Split(',')))
+                go.AddComponent(scriptTypes.First(t => t.Name == c));
+            if (spec.EndsWith("!"))
+                go.SetActive(false);
+        }
     }
 
-    static GameObject At(GameObject root, string path, params System.Type[] components)
+    /// <summary>
+    /// The object at "a/b/c" under root, made where missing, children in the order first named;
+    /// a number is a child the scripts reach only by that index.
+    /// </summary>
+    static GameObject At(GameObject root, string path)
     {
         Transform t = root.transform;
-        foreach (string part in path.Split('/'))
+        foreach (string part in path.Split('/', StringSplitOptions.RemoveEmptyEntries))
         {
             int index;
             if (int.TryParse(part, out index))
             {
                 while (t.childCount <= index)
-                    Child(t.gameObject, t.childCount.ToString());
+                    new GameObject(t.childCount.ToString()).transform.SetParent(t);
                 t = t.GetChild(index);
             }
             else
             {
-                t = t.Find(part) ?? Child(t.gameObject, part).transform;
+                Transform next = t.Find(part);
+                if (next == null)
+                {
+                    next = new GameObject(part).transform;
+                    next.SetParent(t);
+                }
+                t = next;
             }
-        }
-        foreach (System.Type c in components)
-        {
-            if (t.GetComponent(c) == null)
-                t.gameObject.AddComponent(c);
         }
         return t.gameObject;
     }
 
-    /// <summary>A popup panel: its child "pu", hidden, with the popup layer.</summary>
-    static GameObject Popup(string panel)
+    static GameObject Path(string path)
     {
-        GameObject pu = Path(panel + "/pu");
-        pu.SetActive(false);
-        pu.AddComponent<PrinotoLayer>();
-        return pu;
+        return At(BCSceneManager.Instance.CurrentScene().scene, path);
     }
 
-    static UI_PriceTag PriceTag(GameObject go)
+    static T Get<T>(string path) where T : Component
     {
-        UI_PriceTag tag = go.AddComponent<UI_PriceTag>();
-        tag.img = At(go, "img");
-        tag.lbl = new[] { At(go, "lbl0", typeof(UILabel)).GetComponent<UILabel>(), At(go, "lbl1", typeof(UILabel)).GetComponent<UILabel>() };
-        return tag;
+        return Path(path).GetComponent<T>();
+    }
+
+    static void PriceTag(string path)
+    {
+        Build(path + ":UI_PriceTag", path + "/img", path + "/lbl0:UILabel", path + "/lbl1:UILabel");
+        UI_PriceTag tag = Get<UI_PriceTag>(path);
+        tag.img = Path(path + "/img");
+        tag.lbl = new[] { Get<UILabel>(path + "/lbl0"), Get<UILabel>(path + "/lbl1") };
     }
 
     /// <summary>An NGUI click on a button of that name.</summary>
@@ -511,52 +521,51 @@ public class StoryTests
     static Scene_lobby OpenLobby()
     {
         Push(UIManager.Scene.lobby);
-        Scene_lobby lobby = Path<Scene_lobby>("Scene_lobby");
+        Build("Scene_lobby:Scene_lobby");
+        Scene_lobby lobby = Get<Scene_lobby>("Scene_lobby");
         lobby.enabled = false;
         return lobby;
+    }
+
+    /// <summary>A scene script on a hidden object: its fields are set before it wakes.</summary>
+    static T Script<T>(Action<T> fields) where T : MonoBehaviour
+    {
+        Build(typeof(T).Name + "!");
+        T script = Path(typeof(T).Name).AddComponent<T>();
+        fields(script);
+        script.gameObject.SetActive(true);
+        EngineHost.Tick();
+        return script;
     }
 
     Scene_date OpenDate(int curEpisode)
     {
         Start(curEpisode);
         Push(UIManager.Scene.date);
-        foreach (string label in new[] { "lblBack", "tip/lbl", "lblGirlMent" })
-            Path(label, typeof(UILabel));
-        Path("sp2dDateS");
-        for (int i = 0; i < 6; i++)
-            Path("GridItemDate/" + i + "/1");
-        GameObject card = Resources.Load<GameObject>("prefab/itemDate");
-        card.AddComponent<UISprite>();
-        At(card, "0/0").SetActive(false);
-
-        GameObject buy = Popup("Panel_puBuyCouple");
-        ItemCouple item = At(buy, "itemCouple(Clone)", typeof(UIButton), typeof(BoxCollider)).AddComponent<ItemCouple>();
-        item.sp2d = At(buy, "itemCouple(Clone)/sp2d", typeof(UI2DSprite)).GetComponent<UI2DSprite>();
-        item.lbl = At(buy, "itemCouple(Clone)/lbl", typeof(UILabel)).GetComponent<UILabel>();
-        item.pt = PriceTag(At(buy, "itemCouple(Clone)/price"));
-        At(buy, "puBuyCouple_lbl", typeof(UILabel));
-        GameObject go = Popup("Panel_puGoDate");
-        At(go, "puGoDate_sp", typeof(UISprite));
-        At(go, "puGoDate_lbl", typeof(UILabel));
-        At(go, "puGoDate_lblMent", typeof(UILabel));
-
-        // The start scene's share popup, as the couple purchase shows it (type 2: player and boy).
-        GameObject start = GameObject.Find("start");
         BuildCharacterPrefabs();
-        At(start, "Panel_share/1/1");
-        At(start, "Panel_share/0/2", typeof(UILabel));
-        At(start, "Panel_share/0/5/1/1/0/0", typeof(UILabel));
+        Build("lblBack:UILabel", "tip/lbl:UILabel", "lblGirlMent:UILabel", "sp2dDateS", "puSkip",
+            "GridItemDate/0/1", "GridItemDate/1/1", "GridItemDate/2/1", "GridItemDate/3/1", "GridItemDate/4/1", "GridItemDate/5/1",
+            "Panel_puBuyCouple/pu:PrinotoLayer", "Panel_puBuyCouple/pu/itemCouple(Clone):UIButton,BoxCollider",
+            "Panel_puBuyCouple/pu/itemCouple(Clone)/sp2d:UI2DSprite", "Panel_puBuyCouple/pu/itemCouple(Clone)/lbl:UILabel",
+            "Panel_puBuyCouple/pu/puBuyCouple_lbl:UILabel", "Panel_puGoDate/pu:PrinotoLayer", "Panel_puGoDate/pu/puGoDate_sp:UISprite",
+            "Panel_puGoDate/pu/puGoDate_lbl:UILabel", "Panel_puGoDate/pu/puGoDate_lblMent:UILabel");
+        PriceTag("Panel_puBuyCouple/pu/itemCouple(Clone)/price");
+        ItemCouple item = Path("Panel_puBuyCouple/pu/itemCouple(Clone)").AddComponent<ItemCouple>();
+        item.sp2d = Get<UI2DSprite>("Panel_puBuyCouple/pu/itemCouple(Clone)/sp2d");
+        item.lbl = Get<UILabel>("Panel_puBuyCouple/pu/itemCouple(Clone)/lbl");
+        item.pt = Get<UI_PriceTag>("Panel_puBuyCouple/pu/itemCouple(Clone)/price");
+        Build("Panel_puBuyCouple/pu!", "Panel_puGoDate/pu!");
+        BuildAt(Resources.Load<GameObject>("prefab/itemDate"), "0/0!");
+        Resources.Load<GameObject>("prefab/itemDate").AddComponent<UISprite>();
+
+        // The start scene's share popup, as the couple purchase shows it: the player and the boy.
+        GameObject start = GameObject.Find("start");
+        BuildAt(start, "Panel_share/1/1", "Panel_share/0/2:UILabel", "Panel_share/0/5/1/1/0/0:UILabel");
         NGUITools.AddChild(At(start, "Panel_share/0/4/0"), Resources.Load<GameObject>("prefab/char/player"));
         NGUITools.AddChild(At(start, "Panel_share/0/4/1"), Resources.Load<GameObject>("prefab/char/chr"));
         At(start, "Panel_share/0").SetActive(false);
 
-        GameObject root = Path("Scene_date");
-        root.SetActive(false);
-        Scene_date date = root.AddComponent<Scene_date>();
-        date.puSkip = Path("puSkip");
-        root.SetActive(true);
-        EngineHost.Tick();
-        return date;
+        return Script<Scene_date>(date => date.puSkip = Path("puSkip"));
     }
 
     Scene_prologue OpenPrologue()
@@ -564,33 +573,24 @@ public class StoryTests
         Start(0);
         Push(UIManager.Scene.prologue);
         BuildCharacterPrefabs();
-        Path<UILabel>("lblBack");
-        Path("Panel_char");
-        Path<UIInput>("Panel_file/form/1/1/1/1");
-        Path<UIInput>("Panel_file/form/1/1/1/2");
-        Path("Panel_file/form").SetActive(false);
-
-        GameObject go = Path("Scene_prologue");
-        go.SetActive(false);
-        Scene_prologue prologue = go.AddComponent<Scene_prologue>();
-        prologue.narration = Path("narration");
-        for (int i = 0; i < 3; i++)
-            Path("narration/" + i + "/lbl", typeof(UILabel));
-        prologue.doors = new[] { Path("door") };
-        prologue.textBox = Path("textBox");
-        prologue.sp2dScene = Path<UI2DSprite>("bg");
-        prologue.lblName = Path<UILabel>("lblName");
-        prologue.lblLine = Path<UILabel>("lblLine");
-        prologue.goChr = new[] { Path("chr0"), Path("chr1") };
-        prologue.voiceBoys = Enumerable.Range(0, 6).Select(i => Path("voiceBoy" + i)).ToArray();
-        Path("flashback/fx").SetActive(false);
-        go.SetActive(true);
-        EngineHost.Tick();
+        Build("lblBack:UILabel", "Panel_char", "flashback/fx!", "Panel_file/form/1/1/1/1:UIInput", "Panel_file/form/1/1/1/2:UIInput",
+            "Panel_file/form!", "narration/0/lbl:UILabel", "narration/1/lbl:UILabel", "narration/2/lbl:UILabel", "bg:UI2DSprite",
+            "lblName:UILabel", "lblLine:UILabel");
+        Scene_prologue prologue = Script<Scene_prologue>(p =>
+        {
+            p.narration = Path("narration");
+            p.doors = new[] { Path("door") };
+            p.textBox = Path("textBox");
+            p.sp2dScene = Get<UI2DSprite>("bg");
+            p.lblName = Get<UILabel>("lblName");
+            p.lblLine = Get<UILabel>("lblLine");
+            p.goChr = new[] { Path("chr0"), Path("chr1") };
+            p.voiceBoys = Enumerable.Range(0, 6).Select(i => Path("voiceBoy" + i)).ToArray();
+        });
 
         // Row 6 is the name form.
         prologue.Next(6);
         EngineHost.Tick();
-        NoExceptions();
         Assert.True(Path("Panel_file/form").activeSelf);
         return prologue;
     }
@@ -604,56 +604,34 @@ public class StoryTests
         DialogManager.SetStory(type, (Enums.ChrList)chr, 0, file);
         Push(UIManager.Scene.story);
         BuildCharacterPrefabs();
-        Path<UILabel>("lblBack");
-        Path("flashback/fx").SetActive(false);
-        Path("Panel_char");
-        Path("Panel_top/content").SetActive(false);
+        string choices = "choice episode/content/buttons/choice_";
+        Build("lblBack:UILabel", "flashback/fx!", "Panel_char", "Panel_top/content!", "bg:UI2DSprite", "lblName:UILabel", "lblLine:UILabel",
+            choices + "0:UISprite", choices + "0/lbl:UILabel", choices + "1:UISprite", choices + "1/lbl:UILabel",
+            choices + "2:UISprite", choices + "2/lbl:UILabel", "choice episode/content/fx/plus/lbl:UILabel",
+            "choice episode/content/fx/plus!", "choice episode/content!",
+            "choice date/content:Animation", "choice date/content/choiceDate0", "choice date/content/choiceDate1",
+            "choice date/content/spChoiceTip", "choice date/content/lblChoice0:UILabel", "choice date/content/lblChoice1:UILabel",
+            "Panel_illustMini/content/1/0:UI2DSprite", "Panel_illustMini/content/2/0/0:UI2DSprite", "Panel_illustMini/content!",
+            // The end popups: affection per boy, voice reward, draw-ticket reward.
+            "Panel_puGetFP/content/puGetFP_lbl", "Panel_puGetFP/content!", "GridBoyFp:UIGrid", "GridBoyFp/0:UISprite!",
+            "GridBoyFp/1:UISprite!", "GridBoyFp/2:UISprite!", "Panel_puGetVoice/content/1:UISprite", "Panel_puGetVoice/content/3/0",
+            "Panel_puGetVoice/content!", "Panel_puGetGacha/pu:PrinotoLayer", "Panel_puGetGacha/pu/puGetGacha_lbl0:UILabel",
+            "Panel_puGetGacha/pu/puGetGacha_lbl1:UILabel", "Panel_puGetGacha/pu!");
+        PriceTag("choice date/content/price");
+        Path("choice date/content").SetActive(false);
+        BuildAt(Resources.Load<GameObject>("prefab/SpriteMoveUpAni2"), "lbl:UILabel");
 
-        for (int i = 0; i < 3; i++)
-            Path("choice episode/content/buttons/choice_" + i + "/lbl", typeof(UILabel)).transform.parent.gameObject.AddComponent<UISprite>();
-        Path("choice episode/content/fx/plus/lbl", typeof(UILabel));
-        Path("choice episode/content/fx/plus").SetActive(false);
-        Path("choice episode/content").SetActive(false);
-
-        GameObject date = Path("choice date/content", typeof(Animation));
-        foreach (string name in new[] { "choiceDate0", "choiceDate1", "spChoiceTip" })
-            At(date, name);
-        At(date, "lblChoice0", typeof(UILabel));
-        At(date, "lblChoice1", typeof(UILabel));
-        PriceTag(Path("choice date/content/price"));
-        date.SetActive(false);
-
-        Path("Panel_illustMini/content/1/0", typeof(UI2DSprite));
-        Path("Panel_illustMini/content/2/0/0", typeof(UI2DSprite));
-        Path("Panel_illustMini/content").SetActive(false);
-
-        // The end popups: affection per boy, voice reward, draw-ticket reward.
-        Path("Panel_puGetFP/content/puGetFP_lbl");
-        Path("Panel_puGetFP/content").SetActive(false);
-        for (int i = 0; i < 3; i++)
-            Path("GridBoyFp/" + i, typeof(UISprite)).SetActive(false);
-        Path("GridBoyFp", typeof(UIGrid));
-        At(Resources.Load<GameObject>("prefab/SpriteMoveUpAni2"), "lbl", typeof(UILabel));
-        Path("Panel_puGetVoice/content/1", typeof(UISprite));
-        Path("Panel_puGetVoice/content/3/0");
-        Path("Panel_puGetVoice/content").SetActive(false);
-        GameObject gacha = Popup("Panel_puGetGacha");
-        At(gacha, "puGetGacha_lbl0", typeof(UILabel));
-        At(gacha, "puGetGacha_lbl1", typeof(UILabel));
-
-        GameObject go = Path("Scene_story");
-        go.SetActive(false);
-        Scene_story story = go.AddComponent<Scene_story>();
-        story.sp2dScene = Path<UI2DSprite>("bg");
-        story.lblName = Path<UILabel>("lblName");
-        story.lblLine = Path<UILabel>("lblLine");
-        story.lblChoice = Enumerable.Range(0, 3).Select(i => Path<UILabel>("choice episode/content/buttons/choice_" + i + "/lbl")).ToArray();
-        story.goChr = new GameObject[2];
-        story.skipBtn = Path("skipBtn");
-        story.choiceAnimation = Path<Animation>("choiceAnimation");
-        go.AddComponent<Scene_storyClickEvent>().scene_Story = story;
-        go.SetActive(true);
-        EngineHost.Tick();
+        Scene_story story = Script<Scene_story>(s =>
+        {
+            s.sp2dScene = Get<UI2DSprite>("bg");
+            s.lblName = Get<UILabel>("lblName");
+            s.lblLine = Get<UILabel>("lblLine");
+            s.lblChoice = Enumerable.Range(0, 3).Select(i => Get<UILabel>(choices + i + "/lbl")).ToArray();
+            s.goChr = new GameObject[2];
+            s.skipBtn = Path("skipBtn");
+            s.choiceAnimation = Path("choiceAnimation").AddComponent<Animation>();
+            s.gameObject.AddComponent<Scene_storyClickEvent>().scene_Story = s;
+        });
         return story;
     }
 
@@ -681,18 +659,11 @@ public class StoryTests
         GameObject player = Resources.Load<GameObject>("prefab/char/player");
         if (player.GetComponent<UI_Player>() != null)
             return;
-        player.AddComponent<UI_Player>();
-        foreach (string part in new[] { "face", "hair", "hair/extraHair", "acc", "eyebrow" })
-            At(player, "body/" + part, typeof(UI2DSprite));
-        At(player, "body", typeof(UI2DSprite));
-
-        GameObject chr = At(Resources.Load<GameObject>("prefab/char/chr"), "body", typeof(UI_Chr), typeof(UI2DSprite));
-        for (int head = 0; head < 2; head++)
-        {
-            foreach (string part in new[] { "face", "hair", "eyebrow" })
-                At(chr, "head" + head + "/" + part + head, typeof(UI2DSprite));
-            At(chr, "head" + head + "/extra");
-        }
-        At(chr, "etc", typeof(UI2DSprite));
+        BuildAt(player, ":UI_Player", "body:UI2DSprite", "body/face:UI2DSprite", "body/hair:UI2DSprite",
+            "body/hair/extraHair:UI2DSprite", "body/acc:UI2DSprite", "body/eyebrow:UI2DSprite");
+        BuildAt(Resources.Load<GameObject>("prefab/char/chr"), "body:UI_Chr,UI2DSprite",
+            "body/head0/face0:UI2DSprite", "body/head0/hair0:UI2DSprite", "body/head0/eyebrow0:UI2DSprite", "body/head0/extra",
+            "body/head1/face1:UI2DSprite", "body/head1/hair1:UI2DSprite", "body/head1/eyebrow1:UI2DSprite", "body/head1/extra",
+            "body/etc:UI2DSprite");
     }
 }
