@@ -50,6 +50,29 @@ public static class BootScene
             framework.bgBlackFade[i].AddComponent<TweenAlpha>();
             framework.bgBlackFade[i].SetActive(false);
         }
+        // The framework's popup: a title and sprite, two layouts (label and one- or two-button
+        // sets), registered as a layer when shown.
+        framework.popup = Child(framework.gameObject, "popup");
+        framework.popup.AddComponent<Layer_PrinotoPopup>();
+        framework.title = Child(framework.popup, "title").AddComponent<UILabel>();
+        framework.popupSprite = Child(framework.popup, "sprite").AddComponent<UISprite>();
+        framework.popupType = new GameObject[2];
+        framework.label = new GameObject[2];
+        framework.btn1 = new GameObject[2];
+        framework.btn2 = new GameObject[2];
+        for (int t = 0; t < 2; t++)
+        {
+            framework.popupType[t] = Child(framework.popup, "type" + t);
+            framework.label[t] = Child(framework.popupType[t], "label");
+            framework.label[t].AddComponent<UILabel>();
+            GameObject[] buttons = t == 0 ? framework.btn1 : framework.btn2;
+            for (int b = 0; b < buttons.Length; b++)
+                buttons[b] = Child(framework.popupType[t], "btn" + (t + 1) + "_" + b);
+        }
+        framework.popup.SetActive(false);
+        framework.chargeInducePopup = Child(framework.gameObject, "chargeInducePopup");
+        framework.chargeInducePopup.SetActive(false);
+
         framework.toast = Child(framework.gameObject, "toast");
         Child(framework.toast, "label").AddComponent<UILabel>();
         framework.toast.SetActive(false);

@@ -139,7 +139,6 @@ public class BroadcastTests
     public void DecliningTheBroadcastSkipsToTheEndStory()
     {
         Scene_cover cover = Cover(8);
-        SceneKitE.Popups();
 
         Click(cover, "puChoiceBcst_cancel");
         Assert.True(UIFramework.Instance.isPopup());

@@ -190,8 +190,6 @@ static class SceneKitE
         };
         for (int i = 0; i < PDataBase.isClearTutorial.Length; i++)
             PDataBase.ClearTutorial(i);
-        Add<UILabel>(UIFramework.Instance.toast, "text");
-        Add<UILabel>(UIFramework.Instance.notice, "text");
         UIManager.LoadLevel(BCSceneManager.ACTION.ACTION_REPLACE, scene);
         Assert.True(EngineHost.RunUntil(() => BCSceneManager.Instance.CurrentScene().name == scene.ToString(), 5f));
         return BCSceneManager.Instance.CurrentScene().scene;
@@ -235,28 +233,6 @@ static class SceneKitE
         Add<UILabel>(text, "title");
         Add<UILabel>(text, "tip");
         return pu;
-    }
-
-    /// <summary>The generic popup of UIFramework (one or two buttons, two layouts).</summary>
-    public static void Popups()
-    {
-        UIFramework fw = UIFramework.Instance;
-        fw.popup = Make(fw.gameObject, "popup", typeof(Layer_PrinotoPopup));
-        fw.popup.SetActive(false);
-        fw.title = Add<UILabel>(fw.popup, "title");
-        fw.popupSprite = Add<UISprite>(fw.popup, "sprite");
-        fw.popupType = new GameObject[2];
-        fw.label = new GameObject[2];
-        fw.btn1 = new GameObject[2];
-        fw.btn2 = new GameObject[2];
-        for (int t = 0; t < 2; t++)
-            fw.popupType[t] = Make(fw.popup, "type" + t);
-        for (int t = 0; t < 2; t++)
-        {
-            fw.label[t] = Make(fw.popupType[t], "label", typeof(UILabel));
-            fw.btn1[t] = Make(fw.popupType[0], "btn1_" + t);
-            fw.btn2[t] = Make(fw.popupType[1], "btn2_" + t);
-        }
     }
 
     /// <summary>A boy drawn by UI_Chr: two heads with face, hair and eyebrow, and the etc slot.</summary>

@@ -10,7 +10,6 @@ public class MissionTests
     public void DailyRewardIsOfferedOnceServerTimeArrivesAndPaysOncePerDay()
     {
         TestWorld.Boot();
-        GiveToastALabel();
         PDataBase.serverTime = DateTime.MinValue;
         PDataBase.wealth[2].SetValue(0);
         Assert.False(PDataBase.IsDailyReward);
@@ -51,7 +50,6 @@ public class MissionTests
     public void MissionPaysItsGoldOnceWhenItReachesTheTarget()
     {
         TestWorld.Boot();
-        GiveToastALabel();
         PDataBase.wealth[2].SetValue(0);
 
         // dress: 5 steps for 150 gold.
@@ -72,7 +70,6 @@ public class MissionTests
     public void CompletingAllNineMissionsGrantsRoomItemTen()
     {
         TestWorld.Boot();
-        GiveToastALabel();
         PDataBase.wealth[2].SetValue(0);
 
         foreach (Enums.MissionType type in Enum.GetValues(typeof(Enums.MissionType)))
@@ -146,17 +143,5 @@ public class MissionTests
     static DateTime Parse(string s)
     {
         return DateTime.ParseExact(s, "yyyy-MM-dd HH:mm", CultureInfo.InvariantCulture);
-    }
-
-    // The toast of the boot scene shows its text on a label below it.
-    static void GiveToastALabel()
-    {
-        GameObject toast = UIFramework.Instance.toast;
-        if (toast.GetComponentInChildren<UILabel>(true) == null)
-        {
-            GameObject label = new GameObject("label");
-            label.transform.SetParent(toast.transform);
-            label.AddComponent<UILabel>();
-        }
     }
 }

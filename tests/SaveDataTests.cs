@@ -79,7 +79,7 @@ public class SaveDataTests
         WealthInfo.Type type, WealthInfo.ErrorCode expected, string sprite, PuCharge.PuChargeState tab)
     {
         TestWorld.Boot();
-        GameObject ok = BuildFrameworkPopup();
+        GameObject ok = new GameObject("PRINOTO_PopupOk");
         PDataBase.wealth[(int)type].SetValue(2);
         object chosenTab = null;
 
@@ -156,7 +156,6 @@ public class SaveDataTests
     public void SettingsPopupSavesTheNameOnlyWhenBothPartsAreFilled()
     {
         TestWorld.Boot();
-        GiveToastALabel();
         PDataBase.SetName("", "");
         PDataBase.LoginFlag = 2;
         GameObject panel = Child(SceneRoot(), "Panel_puSetting");
@@ -237,39 +236,5 @@ public class SaveDataTests
         go.AddComponent<UILabel>();
         go.AddComponent<UIInput>();
         return go;
-    }
-
-    // The toast of the boot scene shows its text on a label below it.
-    static void GiveToastALabel()
-    {
-        GameObject toast = UIFramework.Instance.toast;
-        if (toast.GetComponentInChildren<UILabel>(true) == null)
-            Child(toast, "label").AddComponent<UILabel>();
-    }
-
-    // The framework's notice popup as the start scene holds it; returns its OK button.
-    static GameObject BuildFrameworkPopup()
-    {
-        UIFramework fw = UIFramework.Instance;
-        fw.popup = Child(fw.gameObject, "popup");
-        fw.popup.AddComponent<Layer_PrinotoPopup>();
-        fw.title = Child(fw.popup, "title").AddComponent<UILabel>();
-        fw.popupSprite = Child(fw.popup, "sprite").AddComponent<UISprite>();
-        fw.popupType = new GameObject[2];
-        fw.label = new GameObject[2];
-        fw.btn1 = new GameObject[2];
-        fw.btn2 = new GameObject[2];
-        for (int t = 0; t < 2; t++)
-        {
-            fw.popupType[t] = Child(fw.popup, "type" + t);
-            fw.label[t] = Child(fw.popupType[t], "label");
-            fw.label[t].AddComponent<UILabel>();
-            GameObject[] buttons = t == 0 ? fw.btn1 : fw.btn2;
-            buttons[0] = Child(fw.popupType[t], "one");
-            buttons[1] = Child(fw.popupType[t], "two");
-        }
-        GameObject ok = Child(fw.btn2[1], "PRINOTO_PopupOk");
-        fw.popup.SetActive(false);
-        return ok;
     }
 }

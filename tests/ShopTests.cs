@@ -24,27 +24,6 @@ public class ShopTests
         // install has none.
         PDataBase.IsADFree = false;
         TestWorld.Boot();
-        UIFramework fw = UIFramework.Instance;
-        GameObject root = fw.gameObject;
-        fw.popup = Node(root, "popup");
-        fw.popup.SetActive(false);
-        fw.title = Node(fw.popup, "title").AddComponent<UILabel>();
-        fw.popupSprite = Node(fw.popup, "sprite").AddComponent<UISprite>();
-        fw.popupType = new GameObject[2];
-        fw.label = new GameObject[2];
-        fw.btn1 = new GameObject[2];
-        fw.btn2 = new GameObject[2];
-        for (int i = 0; i < 2; i++)
-        {
-            fw.popupType[i] = Node(fw.popup, "type" + i);
-            fw.label[i] = Node(fw.popupType[i], "label");
-            fw.label[i].AddComponent<UILabel>();
-            fw.btn1[i] = Node(fw.popupType[i], "btn1_" + i);
-            fw.btn2[i] = Node(fw.popupType[i], "btn2_" + i);
-        }
-        fw.chargeInducePopup = Node(root, "chargeInduce");
-        Node(fw.toast, "label").AddComponent<UILabel>();
-        Node(fw.notice, "label").AddComponent<UILabel>();
 
         // Panel_share: child 0 is the share view; view 3/0/0 is the player avatar.
         GameObject share = Node(GameObject.Find("start"), "Panel_share");

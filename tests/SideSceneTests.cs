@@ -69,7 +69,6 @@ public class SideSceneTests
     public void BuyingAnUnlockedRoomItemCosts2000Gold(int gold, bool bought)
     {
         Scene_room room = OpenRoom(0);
-        SceneKitE.Popups();
         PDataBase.wealth[2].SetValue((ulong)gold);
         GameObject item = room.roomItems[2];
         item.transform.GetChild(0).gameObject.SetActive(true);

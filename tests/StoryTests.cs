@@ -408,18 +408,6 @@ public class StoryTests
         Scene_story.sceneStoryFlagNo = 0;
         Scene_cover.coverFlagNo = 0;
         Scene_cover.endingHBoyNo = -1;
-
-        // The start scene's UIFramework: its popup (as CheckWealth opens it), toast and notice.
-        UIFramework fw = UIFramework.Instance;
-        BuildAt(fw.gameObject, "popup/type0", "popup/type1", "popup/title:UILabel", "popup/sprite:UISprite",
-            "popup/label0:UILabel", "popup/label1:UILabel", "popup!", "toast/label:UILabel", "notice/label:UILabel");
-        fw.popup = At(fw.gameObject, "popup");
-        fw.popupType = new[] { At(fw.popup, "type0"), At(fw.popup, "type1") };
-        fw.title = At(fw.popup, "title").GetComponent<UILabel>();
-        fw.popupSprite = At(fw.popup, "sprite").GetComponent<UISprite>();
-        fw.label = new[] { At(fw.popup, "label0"), At(fw.popup, "label1") };
-        fw.btn1 = Enumerable.Range(0, 3).Select(i => At(fw.popup, "btn1_" + i)).ToArray();
-        fw.btn2 = Enumerable.Range(0, 3).Select(i => At(fw.popup, "btn2_" + i)).ToArray();
     }
 
     /// <summary>Scripts' exceptions are logged by the engine, not thrown; none is expected.</summary>
