@@ -82,6 +82,7 @@ public static class BootScene
 
         UIManager manager = Child(start, "UIManager").AddComponent<UIManager>();
         manager.mTouchParticleCamera = Child(start, "Camera").AddComponent<Camera>();
+        manager.mTouchParticleCamera.gameObject.AddComponent<screenShot>();
         manager.mTouchParticleObj = new GameObject("touchParticle");
         manager.mTouchParticleObj.SetActive(false);
         manager.loadingProgress = Child(start, "loadingProgress");

@@ -766,8 +766,6 @@ public class UIManager : UIManagerBase<UIManager>
                     panelShare.transform.GetChild(3).GetChild(0).GetChild(0).GetComponent<UI_Player>().SetParts((UI_Player.PartsType)playerTbl.parts, playerTbl.imgBody, playerTbl.extraHair);
                 }
 
-                // snsShareInfo must be non-null before this method runs, since its fields are
-                // written directly.
                 snsShareInfo.idx = (SNSShareList)playerTbl.SNSkey;
                 ment = string.Format(StringTable.GetMent(StringTableType.wearShare, 0), itemName, money, favor);
             }
