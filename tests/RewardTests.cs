@@ -272,7 +272,6 @@ public class RewardTests
     public void ReviewOpensTheStoreOnlyOnce()
     {
         ShopTests.BootWithUi();
-        PDataBase.IsClearReview = false;
         List<string> log = CaptureLog();
 
         Click("review");

@@ -15,14 +15,10 @@ public class ShopTests
     static ulong Listen { get { return PDataBase.wealth[(int)WealthInfo.Type.voice].Value; } }
 
     /// <summary>
-    /// Boot, then give UIFramework the popup, toast and notice objects the start scene holds, and
-    /// the share panel that package purchases open. Also used by RewardTests.
+    /// Boot, then add the share panel that package purchases open. Also used by RewardTests.
     /// </summary>
     internal static void BootWithUi()
     {
-        // TestWorld.Fresh finds no saved ad-free flag and keeps the one in memory; a new
-        // install has none.
-        PDataBase.IsADFree = false;
         TestWorld.Boot();
 
         // Panel_share: child 0 is the share view; view 3/0/0 is the player avatar.
