@@ -26,8 +26,6 @@ public class MenuTests
         PData.ClearBoy.SetClearBoyNo(2);
         PDataBase.SetDateClear(11, 3);
         PDataBase.SetDateClear(24, 0);
-        // A time left by an earlier fetch, days ago; Awake asks the server again.
-        PDataBase.serverTime = DateTime.Now.AddDays(-3);
         GameObject daily = Path(Enter(UIManager.Scene.main), "Panel_puDaily");
         Label(daily, 0, 1, 1, 1);
         Label(daily, 0, 2, 0);

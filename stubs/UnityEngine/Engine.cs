@@ -472,7 +472,8 @@ namespace UnityEngine
 
         // ---- Lifecycle ----
 
-        // A component on an object that is active in the hierarchy: Awake, then OnEnable.
+        // A component on an object that is active in the hierarchy: Awake (and OnApplicationPause(false)),
+        // then OnEnable.
         public static void Activate(Component c)
         {
             if (c.destroyed || !c.gameObjectField.activeInHierarchy)
@@ -485,6 +486,11 @@ namespace UnityEngine
                 if (c is MonoBehaviour)
                 {
                     CallMessage(c, "Awake");
+                    // As Unity does while it initialises a behaviour: the app is not paused.
+                    if (!c.destroyed)
+                    {
+                        CallMessage(c, "OnApplicationPause", false);
+                    }
                 }
             }
             Behaviour b = c as Behaviour;
