@@ -15,21 +15,31 @@ public class SceneFlowTests
 {
     // ---- Jobs 1, 2, 4-5: logo, intro, main menu ----
 
+    // A first launch asks for the permission on its own scene; the next launch finds it granted.
     [Fact]
-    public void LogoShowsItsObjectThenReplacesItselfWithIntroWhenPermissionIsGranted()
+    public void LogoGoesThroughThePermissionSceneOnTheFirstLaunchAndStraightToIntroAfter()
     {
         TestWorld.Boot();
-        GameObject holder = Child(Root(), "Scene_logo");
-        Scene_logo logo = holder.AddComponent<Scene_logo>();
-        logo.go = Child(holder, "go", false);
+        Scene_logo logo = BuildLogo();
 
         EngineHost.Run(1.5f);
         Assert.True(logo.go.activeSelf);
         AssertStack("start,logo");
 
-        Assert.True(EngineHost.RunUntil(() => Top() == "intro", 5f));
-        AssertStack("start,intro");
+        Assert.True(EngineHost.RunUntil(() => Top() == "permission", 5f));
+        AssertStack("start,permission");
         Assert.True(logo == null);
+        Child(Root(), "Scene_permission").AddComponent<Scene_permission>().NextScene();
+        Assert.True(EngineHost.RunUntil(() => Top() == "intro", 3f));
+        AssertStack("start,intro");
+
+        TestWorld.NoErrors();
+
+        TestWorld.Relaunch();
+        BuildLogo();
+        Assert.True(EngineHost.RunUntil(() => Top() == "intro", 6f));
+        AssertStack("start,intro");
+        TestWorld.NoErrors();
     }
 
     [Fact]
@@ -289,6 +299,14 @@ public class SceneFlowTests
             UIManager.LoadLevel(A.ACTION_PUSH, Parse(scene));
             Assert.True(EngineHost.RunUntil(() => Top() == scene, 3f));
         }
+    }
+
+    static Scene_logo BuildLogo()
+    {
+        GameObject holder = Child(Root(), "Scene_logo");
+        Scene_logo logo = holder.AddComponent<Scene_logo>();
+        logo.go = Child(holder, "go", false);
+        return logo;
     }
 
     static Scene_intro BuildIntro()

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using UnityEngine;
@@ -20,10 +21,13 @@ public static class TestWorld
         Environment.SetEnvironmentVariable("GAME_SERVER", GameServer.Start());
     }
 
+    /// <summary>What scripts threw since the engine was reset (the engine logs it and goes on).</summary>
+    public static readonly List<string> Errors = new List<string>();
+
     /// <summary>Empty engine and first-run save data.</summary>
     public static void Fresh()
     {
-        EngineHost.Reset();
+        Reset();
         PlayerPrefs.DeleteAll();
         foreach (string f in Directory.GetFiles(Application.persistentDataPath))
             File.Delete(f);
@@ -62,7 +66,35 @@ public static class TestWorld
     public static void Boot()
     {
         Fresh();
+        Launch();
+    }
+
+    /// <summary>The boot scene on the data left by an earlier launch, run to the logo.</summary>
+    public static void Relaunch()
+    {
+        Reset();
+        Launch();
+    }
+
+    public static void NoErrors()
+    {
+        Assert.True(Errors.Count == 0, string.Join("\n", Errors));
+    }
+
+    static void Launch()
+    {
         BootScene.Load();
         EngineHost.RunUntil(() => BCSceneManager.Instance.SceneCount() == 2, 5f);
+    }
+
+    static void Reset()
+    {
+        EngineHost.Reset();
+        Errors.Clear();
+        Application.logMessageReceived += (text, trace, type) =>
+        {
+            if (type == LogType.Exception)
+                Errors.Add(text + "\n" + trace);
+        };
     }
 }
