@@ -88,6 +88,12 @@ namespace UnityEngine
             Input.mousePositionField = position;
             Engine.pendingMouseButtons.Add(button);
         }
+
+        // The OnGUI button with this text reads as clicked (GUI.Button returns true once) during the next frame.
+        public static void PressButton(string text)
+        {
+            Engine.pendingButtons.Add(text);
+        }
     }
 
     public class YieldInstruction
@@ -167,6 +173,8 @@ namespace UnityEngine
         public static readonly HashSet<int> pendingMouseButtons = new HashSet<int>();
         public static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
         public static readonly HashSet<int> mouseButtonsDown = new HashSet<int>();
+        public static readonly HashSet<string> pendingButtons = new HashSet<string>();
+        public static readonly HashSet<string> buttonsDown = new HashSet<string>();
 
         static readonly Dictionary<(Type, string), MethodInfo[]> methodCache = new Dictionary<(Type, string), MethodInfo[]>();
 
@@ -192,6 +200,9 @@ namespace UnityEngine
             mouseButtonsDown.Clear();
             mouseButtonsDown.UnionWith(pendingMouseButtons);
             pendingMouseButtons.Clear();
+            buttonsDown.Clear();
+            buttonsDown.UnionWith(pendingButtons);
+            pendingButtons.Clear();
 
             // Scene loads and unloads asked for before this frame.
             AsyncOperation[] ops = pendingOperations.ToArray();
@@ -236,6 +247,7 @@ namespace UnityEngine
 
             keysDown.Clear();
             mouseButtonsDown.Clear();
+            buttonsDown.Clear();
         }
 
         // A script that gets Update and the other frame messages.
@@ -291,8 +303,10 @@ namespace UnityEngine
             pendingWww.Clear();
             pendingKeys.Clear();
             pendingMouseButtons.Clear();
+            pendingButtons.Clear();
             keysDown.Clear();
             mouseButtonsDown.Clear();
+            buttonsDown.Clear();
             Input.mousePositionField = Vector3.zero;
             time = 0;
             deltaTime = 0f;
