@@ -22,5 +22,6 @@ public class BootTests
         Assert.Contains(390, items);
 
         Assert.True(Day7ADLib.Instance.isInitSuccess);
+        TestWorld.NoErrors();
     }
 }

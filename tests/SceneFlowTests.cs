@@ -61,6 +61,7 @@ public class SceneFlowTests
         Assert.Equal("2", ES2.Load<string>(PDataBase.ES2ID_pDataBase_login));
         Assert.True(EngineHost.RunUntil(() => Top() == "main", 3f));
         AssertStack("start,main");
+        TestWorld.NoErrors();
     }
 
     // Any login choice made before (1 cloud, 2 guest) skips the login panel.
@@ -83,6 +84,7 @@ public class SceneFlowTests
         Assert.False(panelShown);
         EngineHost.Run(0.5f);
         AssertStack("start,main");
+        TestWorld.NoErrors();
     }
 
     [Fact]
@@ -102,6 +104,7 @@ public class SceneFlowTests
         Assert.Same(popup, UIManager.Instance.topPanel.Peek());
         Assert.Equal(Enums.StartType.none, Scene_main.idx);
         AssertStack("start,main");
+        TestWorld.NoErrors();
     }
 
     [Fact]
@@ -117,6 +120,7 @@ public class SceneFlowTests
         Assert.Equal(Enums.StartType.방송시작, Scene_main.idx);
         Assert.True(EngineHost.RunUntil(() => Top() == "download", 3f));
         AssertStack("start,main,download");
+        TestWorld.NoErrors();
     }
 
     [Theory]
@@ -136,6 +140,7 @@ public class SceneFlowTests
         Assert.True(EngineHost.RunUntil(() => Top() == scene, 3f));
         EngineHost.Run(0.5f);
         AssertStack("start,main," + scene);
+        TestWorld.NoErrors();
     }
 
     // The download scene's Next (and a cached request) end in onABDownloadComplete.
@@ -155,6 +160,7 @@ public class SceneFlowTests
         EngineHost.Run(1f);
 
         AssertStack(expected);
+        TestWorld.NoErrors();
     }
 
     // ---- The scene stack under every job ----
@@ -182,6 +188,7 @@ public class SceneFlowTests
         string top = expected.Split(',').Last();
         Assert.Equal(new[] { top }, starts);
         Assert.Equal(new[] { top }, ends);
+        TestWorld.NoErrors();
     }
 
     [Fact]
@@ -199,6 +206,7 @@ public class SceneFlowTests
         UIManager.LoadLevel(A.ACTION_PUSH, UIManager.Scene.lobby);
         EngineHost.Run(1f);
         AssertStack("start,logo,main,lobby");
+        TestWorld.NoErrors();
     }
 
     // Back closes the top layer when it allows it, else pops the scene; the boot scene stays.
@@ -228,6 +236,7 @@ public class SceneFlowTests
         UIManager.LoadLevel(A.ACTION_BACKKEY);
         EngineHost.Run(1f);
         AssertStack(afterSecond);
+        TestWorld.NoErrors();
     }
 
     // ---- Job 44: server time (UIManager.GetServerTimer, called on resume) ----
@@ -238,6 +247,8 @@ public class SceneFlowTests
     public void ResumingRefetchesTheServerTimeButPausingDoesNot(bool paused, bool fetched)
     {
         TestWorld.Boot();
+        // The boot's own fetch (the engine's start-up OnApplicationPause(false)) lands first.
+        Assert.True(EngineHost.RunUntil(() => PDataBase.serverTime != DateTime.MinValue, 3f));
         PDataBase.serverTime = DateTime.MinValue;
 
         EngineHost.Pause(paused);
@@ -246,6 +257,7 @@ public class SceneFlowTests
         Assert.Equal(fetched, PDataBase.serverTime != DateTime.MinValue);
         if (fetched)
             Assert.InRange(PDataBase.serverTime, DateTime.Now.AddMinutes(-1), DateTime.Now.AddMinutes(1));
+        TestWorld.NoErrors();
     }
 
     // ---- Helpers ----
