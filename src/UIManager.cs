@@ -1162,8 +1162,8 @@ public class UIManager : UIManagerBase<UIManager>
         }else if (gui.name == "settingGoogle" || gui.name == "settingApple")
         {
             // A current session is logged out before logging in again, so the settings button
-            // always switches accounts. The loading spinner stays on until something else hides
-            // it.
+            // always switches accounts. The loading spinner stays on until the load's answer
+            // hides it.
             if (Singleton<CloudSaveManager>.Instance.IsLogin())
                 Singleton<CloudSaveManager>.Instance.Logout();
 

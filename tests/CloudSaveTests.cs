@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Text.RegularExpressions;
 using FenbeNia;
@@ -54,22 +55,19 @@ public class CloudSaveTests
     [Fact]
     public void RestoreChoiceReplacesTheSaveLinksTheAccountAndGoesToMain()
     {
-        TestWorld.Boot();
-        PDataBase.SetName("Kim", "Ara");
-        PDataBase.wealth[2].SetValue(500);
-        string blob = CloudDataManager.Instance.GetCloudAllData();
+        LinkedWithCloudCopy();
 
-        // Local progress made after the cloud copy was taken.
+        // Local progress made after the cloud copy was taken, on a device not linked yet.
+        PDataBase.LoginFlag = 0;
         PDataBase.SetName("Lee", "Bora");
         PDataBase.wealth[2].SetValue(9);
         PDataBase.ClearTutorial(3);
         PDataBase.SetSetting(0, 0.2f);
         PData.LobbyIdx = 4;
-        PDataBase.LoginFlag = 0;
 
-        PuCloudLoad choice = new GameObject("Panel_puCloudLoad").AddComponent<PuCloudLoad>();
-        choice.SetStringData(blob);
-        choice.CloudLoadData();
+        CloudSaveManager.Instance.Login();
+        Assert.True(EngineHost.RunUntil(() => UIManager.IsPuName("Panel_puCloudLoad(Clone)"), 1f));
+        Popup().CloudLoadData();
 
         Assert.Equal(new[] { "Kim", "Ara" }, PDataBase.name);
         Assert.Equal(500UL, PDataBase.wealth[2].Value);
@@ -80,6 +78,39 @@ public class CloudSaveTests
         Assert.Equal(4, PData.LobbyIdx);
         Assert.Equal(1, PDataBase.LoginFlag);
         Assert.True(EngineHost.RunUntil(() => SceneManager.GetSceneAt(SceneManager.sceneCount - 1).name == "main", 5f));
+        NoErrors();
+    }
+
+    // A linked player asks for the cloud copy from the settings: it loads, the later-load popup
+    // offers it and the spinner goes off.
+    [Fact]
+    public void LinkedAccountLoginFromTheSettingsOffersTheCloudCopyAndHidesTheSpinner()
+    {
+        LinkedWithCloudCopy();
+
+        UIManager.Instance.SendMessage("OnClick", new GameObject("settingGoogle"));
+        Assert.True(UIManager.Instance.loadingProgress.activeSelf);
+
+        Assert.True(EngineHost.RunUntil(() => !UIManager.Instance.loadingProgress.activeSelf, 1f));
+        Assert.True(UIManager.IsPuName("Panel_puLaterCloudLoad(Clone)"));
+        NoErrors();
+    }
+
+    // The player closes the restore offer and signs in again: the next answer opens it again.
+    [Fact]
+    public void EachCloudAnswerOfARunOpensItsPopup()
+    {
+        LinkedWithCloudCopy();
+        PDataBase.LoginFlag = 0;
+
+        for (int i = 0; i < 2; i++)
+        {
+            CloudSaveManager.Instance.Login();
+            Assert.True(EngineHost.RunUntil(() => UIManager.IsPuName("Panel_puCloudLoad(Clone)"), 1f));
+            Popup().CloseThisPopup();
+            Assert.Empty(UIManager.Instance.topPanel);
+        }
+        NoErrors();
     }
 
     [Fact]
@@ -103,5 +134,44 @@ public class CloudSaveTests
         CloudSaveManager.Instance.Login();
         EngineHost.Run(0.1f);
         PDataBase.LoginFlag = loginFlag;
+    }
+
+    readonly List<string> errors = new List<string>();
+
+    /// <summary>
+    /// Boot with the cloud popups' templates as the prefabs hold them (child 0 carries PuCloudLoad
+    /// and the text at 1/1), signed in as a linked account whose cloud copy holds the name Kim Ara
+    /// and 500 of wallet 2.
+    /// </summary>
+    void LinkedWithCloudCopy()
+    {
+        TestWorld.Boot();
+        // No settings login is pending, as in a new process.
+        CloudDataManager.settingPopupFlag = false;
+        Application.logMessageReceived += (text, trace, type) =>
+        {
+            if (type == LogType.Exception)
+                errors.Add(text + "\n" + trace);
+        };
+        foreach (string name in new[] { "Panel_puCloudLoad", "Panel_puLaterCloudLoad" })
+        {
+            GameObject pu = ShopTests.At(Resources.Load<GameObject>("prefab/" + name), 0);
+            pu.AddComponent<PuCloudLoad>();
+            ShopTests.At(pu, 1, 1).AddComponent<UILabel>();
+        }
+        SignIn(1);
+        PDataBase.SetName("Kim", "Ara");
+        PDataBase.wealth[2].SetValue(500);
+        EngineHost.Run(1.5f);
+    }
+
+    static PuCloudLoad Popup()
+    {
+        return ShopTests.At(UIManager.Instance.topPanel.Peek(), 0).GetComponent<PuCloudLoad>();
+    }
+
+    void NoErrors()
+    {
+        Assert.True(errors.Count == 0, string.Join("\n", errors));
     }
 }

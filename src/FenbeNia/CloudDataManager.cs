@@ -48,8 +48,8 @@ public class CloudDataManager : SA.Common.Pattern.Singleton<CloudDataManager>
         if (result) 
         {
 			// LoginFlag 1 marks that a cloud result was already handled, so the load is not
-			// repeated.
-			if(PDataBase.LoginFlag != 1)
+			// repeated unless the settings ask for it.
+			if(PDataBase.LoginFlag != 1 || settingPopupFlag)
 				CloudSaveManager.Instance.Load();
         }
         else 
@@ -61,7 +61,7 @@ public class CloudDataManager : SA.Common.Pattern.Singleton<CloudDataManager>
 
             // The popup layout is addressed by child index, so these paths break if the prefab
             // hierarchy changes.
-            var popup = (UIManager.OpenPu("prefab/Panel_puCloudOk").transform.GetChild(0).gameObject);
+            var popup = (UIManager.OpenPu("prefab/Panel_puCloudOk", null, 1).transform.GetChild(0).gameObject);
             popup.transform.GetChild(1).GetChild(1).GetComponent<UILabel>().text = stringData;
             // The button is renamed so its click handler can recognise a login failure.
             popup.transform.GetChild(1).GetChild(2).GetChild(0).gameObject.name = "loginFail";
@@ -74,14 +74,14 @@ public class CloudDataManager : SA.Common.Pattern.Singleton<CloudDataManager>
         if (!settingPopupFlag) 
         {
             
-            var popup = (UIManager.OpenPu("prefab/Panel_puCloudLoad").transform.GetChild(0).gameObject);
+            var popup = (UIManager.OpenPu("prefab/Panel_puCloudLoad", null, 1).transform.GetChild(0).gameObject);
             popup.GetComponent<PuCloudLoad>().SetStringData(stringData);
             popup.transform.GetChild(1).GetChild(1).GetComponent<UILabel>().text = string.Format(XMLTable.StringTable.GetMent(Enums.StringTableType.main_login_data), Description);                    
         }
         else 
         {
             settingPopupFlag = false;
-            var popup = (UIManager.OpenPu("prefab/Panel_puLaterCloudLoad").transform.GetChild(0).gameObject);
+            var popup = (UIManager.OpenPu("prefab/Panel_puLaterCloudLoad", null, 1).transform.GetChild(0).gameObject);
             popup.GetComponent<PuCloudLoad>().SetStringData( stringData);
             popup.transform.GetChild(1).GetChild(1).GetComponent<UILabel>().text = string.Format(XMLTable.StringTable.GetMent(Enums.StringTableType.main_login_later), Description);
         }
@@ -91,7 +91,7 @@ public class CloudDataManager : SA.Common.Pattern.Singleton<CloudDataManager>
     void OnLoadFailed()
     {
         Debug.Log("OnLoadFailed");
-        var popup = (UIManager.OpenPu("prefab/Panel_puCloudOk").transform.GetChild(0).gameObject);
+        var popup = (UIManager.OpenPu("prefab/Panel_puCloudOk", null, 1).transform.GetChild(0).gameObject);
         popup.transform.GetChild(1).GetChild(1).GetComponent<UILabel>().text = XMLTable.StringTable.GetMent(Enums.StringTableType.main_login_fail);        
         PrinoToSingletonNewGameObject<UIManager>.Instance.ShowLoadingProgress(false);
 	}
