@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.IO;
 using System.Text.RegularExpressions;
 using FenbeNia;
@@ -78,7 +77,7 @@ public class CloudSaveTests
         Assert.Equal(4, PData.LobbyIdx);
         Assert.Equal(1, PDataBase.LoginFlag);
         Assert.True(EngineHost.RunUntil(() => SceneManager.GetSceneAt(SceneManager.sceneCount - 1).name == "main", 5f));
-        NoErrors();
+        TestWorld.NoErrors();
     }
 
     // A linked player asks for the cloud copy from the settings: it loads, the later-load popup
@@ -93,7 +92,7 @@ public class CloudSaveTests
 
         Assert.True(EngineHost.RunUntil(() => !UIManager.Instance.loadingProgress.activeSelf, 1f));
         Assert.True(UIManager.IsPuName("Panel_puLaterCloudLoad(Clone)"));
-        NoErrors();
+        TestWorld.NoErrors();
     }
 
     // The player closes the restore offer and signs in again: the next answer opens it again.
@@ -110,7 +109,7 @@ public class CloudSaveTests
             Popup().CloseThisPopup();
             Assert.Empty(UIManager.Instance.topPanel);
         }
-        NoErrors();
+        TestWorld.NoErrors();
     }
 
     [Fact]
@@ -136,8 +135,6 @@ public class CloudSaveTests
         PDataBase.LoginFlag = loginFlag;
     }
 
-    readonly List<string> errors = new List<string>();
-
     /// <summary>
     /// Boot with the cloud popups' templates as the prefabs hold them (child 0 carries PuCloudLoad
     /// and the text at 1/1), signed in as a linked account whose cloud copy holds the name Kim Ara
@@ -148,11 +145,6 @@ public class CloudSaveTests
         TestWorld.Boot();
         // No settings login is pending, as in a new process.
         CloudDataManager.settingPopupFlag = false;
-        Application.logMessageReceived += (text, trace, type) =>
-        {
-            if (type == LogType.Exception)
-                errors.Add(text + "\n" + trace);
-        };
         foreach (string name in new[] { "Panel_puCloudLoad", "Panel_puLaterCloudLoad" })
         {
             GameObject pu = ShopTests.At(Resources.Load<GameObject>("prefab/" + name), 0);
@@ -168,10 +160,5 @@ public class CloudSaveTests
     static PuCloudLoad Popup()
     {
         return ShopTests.At(UIManager.Instance.topPanel.Peek(), 0).GetComponent<PuCloudLoad>();
-    }
-
-    void NoErrors()
-    {
-        Assert.True(errors.Count == 0, string.Join("\n", errors));
     }
 }
