@@ -70,7 +70,23 @@ public static class BootScene
                 buttons[b] = Child(framework.popupType[t], "btn" + (t + 1) + "_" + b);
         }
         framework.popup.SetActive(false);
+        // The charge-induce prompt: its layer closes it on "PRINOTO_PopupChargeCancel"; PuChargeInduce
+        // writes the free-video counter into the label at 1/2/3/1 and shows the done state 1/2/4 at
+        // the daily limit.
         framework.chargeInducePopup = Child(framework.gameObject, "chargeInducePopup");
+        framework.chargeInducePopup.AddComponent<PuChargeInduce>();
+        framework.chargeInducePopup.AddComponent<Layer_PrinotoChargePopup>();
+        Child(framework.chargeInducePopup, "PRINOTO_PopupChargeCancel");
+        GameObject window = Child(framework.chargeInducePopup, "window");
+        Child(window, "title");
+        Child(window, "label");
+        GameObject free = Child(window, "free");
+        for (int i = 0; i < 3; i++)
+            Child(free, "item" + i);
+        GameObject video = Child(free, "video");
+        Child(video, "icon");
+        Child(video, "count").AddComponent<UILabel>();
+        Child(free, "videoDone");
         framework.chargeInducePopup.SetActive(false);
 
         framework.toast = Child(framework.gameObject, "toast");
