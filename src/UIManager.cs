@@ -1447,9 +1447,9 @@ public class UIManager : UIManagerBase<UIManager>
             if (UIManager.Instance.topPanel.Count <= 0)
                 return;
 
-            // Type 0 pops the top entry and ends the layer found in its children, so the
-            // GameObject is closed through its layer rather than destroyed here.
-            UIManager.Instance.topPanel.Pop().GetComponentInChildren<PrinotoLayer>().EndLayer();
+            // Type 0 ends the layer found in the top entry's children; the layer pops that entry
+            // (or destroys it through ClosePu(1)), so one call closes one popup.
+            UIManager.Instance.topPanel.Peek().GetComponentInChildren<PrinotoLayer>().EndLayer();
         }
         else
         {

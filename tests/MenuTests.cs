@@ -148,6 +148,29 @@ public class MenuTests
         NoErrors();
     }
 
+    // Closing the daily premium popup over the episode-15 review popup leaves the review popup,
+    // whose own button still closes it.
+    [Fact]
+    public void ClosingTheTopPopupKeepsTheOneBeneathClosable()
+    {
+        Boot();
+        PData.CurEpisode = 15;
+        Scene_lobby lobby = Lobby();
+        GameObject review = At(GameObject.Find("Panel_puReview"), 0);
+        GameObject premium = At(GameObject.Find("Panel_puPremium"), 0);
+        review.AddComponent<PrinotoLayer>();
+        premium.AddComponent<PrinotoLayer>();
+        Assert.True(EngineHost.RunUntil(() => premium.activeSelf, 5f));
+
+        Click(new GameObject("close"));
+        Assert.False(premium.activeSelf);
+        Assert.True(review.activeSelf);
+        lobby.SendMessage("OnClick", new GameObject("reviewClose"));
+        Assert.False(review.activeSelf);
+        Assert.Empty(UIManager.Instance.topPanel);
+        NoErrors();
+    }
+
     [Fact]
     public void FavorPopupFillsCharmAndAffectionBarsAndMarksFullBoys()
     {
@@ -218,9 +241,15 @@ public class MenuTests
         Click(At(pu, 1));
         EngineHost.Tick();
 
-        Assert.True(UIFramework.Instance.chargeInducePopup.activeSelf);
+        GameObject prompt = UIFramework.Instance.chargeInducePopup;
+        Assert.True(prompt.activeSelf);
         Assert.Empty(UIManager.Instance.topPanel);
         Assert.True(pu == null);
+        // The prompt's own counter, at the limit too, and its cancel button closes it.
+        Assert.Equal("Play ([81E6CD]5[-]/5)", At(prompt, 1, 2, 3, 1).GetComponent<UILabel>().text);
+        Assert.True(At(prompt, 1, 2, 4).activeSelf);
+        UIFramework.Instance.SendMessage("OnClick", prompt.transform.Find("PRINOTO_PopupChargeCancel").gameObject);
+        Assert.False(prompt.activeSelf);
         NoErrors();
     }
 
