@@ -51,9 +51,8 @@ public partial class UI_puCharge : MonoBehaviour
 
     public void UpdateUI()
     {
-        // Loops over the count of bought entries and treats SKU values 0..Count-1 as indexes, so a
-        // bought SKU at or above Count is not shown.
-        for (int i = 0; i < PDataBase.buyPkg.Count; ++i) {
+        // Loops over the bought SKUs; the tab of SKU n is "puChargeTab0Pkg" + n.
+        foreach (int i in PDataBase.buyPkg.Keys) {
             if (PDataBase.buyPkg.ContainsKey((Enums.SKU)i)) {
                 GameObject found = GameObject.Find("puChargeTab0Pkg" + i);
                 // Package tabs not currently in the scene are skipped.

@@ -164,9 +164,16 @@ public class ShopTests
         var log = new List<string>();
         Application.logMessageReceived += (msg, stack, type) => log.Add(msg);
 
+        int items = PDataBase.items.Count;
+
         Click(button);
 
         Assert.Contains("[Day7InappManager] InappPurchase " + sku + " (not paid)", log);
+        // The billing stand-in never pays, so nothing is granted.
+        Assert.Equal(0UL, Gold + Draw + Listen);
+        Assert.Equal(items, PDataBase.items.Count);
+        Assert.Empty(PDataBase.buyPkg);
+        Assert.False(PDataBase.IsADFree);
     }
 
     // Job 28: row n of the exchange table sets price, count and bonus.
@@ -201,6 +208,29 @@ public class ShopTests
         Assert.Equal(gold, Gold);
         Assert.Equal(0UL, Draw + Listen);
         Assert.Equal("Not enough 골드", UIFramework.Instance.label[1].GetComponent<UILabel>().text);
+    }
+
+    // Job 28: the legacy charge popup marks the tab of each bought package (SKUs 5-8) at its start.
+    [Fact]
+    public void LegacyChargePopupMarksTheBoughtPackage()
+    {
+        BootWithUi();
+        PDataBase.BuyInappPackage(Enums.SKU.thevoice_gold_pk_gold);
+        GameObject[] tabs = Enumerable.Range(5, 4).Select(n => new GameObject("puChargeTab0Pkg" + n)).ToArray();
+        foreach (GameObject tab in tabs)
+        {
+            At(tab, 1);
+            At(tab, 0).SetActive(false);
+        }
+        var errors = new List<string>();
+        Application.logMessageReceived += (msg, stack, type) => { if (type == LogType.Exception) errors.Add(msg); };
+
+        new GameObject("puCharge").AddComponent<UI_puCharge>();
+        EngineHost.Tick();
+
+        Assert.Equal(new[] { false, false, true, false }, tabs.Select(t => At(t, 0).activeSelf));
+        Assert.Equal(new[] { true, true, false, true }, tabs.Select(t => At(t, 1).activeSelf));
+        Assert.Empty(errors);
     }
 
     // Job 29: points plus the 1000 bonus while fewer than 3 offerwall rewards were paid today.
