@@ -70,10 +70,10 @@ public static class BootScene
                 buttons[b] = Child(framework.popupType[t], "btn" + (t + 1) + "_" + b);
         }
         framework.popup.SetActive(false);
-        // The charge-induce prompt: its layer closes it on "PRINOTO_PopupChargeCancel"; PuChargeInduce
-        // writes the free-video counter into the label at 1/2/3/1 and shows the done state 1/2/4 at
-        // the daily limit.
-        framework.chargeInducePopup = Child(framework.gameObject, "chargeInducePopup");
+        // The charge-induce prompt, child 0 of "ChargeInduce" (the broadcast's back key looks there):
+        // its layer closes it on "PRINOTO_PopupChargeCancel"; PuChargeInduce writes the free-video
+        // counter into the label at 1/2/3/1 and shows the done state 1/2/4 at the daily limit.
+        framework.chargeInducePopup = Child(Child(framework.gameObject, "ChargeInduce"), "chargeInducePopup");
         framework.chargeInducePopup.AddComponent<PuChargeInduce>();
         framework.chargeInducePopup.AddComponent<Layer_PrinotoChargePopup>();
         Child(framework.chargeInducePopup, "PRINOTO_PopupChargeCancel");

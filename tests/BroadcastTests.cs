@@ -188,6 +188,23 @@ public class BroadcastTests
         SceneKitE.NoErrors(errors);
     }
 
+    // Back closes the charge-induce prompt before anything under it.
+    [Fact]
+    public void BackInTheStationClosesTheChargePromptFirst()
+    {
+        GameObject root = SceneKitE.Open(UIManager.Scene.bcst, errors);
+        Scene_bcst.story = true;
+        Scene_bcst bcst = Station(root);
+        EngineHost.Tick();
+        UIFramework.Instance.OpenChargeInducePopup(true);
+
+        Click(bcst, "back");
+
+        Assert.False(UIFramework.Instance.chargeInducePopup.activeSelf);
+        Assert.True(Shown("Panel_onAir"));
+        SceneKitE.NoErrors(errors);
+    }
+
     Scene_bcst PrevPanel(int boy, int episode, bool cleared, ulong tickets)
     {
         GameObject root = SceneKitE.Open(UIManager.Scene.bcst, errors);
