@@ -82,34 +82,6 @@ public class Scene_story : DialogManager
 		DialogManager.episodeNo = 0;
 		DialogManager.typeIdx = 0;
 
-		// Album replays wipe the saved progress keys, including integer keys 0 to 2, so replaying
-		// does not change the main save.
-		if(entryType == Enums.StoryEntryType.album)
-		{
-			for(int i = 0; i < 3; ++i)
-			{
-				if(PDataBase.integer.ContainsKey((Enums.PDataIntegerKey)i))
-				{
-					PDataBase.RemoveInteger((Enums.PDataIntegerKey)i);
-				}
-			}
-
-			if(PDataBase.integer.ContainsKey(Enums.PDataIntegerKey.storyStartIdx))
-			{
-				PDataBase.RemoveInteger(Enums.PDataIntegerKey.storyStartIdx);
-			}
-
-			if(PDataBase.integer.ContainsKey(Enums.PDataIntegerKey.unityNStoryStartIdx))
-			{
-				PDataBase.RemoveInteger(Enums.PDataIntegerKey.unityNStoryStartIdx);
-			}
-
-			if(PDataBase.integer.ContainsKey(Enums.PDataIntegerKey.unitySStoryStartIdx))
-			{
-				PDataBase.RemoveInteger(Enums.PDataIntegerKey.unitySStoryStartIdx);
-			}
-		}
-
 		entryType = Enums.StoryEntryType.none;
 	}
 
@@ -877,19 +849,6 @@ public class Scene_story : DialogManager
 		{
 			if(entryType == Enums.StoryEntryType.album)
 			{
-				for(int i = 0; i < 3; ++i)
-				{
-					if(PDataBase.integer.ContainsKey((Enums.PDataIntegerKey)i))
-					{
-						PDataBase.RemoveInteger((Enums.PDataIntegerKey)i);
-					}
-				}
-
-				if(PDataBase.integer.ContainsKey(Enums.PDataIntegerKey.storyStartIdx))
-				{
-					PDataBase.RemoveInteger(Enums.PDataIntegerKey.storyStartIdx);
-				}
-
 				_EndStory();
 			}
 			else
@@ -1706,7 +1665,9 @@ public class Scene_story : DialogManager
 		break;
 		}
 
-		PData.StoryChoice.SetStoryChoice(curTable.chr1, tempSu);
+		// An album replay records neither the points nor the resume line, so the main save is kept.
+		if(entryType != Enums.StoryEntryType.album)
+			PData.StoryChoice.SetStoryChoice(curTable.chr1, tempSu);
 
 		gui.transform.parent.parent.GetChild(1).GetChild(0).GetChild(0).GetComponent<UILabel>().text = string.Format("+{0}", tempSu);
 		gui.transform.parent.parent.GetChild(1).GetChild(0).gameObject.SetActive(true);
@@ -1723,8 +1684,9 @@ public class Scene_story : DialogManager
 		yield return new WaitForEndOfFrame();
 		yield return new WaitForEndOfFrame();
 
-		// Stores the line to resume from after the choice, in a separate key for each unity story
-		// type.
+		// Outside album replays, this switch stores the line to resume from after the choice, in a
+		// separate key for each unity story type.
+		if(entryType != Enums.StoryEntryType.album)
 		switch(DialogManager.storyType)
 		{
 		case XMLTable.StoryInfoTable.Type.unityS:

@@ -21,10 +21,12 @@ public class SideSceneTests
 
     // --- Room (job 22) ---
 
-    Scene_room OpenRoom(int gp)
+    Scene_room OpenRoom(int gp, int owned = 0)
     {
         GameObject root = SceneKitE.Open(UIManager.Scene.room, errors);
         PData.GP = gp;
+        if (owned > 0)
+            PData.RoomItem.BuyItem(owned, false);
         Scene_room room = SceneKitE.Make(root, "room").AddComponent<Scene_room>();
         room.rewardBtn = SceneKitE.Make(root, "reward");
         SceneKitE.Make(room.rewardBtn, "symbol");
@@ -35,9 +37,9 @@ public class SideSceneTests
         room.roomItems = new GameObject[8];
         for (int i = 0; i < 8; i++)
         {
-            // Child 0 is the "bought or unlocked" mark OpenItemData reads.
+            // Child 0, the price tag UpdateSetItem shows once the item is unlocked, is the mark
+            // OpenItemData reads.
             room.roomItems[i] = SceneKitE.Make(root, "room_item_" + (i + 1));
-            SceneKitE.Make(room.roomItems[i], "unlocked").SetActive(false);
             SceneKitE.Add<UILabel>(SceneKitE.Make(room.roomItems[i], "priceTag"), "Label");
         }
         SceneKitE.InfoPopup(root, "Panel_puGetRoomItem");
@@ -68,10 +70,10 @@ public class SideSceneTests
     [InlineData(1999, false)]
     public void BuyingAnUnlockedRoomItemCosts2000Gold(int gold, bool bought)
     {
-        Scene_room room = OpenRoom(0);
+        // Owning item 4 unlocks item 3.
+        Scene_room room = OpenRoom(0, 4);
         PDataBase.wealth[2].SetValue((ulong)gold);
         GameObject item = room.roomItems[2];
-        item.transform.GetChild(0).gameObject.SetActive(true);
 
         room.SendMessage("OnClick", item);
         Click(room, "buyOk");
@@ -109,8 +111,6 @@ public class SideSceneTests
     {
         SceneKitE.Open(UIManager.Scene.cover, errors);
         int voice = Constants.roomStoryRewardVoice[(int)Enums.ChrList.서아인, 0];
-        // A script path requested by an earlier test and never consumed by a story scene.
-        DialogManager.filePath = null;
 
         for (int run = 0; run < 2; run++)
         {
@@ -119,13 +119,7 @@ public class SideSceneTests
             Scene_story.entryType = Enums.StoryEntryType.none;
             Scene_story.sceneStoryFlagNo = 1;
             Scene_story.roomStoryNo = 1;
-            UIManager.LoadLevel(BCSceneManager.ACTION.ACTION_PUSH, UIManager.Scene.story);
-            Assert.True(EngineHost.RunUntil(() => BCSceneManager.Instance.CurrentScene().name == "story", 5f));
-            GameObject root = BCSceneManager.Instance.CurrentScene().scene;
-            SceneKitE.Add<UILabel>(root, "lblBack");
-            Scene_story story = SceneKitE.Make(root, "story").AddComponent<Scene_story>();
-            story.skipBtn = SceneKitE.Make(root, "skipBtn");
-            EngineHost.Tick();
+            Scene_story story = StoryTests.PushStory(XMLTable.StoryInfoTable.Type.room);
             // Read to the end of the three-line script.
             for (int line = 0; line < 3; line++)
                 Click(story, "next");
@@ -137,6 +131,7 @@ public class SideSceneTests
         Assert.Contains(voice, PDataBase.items);
         Assert.Contains(1, PDataBase.roomStoryReward);
         Assert.Equal(1, PDataBase.mission[Enums.MissionType.voice]);
+        SceneKitE.NoErrors(errors);
     }
 
     // --- Locker (job 23) ---
@@ -254,6 +249,7 @@ public class SideSceneTests
         Click(gacha, draw);
 
         Assert.Equal(expected, PData.Mileage);
+        SceneKitE.NoErrors(errors);
     }
 
     [Theory]

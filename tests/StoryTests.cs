@@ -97,18 +97,25 @@ public class StoryTests
         Assert.Equal(expectedLine, story.curTable.idx);
     }
 
-    // jobs.md 4.1 slip 2: an album replay does not start at the episode's resume line.
+    // jobs.md 4.1 slip 2: an album replay neither starts at the episode's resume line nor, on
+    // leaving, removes it.
     [Fact]
-    public void AlbumReplayStartsAtTheTop()
+    public void AlbumReplayStartsAtTheTopAndKeepsTheEpisodesResumeLine()
     {
         Scene_story story = OpenStory(2, Type.dateS, 4, null, () =>
         {
-            PDataBase.ChangeInteger(Enums.PDataIntegerKey.storyStartIdx, 1);
+            PDataBase.ChangeInteger(Enums.PDataIntegerKey.storyStartIdx, 7);
             Scene_story.entryType = Enums.StoryEntryType.album;
             DialogManager.SetStory(Type.dateS, 11, (Enums.ChrList)4);
         });
         Assert.Equal("Episode 11 date with Boy 5 line 1", story.table[0].line0);
         Assert.Equal(0, story.curTable.idx);
+
+        Click(story, "home");
+        Assert.True(EngineHost.RunUntil(() => CurrentScene() == "logo", 5f));
+        EngineHost.Run(0.1f);
+        Assert.Equal(7, PushStory(Type.normal).curTable.idx);
+        NoExceptions();
     }
 
     // ---- Job 8: choices ----
@@ -134,6 +141,26 @@ public class StoryTests
         Assert.Equal(10, PDataBase.storyChoice[0]);
         Assert.Equal(3, PDataBase.GetInteger(key));
         Assert.Equal(key == Enums.PDataIntegerKey.storyStartIdx, PDataBase.integer.ContainsKey(Enums.PDataIntegerKey.storyStartIdx));
+        NoExceptions();
+    }
+
+    // A choice in an album replay records neither points nor a resume line: the episode played
+    // next keeps its own answer.
+    [Fact]
+    public void AlbumReplayChoiceLeavesTheEpisodesAnswer()
+    {
+        Scene_story replay = OpenStory(2, Type.unityS, 0, "Story_4_special", () => Scene_story.entryType = Enums.StoryEntryType.album);
+        ToChoice(replay);
+        Choose(replay, 0);
+        Click(replay, "back");
+        Assert.True(EngineHost.RunUntil(() => CurrentScene() == "logo", 5f));
+        EngineHost.Run(0.1f);
+
+        Scene_story episode = PushStory(Type.normal);
+        ToChoice(episode);
+        Choose(episode, 2);
+        Assert.Equal(5, PDataBase.storyChoice[0]);
+        Assert.False(PDataBase.integer.ContainsKey(Enums.PDataIntegerKey.unitySStoryStartIdx));
         NoExceptions();
     }
 
@@ -583,12 +610,18 @@ public class StoryTests
         return prologue;
     }
 
-    /// <summary>The story scene as its scene file holds it, started on the story given.</summary>
+    /// <summary>A fresh game at that episode, then the story scene on the story given.</summary>
     Scene_story OpenStory(int curEpisode, Type type, int chr = 0, string file = null, Action setup = null)
     {
         Start(curEpisode);
         if (setup != null)
             setup();
+        return PushStory(type, chr, file);
+    }
+
+    /// <summary>The story scene as its scene file holds it, started on the story given.</summary>
+    internal static Scene_story PushStory(Type type, int chr = 0, string file = null)
+    {
         DialogManager.SetStory(type, (Enums.ChrList)chr, 0, file);
         Push(UIManager.Scene.story);
         BuildCharacterPrefabs();
