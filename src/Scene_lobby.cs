@@ -970,6 +970,7 @@ public class Scene_lobby : MonoBehaviour
             yield return new WaitForSeconds(UIManager.GetAudioItemLength(voiceArr[i].tbl.fName));
         }
 
+        boyMentBalloon.transform.parent.GetChild(2).GetComponent<UISprite>().spriteName = "image_p4_play";
         boyMentBalloon.transform.parent.GetChild(0).GetComponent<UISprite>().spriteName = "equalizeroff";
         boyMentBalloon.transform.parent.GetComponentInChildren<UISpriteAnimation>().enabled = false;
 
