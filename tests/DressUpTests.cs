@@ -6,68 +6,79 @@ using UnityEngine;
 using XMLTable;
 using Xunit;
 
-// Lobby dress-up and voice list (jobs 19-21). Scene_lobby's buy needs the player avatar prefab and
-// the share panel, so the purchases go through the calls its BuyItem makes, in its order.
+// Lobby dress-up and voice list (jobs 19-21), through Scene_lobby's clicks: a part, a set card or a
+// boy's item opens the buy popup, whose "buyItem" buys it.
 public class DressUpTests
 {
     readonly List<string> errors = new List<string>();
-
-    static PlayerPartsTable Part(int id)
-    {
-        return ItemTable.GetTableFromId<PlayerPartsTable>(Enums.Table.playerItem, id);
-    }
 
     static BoyItemTable BoyItem(int id)
     {
         return ItemTable.GetTableFromId<BoyItemTable>(Enums.Table.boyItem, id);
     }
 
+    // A click on the object of that name the lobby shows (a grid row it named), else on a button.
+    static void Click(Scene_lobby lobby, string button)
+    {
+        lobby.SendMessage("OnClick", GameObject.Find(button) ?? new GameObject(button));
+    }
+
+    static void Buy(Scene_lobby lobby, string item)
+    {
+        Click(lobby, item);
+        Assert.True(UIManager.IsPuName("Panel_puBuyItem"));
+        Click(lobby, "buyItem");
+    }
+
+    // The body sprite of the player's avatar or of the boy.
+    static string Body(Scene_lobby lobby, bool boy = false)
+    {
+        Transform figure = boy ? lobby.boyObj.transform.GetChild(0) : lobby.containerPlayer.transform.GetChild(0).GetChild(0);
+        return figure.GetComponent<UI2DSprite>().sprite2D.name;
+    }
+
+    // CP and GP stop at their maximum (150, 500); every boy gains the CP as affection.
     [Fact]
     public void BuyingTheFourPartsOfASetWearsThemAndCompletesTheSet()
     {
-        SceneKitE.Open(UIManager.Scene.lobby, errors);
+        Scene_lobby lobby = SceneKitE.Lobby(-1, errors);
         PDataBase.wealth[2].SetValue(4000);
+        PData.CP = 130;
+        PData.GP = 490;
+        Click(lobby, "itemPlayerSet9");
 
         foreach (int id in new[] { 5, 6, 7, 8 })
         {
             Assert.DoesNotContain(9, PDataBase.items);
-            PlayerPartsTable tbl = Part(id);
-            Assert.Equal(WealthInfo.ErrorCode.S_OK, WealthInfo.CheckWealth(tbl.Price, true, UIManager.OpenChargePuCallback));
-            PData.Item.BuyPartsItem(tbl);
-            PData.CP += tbl.Cp;
-            PData.GP += tbl.Gp;
-            foreach (GameData.Boy boy in PData.boy)
-                boy.Fp += tbl.Cp;
+            Buy(lobby, "itemLobby" + id);
         }
 
         Assert.Contains(9, PDataBase.items);
         Assert.Equal(new[] { 5, 8, 6, 7 }, PDataBase.parts.Take(4));
+        Assert.Equal("p_dress_5", Body(lobby));
         Assert.Equal(0UL, PDataBase.wealth[2].Value);
-        Assert.Equal(40, PData.CP);
-        Assert.Equal(20, PData.GP);
+        Assert.Equal(150, PData.CP);
+        Assert.Equal(500, PData.GP);
         Assert.All(PData.boy, b => Assert.Equal(40, b.Fp));
         SceneKitE.NoErrors(errors);
     }
 
-    [Theory]
-    [InlineData("cp", 100, 20, 120)]
-    [InlineData("cp", 140, 20, 150)]
-    [InlineData("gp", 490, 20, 500)]
-    public void CharmAndGrowthPointsStopAtTheirMaximum(string stat, int start, int add, int expected)
+    [Fact]
+    public void BuyingASetCardBuysAndWearsAllItsParts()
     {
-        TestWorld.Fresh();
-        if (stat == "cp")
-        {
-            PData.CP = start;
-            PData.CP += add;
-        }
-        else
-        {
-            PData.GP = start;
-            PData.GP += add;
-        }
+        Scene_lobby lobby = SceneKitE.Lobby(-1, errors);
+        PDataBase.wealth[2].SetValue(4000);
 
-        Assert.Equal(expected, stat == "cp" ? PData.CP : PData.GP);
+        Buy(lobby, "itemPlayerSet9/buySet");
+
+        Assert.Subset(PDataBase.items, new HashSet<int> { 5, 6, 7, 8, 9 });
+        Assert.Equal(new[] { 5, 8, 6, 7 }, PDataBase.parts.Take(4));
+        Assert.Equal("p_dress_5", Body(lobby));
+        Assert.Equal(500UL, PDataBase.wealth[2].Value);
+        Assert.Equal(40, PData.CP);
+        Assert.Equal(20, PData.GP);
+        Assert.False(GameObject.Find("itemPlayerSet9/buySet").GetComponent<BoxCollider>().enabled);
+        SceneKitE.NoErrors(errors);
     }
 
     [Theory]
@@ -93,30 +104,46 @@ public class DressUpTests
     [InlineData(5)]
     public void ABoysOutfitIsBoughtWornAndTakenOffBackToHisBasicOne(int boy)
     {
-        SceneKitE.Open(UIManager.Scene.lobby, errors);
+        Scene_lobby lobby = SceneKitE.Lobby(boy, errors);
         PDataBase.wealth[2].SetValue(2500);
         BoyItemTable outfit = PData.boy[boy].GetItem(Enums.BoyItemType.dress0);
         BoyItemTable accessory = PData.boy[boy].GetItem(Enums.BoyItemType.acc);
 
-        Assert.Equal(WealthInfo.ErrorCode.S_OK, WealthInfo.CheckWealth(outfit.Price, true, UIManager.OpenChargePuCallback));
-        PData.Item.BuyItem(outfit.id);
-        PData.GP += outfit.Gp;
-        PData.boy[boy].Fp += outfit.Fp;
-        PData.Item.SetChrItem(outfit);
+        Buy(lobby, "itemLobby" + outfit.id);
 
         Assert.Contains(outfit.id, PDataBase.items);
         Assert.Equal(500UL, PDataBase.wealth[2].Value);
         Assert.Equal(outfit.Fp, PData.boy[boy].Fp);
+        Assert.Equal(outfit.Gp, PData.GP);
         Assert.Equal(outfit.id, PData.ChrItem[boy][0]);
+        Assert.Equal(outfit.imgBody, Body(lobby, true));
 
-        PData.Item.SetChrItem(outfit);
+        Click(lobby, "itemLobby" + outfit.id);
         Assert.Equal(PData.boy[boy].GetItem(Enums.BoyItemType.basic).id, PData.ChrItem[boy][0]);
 
-        // The accessory slot toggles.
-        PData.Item.SetChrItem(accessory);
+        // The accessory, once owned (it comes with a package), toggles.
+        PDataBase.items.Add(accessory.id);
+        Click(lobby, "itemPremium");
         Assert.Equal(accessory.id, PData.ChrItem[boy][1]);
-        PData.Item.SetChrItem(accessory);
+        Click(lobby, "itemPremium");
         Assert.Equal(-1, PData.ChrItem[boy][1]);
+        SceneKitE.NoErrors(errors);
+    }
+
+    [Fact]
+    public void BuyingACoupleLookDressesTheBoyAndThePlayerInIt()
+    {
+        Scene_lobby lobby = SceneKitE.Lobby(0, errors);
+        PDataBase.wealth[2].SetValue(3000);
+
+        Buy(lobby, "itemCouple0");
+
+        Assert.Contains(105, PDataBase.items);
+        Assert.Equal(0UL, PDataBase.wealth[2].Value);
+        Assert.Equal(105, PData.ChrItem[0][0]);
+        Assert.Equal(105, PDataBase.parts[0]);
+        Assert.Equal("p_couple_105", Body(lobby));
+        Assert.Equal(BoyItem(105).imgBody, Body(lobby, true));
         SceneKitE.NoErrors(errors);
     }
 
@@ -137,36 +164,30 @@ public class DressUpTests
         SceneKitE.NoErrors(errors);
     }
 
-    // A row of the lobby voice list: check box, lock/equaliser icon and the line's text.
-    static ItemLobbyVoice VoiceRow(GameObject root, int voiceId)
-    {
-        ItemLobbyVoice row = SceneKitE.Make(root, "itemLobbyVoice" + voiceId).AddComponent<ItemLobbyVoice>();
-        SceneKitE.Make(row.gameObject, "check", typeof(UISprite), typeof(BoxCollider), typeof(UIButton));
-        GameObject icon = SceneKitE.Make(row.gameObject, "icon");
-        SceneKitE.Make(icon, "lock");
-        SceneKitE.Make(icon, "eq", typeof(UISprite), typeof(UISpriteAnimation));
-        SceneKitE.Add<UILabel>(row.gameObject, "text");
-        row.InitUi(TableBase.GetTable<VoiceTable>(Enums.Table.voice).Single(t => t.id == voiceId));
-        return row;
-    }
-
     [Fact]
     public void OnlyTheBoysOwnedVoicesCanBePickedAndPlayedInTheLobby()
     {
-        GameObject root = SceneKitE.Open(UIManager.Scene.lobby, errors);
-        ItemLobbyVoice owned = VoiceRow(root, 200);
-        ItemLobbyVoice locked = VoiceRow(root, 201);
+        Scene_lobby lobby = SceneKitE.Lobby(0, errors);
+        ItemLobbyVoice[] rows = lobby.gridVoiceItem.GetComponentsInChildren<ItemLobbyVoice>();
+        ItemLobbyVoice owned = rows.Single(v => v.tbl.id == 200);
+        ItemLobbyVoice locked = rows.Single(v => v.tbl.id == 201);
+        UISprite play = lobby.boyMentBalloon.transform.parent.GetChild(2).GetComponent<UISprite>();
 
         Assert.True(owned.transform.Find("check").GetComponent<BoxCollider>().enabled);
         Assert.False(locked.transform.Find("check").GetComponent<BoxCollider>().enabled);
         Assert.True(locked.transform.GetChild(1).Find("lock").gameObject.activeSelf);
 
         owned.ToggleVoice();
-        owned.PlayVoice();
+        Click(lobby, "playVoice");
         Assert.Contains(200, PData.boy[0].selectedVoice);
         Assert.True(AudioController.IsPlaying(owned.tbl.fName));
+        Assert.Equal("image_p4_stop", play.spriteName);
+        // The playlist ends with its one line: the button offers play again.
+        EngineHost.Run(AudioController.GetItemLength(owned.tbl.fName) + 0.5f);
+        Assert.False(AudioController.IsPlaying(owned.tbl.fName));
+        Assert.Equal("image_p4_play", play.spriteName);
 
-        locked.PlayVoice();
+        lobby.SendMessage("OnClick", locked.gameObject);
         Assert.False(AudioController.IsPlaying(locked.tbl.fName));
         Assert.Equal(locked.tbl.cond, UIFramework.Instance.notice.GetComponentInChildren<UILabel>().text);
         SceneKitE.NoErrors(errors);
@@ -182,7 +203,12 @@ static class SceneKitE
     /// <summary>Boots, replaces the logo scene with the given one and returns its root.</summary>
     public static GameObject Open(UIManager.Scene scene, List<string> errors)
     {
-        TestWorld.Boot();
+        return Open(scene, errors, TestWorld.Boot);
+    }
+
+    static GameObject Open(UIManager.Scene scene, List<string> errors, Action boot)
+    {
+        boot();
         Application.logMessageReceived += (text, trace, type) =>
         {
             if (type == LogType.Exception)
@@ -247,5 +273,125 @@ static class SceneKitE
         }
         Add<UI2DSprite>(chr, "etc");
         return chr;
+    }
+
+    /// <summary>
+    /// Boots with the share panel and enters the lobby at LobbyIdx boy (-1: the player's) with what
+    /// its Start, clicks and buys look up: the avatar prefab, the balloon (eq, ment, play), the buy
+    /// popup, the daily premium popup (it opens at 1 s), two set cards, four part rows and, for a
+    /// boy, his figure, item grid (itemUnity, itemPremium, one row), couple items and the voice row
+    /// prefab. Runs past the set grid's first half second.
+    /// </summary>
+    public static Scene_lobby Lobby(int boy, List<string> errors)
+    {
+        GameObject root = Open(UIManager.Scene.lobby, errors, ShopTests.BootWithUi);
+        PData.LobbyIdx = boy;
+        GameObject share = GameObject.Find("Panel_share").transform.GetChild(0).gameObject;
+        Chr(ShopTests.At(share, 3, 1, 0));
+        Player(ShopTests.At(share, 4, 0, 0));
+        Chr(ShopTests.At(share, 4, 1, 0));
+        Player(Resources.Load<GameObject>("prefab/char/player"));
+        Resources.Load<UI2DSprite>("prefab/ep");
+        GameObject voice = Resources.Load<GameObject>("prefab/itemLobbyVoice");
+        voice.AddComponent<ItemLobbyVoice>();
+        Make(voice, "check", typeof(UISprite), typeof(BoxCollider), typeof(UIButton));
+        GameObject icon = Make(voice, "icon");
+        Make(icon, "lock");
+        Make(icon, "eq", typeof(UISprite), typeof(UISpriteAnimation));
+        Add<UILabel>(voice, "text");
+
+        Add<UILabel>(Make(root, "onair", typeof(UIButton)), "label");
+        foreach (string name in new[] { "lblCurEpisode", "lblStoryBtn", "puBuyItem_lbl", "puBuyItem_lblTip" })
+            Add<UILabel>(root, name);
+        Add<UISlider>(root, "sliderCp");
+        Add<UIToggle>(root, "tab0");
+        Make(root, "room");
+        GameObject sets = Make(Make(root, "setScroll", typeof(UIScrollView)), "GridPlayerSet", typeof(UIGrid));
+        for (int i = 0; i < 2; i++)
+        {
+            // A set card: sprite, name, points, its price tag "buySet", and the two marks it picks from.
+            ItemPlayerSet card = Make(sets, "set", typeof(UIButton), typeof(BoxCollider)).AddComponent<ItemPlayerSet>();
+            card.sp = new[] { Add<UISprite>(card.gameObject, "sprite") };
+            card.lbl = new[] { Add<UILabel>(card.gameObject, "name"), Add<UILabel>(card.gameObject, "points") };
+            card.pt = PriceTag(card.gameObject, "buySet");
+            Make(card.gameObject, "mark0");
+            Make(card.gameObject, "mark1");
+        }
+        GameObject parts = Make(Make(root, "goPartsParent"), "GridPlayerParts");
+        for (int i = 0; i < 4; i++)
+            ItemRow(parts);
+        InfoPopup(root, "Panel_puBuyItem");
+        Make(Make(root, "Panel_puPremium"), "pu").SetActive(false);
+
+        GameObject holder = Make(root, "Scene_lobby");
+        holder.SetActive(false);
+        Scene_lobby lobby = holder.AddComponent<Scene_lobby>();
+        lobby.leftMenu = Make(holder, "leftMenu");
+        lobby.leftBoyMenu = Make(holder, "leftBoyMenu");
+        lobby.packageBtn = Make(holder, "package");
+        lobby.containerPlayer = Make(holder, "containerPlayer");
+        lobby.changeWearParticle = Make(holder, "particle");
+        lobby.centerOnChild = Add<UICenterOnChild>(holder, "center");
+        GameObject balloon = Make(holder, "balloon");
+        Make(balloon, "eq", typeof(UISprite), typeof(UISpriteAnimation));
+        lobby.boyMentBalloon = Add<UILabel>(balloon, "ment");
+        Add<UISprite>(balloon, "play");
+        lobby.boyObj = Make(holder, "boy");
+        Chr(lobby.boyObj);
+        lobby.gridBoyItem = Make(holder, "gridBoyItem");
+        foreach (string name in new[] { "itemUnity", "itemPremium" })
+            Add<UILabel>(Make(lobby.gridBoyItem, name, typeof(UISprite), typeof(UIButton)), "label");
+        ItemRow(lobby.gridBoyItem);
+        // Couple items read the boy's table on enable, so they are there only in a boy's room.
+        lobby.itemCouple = Enumerable.Range(0, boy < 0 ? 0 : 2).Select(i =>
+        {
+            ItemCouple couple = Make(holder, "itemCouple" + i, typeof(UIButton), typeof(BoxCollider), typeof(TweenPosition)).AddComponent<ItemCouple>();
+            couple.sp2d = Add<UI2DSprite>(couple.gameObject, "sprite");
+            couple.lbl = Add<UILabel>(couple.gameObject, "name");
+            couple.pt = PriceTag(couple.gameObject, "price");
+            return couple;
+        }).ToArray();
+        lobby.gridVoiceItem = Make(holder, "gridVoiceItem", typeof(UIGrid));
+        lobby.btnRandomVoice = Add<UIButton>(holder, "toggleRandom");
+        lobby.lblVoiceRate = Add<UILabel>(holder, "voiceRate");
+        holder.SetActive(true);
+        EngineHost.Run(0.6f);
+        return lobby;
+    }
+
+    /// <summary>An avatar drawn by UI_Player: a body with face, hair (extra hair under it), acc and eyebrow.</summary>
+    static void Player(GameObject go)
+    {
+        go.AddComponent<UI_Player>();
+        GameObject body = Make(go, "body", typeof(UI2DSprite));
+        foreach (string part in new[] { "face", "hair", "acc", "eyebrow" })
+            Add<UI2DSprite>(body, part);
+        Add<UI2DSprite>(body.transform.Find("hair").gameObject, "extra");
+    }
+
+    /// <summary>
+    /// A grid row of ItemLobby, a button: the item sprite with two points, then the parts the set
+    /// shows or hides: price tag, discount mark and package label.
+    /// </summary>
+    static void ItemRow(GameObject grid)
+    {
+        GameObject row = Make(grid, "row", typeof(UIButton), typeof(BoxCollider), typeof(TweenPosition));
+        ItemLobby item = row.AddComponent<ItemLobby>();
+        item.sp = Add<UISprite>(row, "sprite");
+        item.spPoint = new[] { Add<UI2DSprite>(item.sp.gameObject, "point0"), Add<UI2DSprite>(item.sp.gameObject, "point1") };
+        foreach (UI2DSprite point in item.spPoint)
+            Add<UILabel>(point.gameObject, "value");
+        item.pt = PriceTag(row, "price");
+        Make(row, "discount");
+        Add<UILabel>(Make(row, "package"), "label");
+    }
+
+    /// <summary>A price tag, a button: currency icon, price and price before the discount.</summary>
+    static UI_PriceTag PriceTag(GameObject parent, string name)
+    {
+        UI_PriceTag tag = Make(parent, name, typeof(UIButton), typeof(BoxCollider)).AddComponent<UI_PriceTag>();
+        tag.img = Make(tag.gameObject, "icon");
+        tag.lbl = new[] { Add<UILabel>(tag.gameObject, "price"), Add<UILabel>(tag.gameObject, "before") };
+        return tag;
     }
 }
