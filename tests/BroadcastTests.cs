@@ -166,6 +166,7 @@ public class BroadcastTests
         singers.value = value;
 
         Assert.Equal(boy, Scene_bcst.boyIdx);
+        TestWorld.NoErrors();
     }
 
     // Before the game is cleared the voice of the step reached ({1,4,8,13,18,22}) is given.

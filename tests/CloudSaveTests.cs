@@ -35,6 +35,7 @@ public class CloudSaveTests
         Assert.Equal(PlayerPrefs.GetString(PDataBase.DataKey.ES2ID_pDataBase_name), values[nameAt]);
         int userAt = System.Array.FindIndex(fields, f => f.Name == "ES2ID_pDataBase_userID");
         Assert.Equal("#null#", values[userAt]);
+        TestWorld.NoErrors();
     }
 
     [Theory]
@@ -49,6 +50,7 @@ public class CloudSaveTests
         EngineHost.Run(1.5f);
 
         Assert.False(File.Exists(CloudSaveManager.SaveFilePath));
+        TestWorld.NoErrors();
     }
 
     [Fact]
@@ -124,6 +126,7 @@ public class CloudSaveTests
 
         Assert.True(EngineHost.RunUntil(() => PDataBase.LoginFlag == 1, 2f));
         Assert.True(EngineHost.RunUntil(() => UIManager.IsSceneAtLastIdx(UIManager.Scene.main), 5f));
+        TestWorld.NoErrors();
     }
 
     // Signs in as a linked account (so no cloud load starts), then sets the flag under test.

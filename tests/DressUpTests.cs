@@ -96,6 +96,7 @@ public class DressUpTests
 
         Assert.Equal(defaultId, PDataBase.parts[slot]);
         Assert.Equal(defaultId, ES2.LoadArray<int>(PDataBase.DataKey.ES2ID_pDataBase_parts)[slot]);
+        TestWorld.NoErrors();
     }
 
     [Theory]

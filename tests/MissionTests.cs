@@ -27,6 +27,7 @@ public class MissionTests
         // The claimed day survives a restart.
         PDataBase.Init();
         Assert.False(PDataBase.IsDailyReward);
+        TestWorld.NoErrors();
     }
 
     [Theory]
@@ -44,6 +45,7 @@ public class MissionTests
         PDataBase.serverTime = Parse(now);
 
         Assert.Equal(offered, PDataBase.IsDailyReward);
+        TestWorld.NoErrors();
     }
 
     [Fact]
@@ -64,6 +66,7 @@ public class MissionTests
         Assert.True(UIFramework.Instance.toast.activeSelf);
         PDataBase.Init();
         Assert.Equal(5, PDataBase.mission[Enums.MissionType.dress]);
+        TestWorld.NoErrors();
     }
 
     [Fact]
@@ -87,6 +90,7 @@ public class MissionTests
 
         Assert.True(PData.RoomItem.Contains(10));
         Assert.Equal(150UL + 300 + 300 + 1500 + 500 + 150 + 200 + 200 + 1000, PDataBase.wealth[2].Value);
+        TestWorld.NoErrors();
     }
 
     [Fact]
@@ -112,6 +116,7 @@ public class MissionTests
         Assert.Equal(0, PDataBase.dailyMission[Enums.DailyMissionType.video]);
         PDataBase.Init();
         Assert.Equal(0, PDataBase.dailyMission[Enums.DailyMissionType.video]);
+        TestWorld.NoErrors();
     }
 
     [Fact]
@@ -138,6 +143,7 @@ public class MissionTests
         Assert.False(page.activeSelf);
         UIManager.OpenPuTutorial(2);
         Assert.False(page.activeSelf);
+        TestWorld.NoErrors();
     }
 
     static DateTime Parse(string s)

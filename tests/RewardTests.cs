@@ -73,6 +73,7 @@ public class RewardTests
         Assert.Equal(1000UL, Gold);
         Assert.True(PDataBase.IsADFree);
         Assert.Equal(string.Empty, receiver.puCoupon.mInputText.value);
+        TestWorld.NoErrors();
     }
 
     // Server error codes map to their message rows (CUA: single-use code taken, CUBU: already
@@ -97,6 +98,7 @@ public class RewardTests
 
         Assert.Equal(XMLTable.StringTable.GetMent(Enums.StringTableType.coupon_fail_message, row), Notice);
         Assert.Equal(wallet, Gold + Draw + Listen);
+        TestWorld.NoErrors();
     }
 
     // Every compIdx kind; packages (2-5) also switch the ad SDK off, any coupon sets the flag.
@@ -126,6 +128,7 @@ public class RewardTests
             Assert.True(view.activeSelf);
         if (compIdx == 0)
             Assert.Subset(PDataBase.items, new HashSet<int>(Constants.reserveRewardVoice));
+        TestWorld.NoErrors();
     }
 
     [Fact]
@@ -141,6 +144,7 @@ public class RewardTests
         Assert.Contains(29, PDataBase.items);
         Assert.Contains(24, PDataBase.items);
         Assert.True(Day7ADLib.Instance.IsAdFree);
+        TestWorld.NoErrors();
     }
 
     // Job 35: the main menu asks for events at start and pays each open one (events.json:
@@ -170,6 +174,7 @@ public class RewardTests
         Assert.Equal(500UL, Gold);
         Assert.Equal(0UL, Listen);
         Assert.True(UIFramework.Instance.isPopup());
+        TestWorld.NoErrors();
     }
 
     // compIdx 0/1/2 = draw/listening/gold.
@@ -187,6 +192,7 @@ public class RewardTests
         Assert.Equal(listen, Listen);
         Assert.Equal(gold, Gold);
         Assert.True(UIFramework.Instance.isPopup());
+        TestWorld.NoErrors();
     }
 
     // Job 36: each follow event (3 = Twitter compose, 4-9 = follow pages) pays 300 gold once.
@@ -210,6 +216,7 @@ public class RewardTests
         Click("evt" + idx);
         EngineHost.Run(0.2f);
         Assert.Equal(300UL, Gold);
+        TestWorld.NoErrors();
     }
 
     // Job 37: reward tier by share key range; the reward flag is set and saved.
@@ -232,6 +239,7 @@ public class RewardTests
         Assert.Equal(gold, Gold);
         Assert.True(PDataBase.isSNSShare[(int)idx, (int)Enums.SNSType.twitter, (int)Enums.SNSShareState.reward]);
         Assert.True(ES2.Load3DArray<bool>(PDataBase.DataKey.ES2ID_pDataBase_isSNSShare)[(int)idx, 0, 1]);
+        TestWorld.NoErrors();
     }
 
     // "shareTW" signs in, posts once signed in, and the post pays the share reward (slip 3).
@@ -246,6 +254,7 @@ public class RewardTests
 
         Assert.Equal(100UL, Gold);
         Assert.True(PDataBase.isSNSShare[0, (int)Enums.SNSType.twitter, (int)Enums.SNSShareState.reward]);
+        TestWorld.NoErrors();
     }
 
     // A target already rewarded is refused with the "shareFail" popup; index 71 is the last key.
@@ -265,6 +274,7 @@ public class RewardTests
 
         Assert.Equal(XMLTable.StringTable.GetMent(Enums.StringTableType.shareFail, 0), PopupText(0));
         Assert.DoesNotContain(log, m => m.StartsWith("[AndroidTwitterManager]"));
+        TestWorld.NoErrors();
     }
 
     // Job 38: the review button opens the store page once and remembers it.
@@ -279,5 +289,6 @@ public class RewardTests
 
         Assert.Single(log, m => m == "OpenURL: " + Constants.storeURL[0]);
         Assert.True(ES2.Load<bool>(PDataBase.DataKey.ES2ID_pDataBase_isClearReview));
+        TestWorld.NoErrors();
     }
 }

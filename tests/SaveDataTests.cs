@@ -48,6 +48,7 @@ public class SaveDataTests
         Assert.Contains(101, PDataBase.items);
         Assert.Equal(0.3f, PDataBase.setting[2]);
         Assert.Equal(0.3f, AudioController.GetCategoryVolume("voice"));
+        TestWorld.NoErrors();
     }
 
     [Fact]
@@ -69,6 +70,7 @@ public class SaveDataTests
         Assert.False(refused);
         // A restart builds the wallet with amount 0, which loads the saved balance.
         Assert.Equal(1200UL, new WealthInfo(WealthInfo.Type.cash, 0L).Value);
+        TestWorld.NoErrors();
     }
 
     [Theory]
@@ -98,6 +100,7 @@ public class SaveDataTests
 
         Assert.False(fw.popup.activeSelf);
         Assert.Equal(tab, chosenTab);
+        TestWorld.NoErrors();
     }
 
     [Fact]
@@ -110,6 +113,7 @@ public class SaveDataTests
 
         Assert.Equal(ulong.MaxValue, PDataBase.wealth[1].Value);
         Assert.Equal(ulong.MaxValue.ToString(), ES2.Load<string>(PDataBase.DataKey.ES2ID_wealthInfo_value_1));
+        TestWorld.NoErrors();
     }
 
     [Fact]
@@ -150,6 +154,7 @@ public class SaveDataTests
         Assert.False(PDataBase.integer.ContainsKey(Enums.PDataIntegerKey.storyStartIdx));
         Assert.Equal(0, PData.boy[0].Fp2);
         Assert.False(PDataBase.IsClearProlog);
+        TestWorld.NoErrors();
     }
 
     [Fact]
@@ -187,6 +192,7 @@ public class SaveDataTests
         Assert.False(view.activeSelf);
         PDataBase.Init();
         Assert.Equal(new[] { "Kim", "Ara" }, PDataBase.name);
+        TestWorld.NoErrors();
     }
 
     [Fact]
@@ -216,6 +222,7 @@ public class SaveDataTests
         Assert.True(AudioController.IsCategoryMuted("voice"));
         UIManager.Instance.OnClick(new GameObject("toggleOff"));
         Assert.False(AudioController.IsCategoryMuted("sound"));
+        TestWorld.NoErrors();
     }
 
     static GameObject SceneRoot()

@@ -98,6 +98,7 @@ public class ShopTests
         Assert.True(PDataBase.IsADFree);
         Assert.True(Day7ADLib.Instance.IsAdFree);
         Assert.True(ES2.Exists(PDataBase.DataKey.ES2ID_pDataBase_buyPkg));
+        TestWorld.NoErrors();
     }
 
     [Fact]
@@ -119,6 +120,7 @@ public class ShopTests
         }
         Assert.Equal(1, PDataBase.mission[Enums.MissionType.uniform]);
         Assert.True(Day7ADLib.Instance.IsAdFree);
+        TestWorld.NoErrors();
     }
 
     // Wallet packages and plain gold SKUs; only 10000 and up and the packages remove ads.
@@ -138,6 +140,7 @@ public class ShopTests
         Assert.Equal(draw, Draw);
         Assert.Equal(gold, Gold);
         Assert.Equal(adFree, Day7ADLib.Instance.IsAdFree);
+        TestWorld.NoErrors();
     }
 
     // Slip 11: a re-delivered purchase or a coupon for an owned package grants again instead of
@@ -152,6 +155,7 @@ public class ShopTests
         Assert.Equal(240UL, Draw);
         Assert.True(PDataBase.buyPkg[Enums.SKU.thevoice_gold_pk_ticket]);
         Assert.True(PDataBase.IsADFree);
+        TestWorld.NoErrors();
     }
 
     [Theory]
@@ -174,6 +178,7 @@ public class ShopTests
         Assert.Equal(items, PDataBase.items.Count);
         Assert.Empty(PDataBase.buyPkg);
         Assert.False(PDataBase.IsADFree);
+        TestWorld.NoErrors();
     }
 
     // Job 28: row n of the exchange table sets price, count and bonus.
@@ -193,6 +198,7 @@ public class ShopTests
         Assert.Equal(draw, Draw);
         Assert.Equal(listen, Listen);
         Assert.True(UIFramework.Instance.isPopup());
+        TestWorld.NoErrors();
     }
 
     [Theory]
@@ -208,6 +214,7 @@ public class ShopTests
         Assert.Equal(gold, Gold);
         Assert.Equal(0UL, Draw + Listen);
         Assert.Equal("Not enough 골드", UIFramework.Instance.label[1].GetComponent<UILabel>().text);
+        TestWorld.NoErrors();
     }
 
     // Job 28: the legacy charge popup marks the tab of each bought package (SKUs 5-8) at its start.
@@ -231,6 +238,7 @@ public class ShopTests
         Assert.Equal(new[] { false, false, true, false }, tabs.Select(t => At(t, 0).activeSelf));
         Assert.Equal(new[] { true, true, false, true }, tabs.Select(t => At(t, 1).activeSelf));
         Assert.Empty(errors);
+        TestWorld.NoErrors();
     }
 
     // Job 29: points plus the 1000 bonus while fewer than 3 offerwall rewards were paid today.
@@ -248,6 +256,7 @@ public class ShopTests
 
         Assert.Equal(gold, Gold);
         Assert.Equal(countAfter, PDataBase.dailyMission[Enums.DailyMissionType.free]);
+        TestWorld.NoErrors();
     }
 
     // Job 30: the video button's index picks the callback; 100 gold while fewer than 5 today.
@@ -271,6 +280,7 @@ public class ShopTests
         Assert.Equal(new[] { int.Parse(button.Substring(8)) }, called);
         Assert.Equal(gold, Gold);
         Assert.Equal(countAfter, PDataBase.dailyMission[Enums.DailyMissionType.video]);
+        TestWorld.NoErrors();
     }
 
     // Job 31: a stored ad-free purchase is applied to the ad SDK again at the next start.
@@ -288,5 +298,6 @@ public class ShopTests
         EngineHost.RunUntil(() => BCSceneManager.Instance.SceneCount() == 2, 5f);
 
         Assert.Equal(adFree, Day7ADLib.Instance.IsAdFree);
+        TestWorld.NoErrors();
     }
 }

@@ -36,6 +36,7 @@ public class StoryTests
         PDataBase.Init();
         Assert.True(PDataBase.IsClearProlog);
         NoExceptions();
+        TestWorld.NoErrors();
     }
 
     [Theory]
@@ -55,6 +56,7 @@ public class StoryTests
         Assert.Equal(string.Empty, PDataBase.FullName);
         Assert.True(UIFramework.Instance.notice.activeSelf);
         NoExceptions();
+        TestWorld.NoErrors();
     }
 
     // ---- Job 7: playback engine ----
@@ -77,6 +79,7 @@ public class StoryTests
         if (resumeKey != null)
             Assert.Equal(chr, PDataBase.GetInteger(resumeKey.Value));
         NoExceptions();
+        TestWorld.NoErrors();
     }
 
     // The key a choice saves resumes only its own kind of story, at the saved line (the line the
@@ -95,6 +98,7 @@ public class StoryTests
         });
 
         Assert.Equal(expectedLine, story.curTable.idx);
+        TestWorld.NoErrors();
     }
 
     // jobs.md 4.1 slip 2: an album replay neither starts at the episode's resume line nor, on
@@ -116,6 +120,7 @@ public class StoryTests
         EngineHost.Run(0.1f);
         Assert.Equal(7, PushStory(Type.normal).curTable.idx);
         NoExceptions();
+        TestWorld.NoErrors();
     }
 
     // ---- Job 8: choices ----
@@ -142,6 +147,7 @@ public class StoryTests
         Assert.Equal(3, PDataBase.GetInteger(key));
         Assert.Equal(key == Enums.PDataIntegerKey.storyStartIdx, PDataBase.integer.ContainsKey(Enums.PDataIntegerKey.storyStartIdx));
         NoExceptions();
+        TestWorld.NoErrors();
     }
 
     // A choice in an album replay records neither points nor a resume line: the episode played
@@ -162,6 +168,7 @@ public class StoryTests
         Assert.Equal(5, PDataBase.storyChoice[0]);
         Assert.False(PDataBase.integer.ContainsKey(Enums.PDataIntegerKey.unitySStoryStartIdx));
         NoExceptions();
+        TestWorld.NoErrors();
     }
 
     // ---- Job 9: in-story purchases ----
@@ -191,6 +198,7 @@ public class StoryTests
         Assert.StartsWith("[000000]", story.lblChoice[1].text);
         Assert.Equal(!bought, UIFramework.Instance.popup.activeSelf);
         NoExceptions();
+        TestWorld.NoErrors();
     }
 
     [Theory]
@@ -211,6 +219,7 @@ public class StoryTests
         Assert.Equal(step, story.dateStepNo);
         Assert.Equal(firstLine, story.table[0].line0);
         NoExceptions();
+        TestWorld.NoErrors();
     }
 
     // ---- Job 10: episode end ----
@@ -242,6 +251,7 @@ public class StoryTests
         Assert.False(PDataBase.integer.ContainsKey(Enums.PDataIntegerKey.storyStartIdx));
         Assert.Contains("minicut_episode_1", PDataBase.minicut);
         NoExceptions();
+        TestWorld.NoErrors();
     }
 
     [Theory]
@@ -274,6 +284,7 @@ public class StoryTests
         Assert.Equal(type == Type.unityS, PDataBase.IsClearUnityS && PDataBase.IsUnityIllust);
         Assert.Equal(type == Type.bcstStoryStart, PDataBase.boolKey.Contains(Enums.PDataBoolKey.bcstEpisode));
         NoExceptions();
+        TestWorld.NoErrors();
     }
 
     // ---- Job 11: happy-ending candidates ----
@@ -301,6 +312,7 @@ public class StoryTests
         Assert.True(EngineHost.RunUntil(() => CurrentScene() == "cover", 5f));
         Assert.Equal(4, Scene_cover.endingHBoyNo);
         NoExceptions();
+        TestWorld.NoErrors();
     }
 
     // ---- Job 12: cover ----
@@ -339,6 +351,7 @@ public class StoryTests
         if (panel == "Panel_main" || panel == "Panel_bcst")
             Assert.Contains("Episode " + (curEpisode + 1) + " title", Get<UILabel>("lblTitle").text);
         NoExceptions();
+        TestWorld.NoErrors();
     }
 
     // ---- Job 13: lobby "next episode" ----
@@ -372,6 +385,7 @@ public class StoryTests
         if (storyType == Type.dateS)
             Assert.Equal(PData.boy[chr].GetItem(Enums.BoyItemType.couple0).id, PData.ChrItem[chr][0]);
         NoExceptions();
+        TestWorld.NoErrors();
     }
 
     // ---- Job 14: date partner ----
@@ -395,6 +409,7 @@ public class StoryTests
             Assert.Equal(curEpisode + 1, PData.CurEpisode);
         }
         NoExceptions();
+        TestWorld.NoErrors();
     }
 
     [Fact]
@@ -417,6 +432,7 @@ public class StoryTests
         Assert.Equal((Enums.ChrList)1, DialogManager.chrIdx);
         Assert.True(GameObject.Find("Panel_share").transform.GetChild(0).gameObject.activeSelf);
         NoExceptions();
+        TestWorld.NoErrors();
     }
 
     // ---- helpers ----
