@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Linq;
 using FenbeNia;
 using UnityEngine;
@@ -7,8 +6,6 @@ using Xunit;
 // The broadcast station: on-air episode, previous broadcasts, special voices (jobs 15-17).
 public class BroadcastTests
 {
-    readonly List<string> errors = new List<string>();
-
     static void Click(Component target, string button)
     {
         target.SendMessage("OnClick", new GameObject(button));
@@ -98,7 +95,7 @@ public class BroadcastTests
 
     Scene_cover Cover(int episode)
     {
-        GameObject root = SceneKitE.Open(UIManager.Scene.cover, errors);
+        GameObject root = SceneKitE.Open(UIManager.Scene.cover);
         PData.CurEpisode = episode;
         PDataBase.AddBoolKey(Enums.PDataBoolKey.bcstEpisode);
         Scene_cover.coverFlagNo = 0;
@@ -132,7 +129,7 @@ public class BroadcastTests
         Assert.False(PDataBase.integer.ContainsKey(Enums.PDataIntegerKey.bcstEpisode));
         Assert.Contains(Enums.PDataBoolKey.bcstEpisodeEnd, PDataBase.boolKey);
         Assert.Equal(XMLTable.StoryInfoTable.Type.bcstStoryEnd, DialogManager.storyType);
-        SceneKitE.NoErrors(errors);
+        TestWorld.NoErrors();
     }
 
     [Fact]
@@ -147,7 +144,7 @@ public class BroadcastTests
         Assert.True(EngineHost.RunUntil(() => BCSceneManager.Instance.CurrentScene().name == "story", 5f));
         Assert.False(PDataBase.boolKey.Contains(Enums.PDataBoolKey.bcstEpisode));
         Assert.Contains(Enums.PDataBoolKey.bcstEpisodeEnd, PDataBase.boolKey);
-        SceneKitE.NoErrors(errors);
+        TestWorld.NoErrors();
     }
 
     // Bands of the six singers: the first upper limit above the value, the last one up to 1.0.
@@ -177,7 +174,7 @@ public class BroadcastTests
     [InlineData(3, 8, true, 0)]
     public void OnAirTheVoiceOfTheCurrentStepIsGivenOnlyBeforeTheGameIsCleared(int boy, int episode, bool cleared, int voice)
     {
-        GameObject root = SceneKitE.Open(UIManager.Scene.bcst, errors);
+        GameObject root = SceneKitE.Open(UIManager.Scene.bcst);
         PData.CurEpisode = episode;
         PDataBase.IsClearGame = cleared;
         Scene_bcst.boyIdx = boy;
@@ -186,14 +183,14 @@ public class BroadcastTests
         EngineHost.Tick();
 
         Assert.Equal(voice == 0 ? new int[0] : new[] { voice }, OwnedBcstVoices(boy, 4));
-        SceneKitE.NoErrors(errors);
+        TestWorld.NoErrors();
     }
 
     // Back closes the charge-induce prompt before anything under it.
     [Fact]
     public void BackInTheStationClosesTheChargePromptFirst()
     {
-        GameObject root = SceneKitE.Open(UIManager.Scene.bcst, errors);
+        GameObject root = SceneKitE.Open(UIManager.Scene.bcst);
         Scene_bcst.story = true;
         Scene_bcst bcst = Station(root);
         EngineHost.Tick();
@@ -203,12 +200,12 @@ public class BroadcastTests
 
         Assert.False(UIFramework.Instance.chargeInducePopup.activeSelf);
         Assert.True(Shown("Panel_onAir"));
-        SceneKitE.NoErrors(errors);
+        TestWorld.NoErrors();
     }
 
     Scene_bcst PrevPanel(int boy, int episode, bool cleared, ulong tickets)
     {
-        GameObject root = SceneKitE.Open(UIManager.Scene.bcst, errors);
+        GameObject root = SceneKitE.Open(UIManager.Scene.bcst);
         PData.CurEpisode = episode;
         PDataBase.IsClearGame = cleared;
         PDataBase.wealth[1].SetValue(tickets);
@@ -237,7 +234,7 @@ public class BroadcastTests
         Assert.Equal(popup == "Panel_puBuyVoice", Shown("Panel_puBuyVoice"));
         Assert.Equal(popup == "Panel_puBuyItem", Shown("Panel_puBuyItem"));
         Assert.Equal(popup == null, UIFramework.Instance.notice.activeSelf);
-        SceneKitE.NoErrors(errors);
+        TestWorld.NoErrors();
     }
 
     [Fact]
@@ -257,13 +254,13 @@ public class BroadcastTests
         bcst.SendMessage("OnClick", row);
         EngineHost.Run(1f);
         Assert.True(AudioController.IsPlaying("bcst_onair"));
-        SceneKitE.NoErrors(errors);
+        TestWorld.NoErrors();
     }
 
     [Fact]
     public void AnAdPreviewOfASpecialVoicePlaysThirtySecondsOnly()
     {
-        GameObject root = SceneKitE.Open(UIManager.Scene.bcst, errors);
+        GameObject root = SceneKitE.Open(UIManager.Scene.bcst);
         Scene_bcst.boyIdx = 0;
         Scene_bcst.story = false;
         Scene_bcst bcst = Station(root, 2);
@@ -283,13 +280,13 @@ public class BroadcastTests
         EngineHost.Run(3f);
         Assert.False(AudioController.IsPlaying("bcst_special"));
         Assert.DoesNotContain(206, PDataBase.items);
-        SceneKitE.NoErrors(errors);
+        TestWorld.NoErrors();
     }
 
     [Fact]
     public void TappingALockedSpecialVoiceLeavesTheOwnedOnesPlayable()
     {
-        GameObject root = SceneKitE.Open(UIManager.Scene.bcst, errors);
+        GameObject root = SceneKitE.Open(UIManager.Scene.bcst);
         PData.Item.GetItem(207);
         Scene_bcst.boyIdx = 0;
         Scene_bcst.story = false;
@@ -303,6 +300,6 @@ public class BroadcastTests
 
         Assert.True(AudioController.IsPlaying("bcst_special"));
         Assert.Equal(XMLTable.VoiceTable.GetTableVoice(XMLTable.VoiceTable.Type.bcstSpecial, 0, 207).text, bcst.lblPlayerTitle.text);
-        SceneKitE.NoErrors(errors);
+        TestWorld.NoErrors();
     }
 }

@@ -10,8 +10,6 @@ using Xunit;
 // boy's item opens the buy popup, whose "buyItem" buys it.
 public class DressUpTests
 {
-    readonly List<string> errors = new List<string>();
-
     static BoyItemTable BoyItem(int id)
     {
         return ItemTable.GetTableFromId<BoyItemTable>(Enums.Table.boyItem, id);
@@ -41,7 +39,7 @@ public class DressUpTests
     [Fact]
     public void BuyingTheFourPartsOfASetWearsThemAndCompletesTheSet()
     {
-        Scene_lobby lobby = SceneKitE.Lobby(-1, errors);
+        Scene_lobby lobby = SceneKitE.Lobby(-1);
         PDataBase.wealth[2].SetValue(4000);
         PData.CP = 130;
         PData.GP = 490;
@@ -60,13 +58,13 @@ public class DressUpTests
         Assert.Equal(150, PData.CP);
         Assert.Equal(500, PData.GP);
         Assert.All(PData.boy, b => Assert.Equal(40, b.Fp));
-        SceneKitE.NoErrors(errors);
+        TestWorld.NoErrors();
     }
 
     [Fact]
     public void BuyingASetCardBuysAndWearsAllItsParts()
     {
-        Scene_lobby lobby = SceneKitE.Lobby(-1, errors);
+        Scene_lobby lobby = SceneKitE.Lobby(-1);
         PDataBase.wealth[2].SetValue(4000);
 
         Buy(lobby, "itemPlayerSet9/buySet");
@@ -78,7 +76,7 @@ public class DressUpTests
         Assert.Equal(40, PData.CP);
         Assert.Equal(20, PData.GP);
         Assert.False(GameObject.Find("itemPlayerSet9/buySet").GetComponent<BoxCollider>().enabled);
-        SceneKitE.NoErrors(errors);
+        TestWorld.NoErrors();
     }
 
     [Theory]
@@ -105,7 +103,7 @@ public class DressUpTests
     [InlineData(5)]
     public void ABoysOutfitIsBoughtWornAndTakenOffBackToHisBasicOne(int boy)
     {
-        Scene_lobby lobby = SceneKitE.Lobby(boy, errors);
+        Scene_lobby lobby = SceneKitE.Lobby(boy);
         PDataBase.wealth[2].SetValue(2500);
         BoyItemTable outfit = PData.boy[boy].GetItem(Enums.BoyItemType.dress0);
         BoyItemTable accessory = PData.boy[boy].GetItem(Enums.BoyItemType.acc);
@@ -128,13 +126,13 @@ public class DressUpTests
         Assert.Equal(accessory.id, PData.ChrItem[boy][1]);
         Click(lobby, "itemPremium");
         Assert.Equal(-1, PData.ChrItem[boy][1]);
-        SceneKitE.NoErrors(errors);
+        TestWorld.NoErrors();
     }
 
     [Fact]
     public void BuyingACoupleLookDressesTheBoyAndThePlayerInIt()
     {
-        Scene_lobby lobby = SceneKitE.Lobby(0, errors);
+        Scene_lobby lobby = SceneKitE.Lobby(0);
         PDataBase.wealth[2].SetValue(3000);
 
         Buy(lobby, "itemCouple0");
@@ -145,7 +143,7 @@ public class DressUpTests
         Assert.Equal(105, PDataBase.parts[0]);
         Assert.Equal("p_couple_105", Body(lobby));
         Assert.Equal(BoyItem(105).imgBody, Body(lobby, true));
-        SceneKitE.NoErrors(errors);
+        TestWorld.NoErrors();
     }
 
     [Theory]
@@ -154,7 +152,7 @@ public class DressUpTests
     [InlineData(141, Enums.ChrList.서아인)]
     public void ACoupleLookDressesTheBoyAndThePlayerAlike(int id, Enums.ChrList boy)
     {
-        SceneKitE.Open(UIManager.Scene.lobby, errors);
+        SceneKitE.Open(UIManager.Scene.lobby);
 
         PData.Item.SetCouple(BoyItem(id));
 
@@ -162,13 +160,13 @@ public class DressUpTests
         Assert.Equal(id, PDataBase.parts[0]);
         Assert.True(PData.Item.IsCoupleLook());
         Assert.Equal(boy, PData.Item.CoupleLookBoyNo());
-        SceneKitE.NoErrors(errors);
+        TestWorld.NoErrors();
     }
 
     [Fact]
     public void OnlyTheBoysOwnedVoicesCanBePickedAndPlayedInTheLobby()
     {
-        Scene_lobby lobby = SceneKitE.Lobby(0, errors);
+        Scene_lobby lobby = SceneKitE.Lobby(0);
         ItemLobbyVoice[] rows = lobby.gridVoiceItem.GetComponentsInChildren<ItemLobbyVoice>();
         ItemLobbyVoice owned = rows.Single(v => v.tbl.id == 200);
         ItemLobbyVoice locked = rows.Single(v => v.tbl.id == 201);
@@ -191,7 +189,7 @@ public class DressUpTests
         lobby.SendMessage("OnClick", locked.gameObject);
         Assert.False(AudioController.IsPlaying(locked.tbl.fName));
         Assert.Equal(locked.tbl.cond, UIFramework.Instance.notice.GetComponentInChildren<UILabel>().text);
-        SceneKitE.NoErrors(errors);
+        TestWorld.NoErrors();
     }
 }
 
@@ -202,30 +200,19 @@ public class DressUpTests
 static class SceneKitE
 {
     /// <summary>Boots, replaces the logo scene with the given one and returns its root.</summary>
-    public static GameObject Open(UIManager.Scene scene, List<string> errors)
+    public static GameObject Open(UIManager.Scene scene)
     {
-        return Open(scene, errors, TestWorld.Boot);
+        return Open(scene, TestWorld.Boot);
     }
 
-    static GameObject Open(UIManager.Scene scene, List<string> errors, Action boot)
+    static GameObject Open(UIManager.Scene scene, Action boot)
     {
         boot();
-        Application.logMessageReceived += (text, trace, type) =>
-        {
-            if (type == LogType.Exception)
-                errors.Add(text + "\n" + trace);
-        };
         for (int i = 0; i < PDataBase.isClearTutorial.Length; i++)
             PDataBase.ClearTutorial(i);
         UIManager.LoadLevel(BCSceneManager.ACTION.ACTION_REPLACE, scene);
         Assert.True(EngineHost.RunUntil(() => BCSceneManager.Instance.CurrentScene().name == scene.ToString(), 5f));
         return BCSceneManager.Instance.CurrentScene().scene;
-    }
-
-    /// <summary>No script threw (the engine logs what scripts throw and goes on).</summary>
-    public static void NoErrors(List<string> errors)
-    {
-        Assert.True(errors.Count == 0, string.Join("\n", errors));
     }
 
     public static GameObject Make(GameObject parent, string name, params Type[] components)
@@ -283,9 +270,9 @@ static class SceneKitE
     /// boy, his figure, item grid (itemUnity, itemPremium, one row), couple items and the voice row
     /// prefab. Runs past the set grid's first half second.
     /// </summary>
-    public static Scene_lobby Lobby(int boy, List<string> errors)
+    public static Scene_lobby Lobby(int boy)
     {
-        GameObject root = Open(UIManager.Scene.lobby, errors, ShopTests.BootWithUi);
+        GameObject root = Open(UIManager.Scene.lobby, ShopTests.BootWithUi);
         PData.LobbyIdx = boy;
         GameObject share = GameObject.Find("Panel_share").transform.GetChild(0).gameObject;
         Chr(ShopTests.At(share, 3, 1, 0));

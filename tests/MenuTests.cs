@@ -12,8 +12,6 @@ using Xunit;
 /// </summary>
 public class MenuTests
 {
-    readonly List<string> errors = new List<string>();
-
     // ---- Job 4: main menu ----
 
     [Theory]
@@ -50,7 +48,7 @@ public class MenuTests
         Assert.DoesNotContain(Constants.sDateStoryRewardVoice[0, 0], PDataBase.items);
         Assert.DoesNotContain(Constants.sDateStoryRewardVoice[3, 1], PDataBase.items);
         Assert.Contains(Constants.sDateStoryRewardVoice[3, 0], ES2.LoadHashSet<int>(PDataBase.DataKey.ES2ID_pDataBase_items));
-        NoErrors();
+        TestWorld.NoErrors();
     }
 
     // ---- Job 18: lobby ----
@@ -75,7 +73,7 @@ public class MenuTests
         Assert.True(review.activeSelf);
         Assert.Equal(XMLTable.StringTable.GetMent(Enums.StringTableType.review, 0), At(review, 3, 1, 0, 0).GetComponent<UILabel>().text);
         Assert.True(UIManager.IsPuName("Panel_puReview"));
-        NoErrors();
+        TestWorld.NoErrors();
     }
 
     // Room: free tickets earned by GP tier (1 from 150 … 4 from 500) against those used; gacha:
@@ -104,7 +102,7 @@ public class MenuTests
         Assert.Equal(roomBadge, HasBadge("room"));
         Assert.Equal(gachaBadge, HasBadge("gacha"));
         Assert.Equal(packageShown, lobby.packageBtn.activeSelf);
-        NoErrors();
+        TestWorld.NoErrors();
     }
 
     // Review at 2/15 unless done, favor at 10/23, boy choice at 8/17/22; nothing at other episodes.
@@ -125,7 +123,7 @@ public class MenuTests
 
         foreach (string name in new[] { "Panel_puReview", "Panel_puFavor", "Panel_puLobby" })
             Assert.Equal(name == popup, At(GameObject.Find(name), 0).activeSelf);
-        NoErrors();
+        TestWorld.NoErrors();
     }
 
     [Fact]
@@ -145,7 +143,7 @@ public class MenuTests
         Lobby(false);
         EngineHost.Run(0.7f);
         Assert.False(At(GameObject.Find("Panel_puLobby"), 0).activeSelf);
-        NoErrors();
+        TestWorld.NoErrors();
     }
 
     // Closing the daily premium popup over the episode-15 review popup leaves the review popup,
@@ -168,7 +166,7 @@ public class MenuTests
         lobby.SendMessage("OnClick", new GameObject("reviewClose"));
         Assert.False(review.activeSelf);
         Assert.Empty(UIManager.Instance.topPanel);
-        NoErrors();
+        TestWorld.NoErrors();
     }
 
     [Fact]
@@ -192,7 +190,7 @@ public class MenuTests
             Assert.Equal(PData.boy[i].TotalFp / maxFp, grid.GetChild(i).GetComponent<UIProgressBar>().value, 3);
             Assert.Equal(i == 1, At(grid.GetChild(i).gameObject, 1, 0).activeSelf);
         }
-        NoErrors();
+        TestWorld.NoErrors();
     }
 
     // ---- Job 26: charge shop ----
@@ -250,7 +248,7 @@ public class MenuTests
         Assert.True(At(prompt, 1, 2, 4).activeSelf);
         UIFramework.Instance.SendMessage("OnClick", prompt.transform.Find("PRINOTO_PopupChargeCancel").gameObject);
         Assert.False(prompt.activeSelf);
-        NoErrors();
+        TestWorld.NoErrors();
     }
 
     // A buy button pressed in the shop spares the prompt on that close only.
@@ -273,7 +271,7 @@ public class MenuTests
         Click(new GameObject("puCharge"));
         Click(At(UIManager.Instance.topPanel.Peek(), 1));
         Assert.True(UIFramework.Instance.chargeInducePopup.activeSelf);
-        NoErrors();
+        TestWorld.NoErrors();
     }
 
     // The failure callback of a wallet check opens the shop on its tab, or switches the open one.
@@ -290,7 +288,7 @@ public class MenuTests
         Assert.Single(UIManager.Instance.topPanel);
         Assert.Equal(new[] { false, false, true, false }, shop.tabs.Select(t => t.value));
         Assert.Equal(PuCharge.PuChargeState.premium, PuCharge.mViewState);
-        NoErrors();
+        TestWorld.NoErrors();
     }
 
     // ---- Helpers ----
@@ -298,18 +296,8 @@ public class MenuTests
     void Boot()
     {
         ShopTests.BootWithUi();
-        Application.logMessageReceived += (text, trace, type) =>
-        {
-            if (type == LogType.Exception)
-                errors.Add(text + "\n" + trace);
-        };
         for (int i = 0; i < PDataBase.isClearTutorial.Length; i++)
             PDataBase.ClearTutorial(i);
-    }
-
-    void NoErrors()
-    {
-        Assert.True(errors.Count == 0, string.Join("\n", errors));
     }
 
     static GameObject Enter(UIManager.Scene scene)

@@ -229,15 +229,12 @@ public class ShopTests
             At(tab, 1);
             At(tab, 0).SetActive(false);
         }
-        var errors = new List<string>();
-        Application.logMessageReceived += (msg, stack, type) => { if (type == LogType.Exception) errors.Add(msg); };
 
         new GameObject("puCharge").AddComponent<UI_puCharge>();
         EngineHost.Tick();
 
         Assert.Equal(new[] { false, false, true, false }, tabs.Select(t => At(t, 0).activeSelf));
         Assert.Equal(new[] { true, true, false, true }, tabs.Select(t => At(t, 1).activeSelf));
-        Assert.Empty(errors);
         TestWorld.NoErrors();
     }
 

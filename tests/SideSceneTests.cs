@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
@@ -12,8 +11,6 @@ using Xunit;
 // Room, locker, gacha and album (jobs 22-25).
 public class SideSceneTests
 {
-    readonly List<string> errors = new List<string>();
-
     static void Click(Component target, string button)
     {
         target.SendMessage("OnClick", new GameObject(button));
@@ -23,7 +20,7 @@ public class SideSceneTests
 
     Scene_room OpenRoom(int gp, int owned = 0)
     {
-        GameObject root = SceneKitE.Open(UIManager.Scene.room, errors);
+        GameObject root = SceneKitE.Open(UIManager.Scene.room);
         PData.GP = gp;
         if (owned > 0)
             PData.RoomItem.BuyItem(owned, false);
@@ -62,7 +59,7 @@ public class SideSceneTests
         Assert.Equal(1, PDataBase.mission[Enums.MissionType.roomItem]);
         Assert.False(room.rewardBtn.transform.Find("symbol").gameObject.activeSelf);
         Assert.True(room.rewardBtn.transform.Find("lock").gameObject.activeSelf);
-        SceneKitE.NoErrors(errors);
+        TestWorld.NoErrors();
     }
 
     [Theory]
@@ -81,7 +78,7 @@ public class SideSceneTests
         Assert.Equal(bought, PDataBase.roomItems.Contains(3));
         Assert.Equal(bought ? 500UL : (ulong)gold, PDataBase.wealth[2].Value);
         Assert.Equal(!bought, UIFramework.Instance.isPopup());
-        SceneKitE.NoErrors(errors);
+        TestWorld.NoErrors();
     }
 
     // A locked item names the boys of the room story it opens (as the reward popup, the cover
@@ -103,13 +100,13 @@ public class SideSceneTests
             .Where(i => grid.GetChild(i).gameObject.activeSelf)
             .Select(i => grid.GetChild(i).GetComponent<UISprite>().spriteName));
         Assert.Equal(profiles, shown);
-        SceneKitE.NoErrors(errors);
+        TestWorld.NoErrors();
     }
 
     [Fact]
     public void ARoomStoryRewardsItsBoyOnlyTheFirstTime()
     {
-        SceneKitE.Open(UIManager.Scene.cover, errors);
+        SceneKitE.Open(UIManager.Scene.cover);
         int voice = Constants.roomStoryRewardVoice[(int)Enums.ChrList.서아인, 0];
 
         for (int run = 0; run < 2; run++)
@@ -131,7 +128,7 @@ public class SideSceneTests
         Assert.Contains(voice, PDataBase.items);
         Assert.Contains(1, PDataBase.roomStoryReward);
         Assert.Equal(1, PDataBase.mission[Enums.MissionType.voice]);
-        SceneKitE.NoErrors(errors);
+        TestWorld.NoErrors();
     }
 
     // --- Locker (job 23) ---
@@ -139,7 +136,7 @@ public class SideSceneTests
     [Fact]
     public void BuyingTheLockerItemCosts1000GoldAndRaisesTheBoysAffection()
     {
-        GameObject root = SceneKitE.Open(UIManager.Scene.locker, errors);
+        GameObject root = SceneKitE.Open(UIManager.Scene.locker);
         PData.LobbyIdx = 2;
         Scene_locker.endingBoyIdx = -1;
         PDataBase.wealth[2].SetValue(1500);
@@ -167,14 +164,14 @@ public class SideSceneTests
         Assert.Contains(5, PDataBase.lockerItems);
         Assert.Equal(500UL, PDataBase.wealth[2].Value);
         Assert.Equal(20, PData.boy[2].Fp);
-        SceneKitE.NoErrors(errors);
+        TestWorld.NoErrors();
     }
 
     // --- Gacha (job 24) ---
 
     Scene_gacha OpenGacha(int tickets)
     {
-        GameObject root = SceneKitE.Open(UIManager.Scene.gacha, errors);
+        GameObject root = SceneKitE.Open(UIManager.Scene.gacha);
         PDataBase.wealth[0].SetValue((ulong)tickets);
         Scene_gacha gacha = SceneKitE.Make(root, "gacha").AddComponent<Scene_gacha>();
         gacha.oneText = SceneKitE.Add<UILabel>(root, "oneText");
@@ -220,7 +217,7 @@ public class SideSceneTests
         Assert.Equal(1, OwnedGachaVoices() - owned + (int)PDataBase.wealth[1].Value);
         Assert.Equal(3, PData.Mileage);
         Assert.Equal(1, PDataBase.mission[Enums.MissionType.gacha]);
-        SceneKitE.NoErrors(errors);
+        TestWorld.NoErrors();
     }
 
     [Fact]
@@ -235,7 +232,7 @@ public class SideSceneTests
         Assert.Equal(0UL, PDataBase.wealth[0].Value);
         Assert.Equal(6UL, PDataBase.wealth[1].Value);
         Assert.Equal(20, PData.Mileage);
-        SceneKitE.NoErrors(errors);
+        TestWorld.NoErrors();
     }
 
     [Theory]
@@ -249,7 +246,7 @@ public class SideSceneTests
         Click(gacha, draw);
 
         Assert.Equal(expected, PData.Mileage);
-        SceneKitE.NoErrors(errors);
+        TestWorld.NoErrors();
     }
 
     [Theory]
@@ -282,7 +279,7 @@ public class SideSceneTests
                 Assert.Equal(DateTime.Parse(serverTime), PDataBase.FreeGachaTime);
                 Assert.Equal(3, PData.Mileage);
             }
-            SceneKitE.NoErrors(errors);
+            TestWorld.NoErrors();
         }
         finally
         {
@@ -327,7 +324,7 @@ public class SideSceneTests
     [Fact]
     public void OnlyOwnedIllustrationsCanBeOpenedInTheAlbum()
     {
-        GameObject root = SceneKitE.Open(UIManager.Scene.album, errors);
+        GameObject root = SceneKitE.Open(UIManager.Scene.album);
         XMLTable.BoyTable boy1 = PData.boy[1].tbl;
         PDataBase.SetIllust(boy1.Illust[2]);
         Scene_album.tabBoyNo = 1;
@@ -349,6 +346,6 @@ public class SideSceneTests
 
         Click(album, "boy_2");
         Assert.All(album.miniIllust, m => Assert.False(m.GetComponent<BoxCollider>().enabled));
-        SceneKitE.NoErrors(errors);
+        TestWorld.NoErrors();
     }
 }

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using FenbeNia;
 using UnityEngine;
@@ -13,7 +12,6 @@ using Type = XMLTable.StoryInfoTable.Type;
 /// </summary>
 public class StoryTests
 {
-    readonly List<string> exceptions = new List<string>();
 
     // ---- Job 6: prologue ----
 
@@ -35,7 +33,6 @@ public class StoryTests
         Assert.True(EngineHost.RunUntil(() => CurrentScene() == "lobby", 5f));
         PDataBase.Init();
         Assert.True(PDataBase.IsClearProlog);
-        NoExceptions();
         TestWorld.NoErrors();
     }
 
@@ -55,7 +52,6 @@ public class StoryTests
         Assert.Equal(6, prologue.curTable.idx);
         Assert.Equal(string.Empty, PDataBase.FullName);
         Assert.True(UIFramework.Instance.notice.activeSelf);
-        NoExceptions();
         TestWorld.NoErrors();
     }
 
@@ -78,7 +74,6 @@ public class StoryTests
         Assert.Equal(0, story.curTable.idx);
         if (resumeKey != null)
             Assert.Equal(chr, PDataBase.GetInteger(resumeKey.Value));
-        NoExceptions();
         TestWorld.NoErrors();
     }
 
@@ -119,7 +114,6 @@ public class StoryTests
         Assert.True(EngineHost.RunUntil(() => CurrentScene() == "logo", 5f));
         EngineHost.Run(0.1f);
         Assert.Equal(7, PushStory(Type.normal).curTable.idx);
-        NoExceptions();
         TestWorld.NoErrors();
     }
 
@@ -146,7 +140,6 @@ public class StoryTests
         Assert.Equal(10, PDataBase.storyChoice[0]);
         Assert.Equal(3, PDataBase.GetInteger(key));
         Assert.Equal(key == Enums.PDataIntegerKey.storyStartIdx, PDataBase.integer.ContainsKey(Enums.PDataIntegerKey.storyStartIdx));
-        NoExceptions();
         TestWorld.NoErrors();
     }
 
@@ -167,7 +160,6 @@ public class StoryTests
         Choose(episode, 2);
         Assert.Equal(5, PDataBase.storyChoice[0]);
         Assert.False(PDataBase.integer.ContainsKey(Enums.PDataIntegerKey.unitySStoryStartIdx));
-        NoExceptions();
         TestWorld.NoErrors();
     }
 
@@ -197,7 +189,6 @@ public class StoryTests
         Assert.Equal(bought, story.lblChoice[0].text.StartsWith("[ffffff]"));
         Assert.StartsWith("[000000]", story.lblChoice[1].text);
         Assert.Equal(!bought, UIFramework.Instance.popup.activeSelf);
-        NoExceptions();
         TestWorld.NoErrors();
     }
 
@@ -218,7 +209,6 @@ public class StoryTests
         Assert.Equal(step == 2, PDataBase.items.Contains(611));
         Assert.Equal(step, story.dateStepNo);
         Assert.Equal(firstLine, story.table[0].line0);
-        NoExceptions();
         TestWorld.NoErrors();
     }
 
@@ -250,7 +240,6 @@ public class StoryTests
         Assert.Empty(PDataBase.storyChoice);
         Assert.False(PDataBase.integer.ContainsKey(Enums.PDataIntegerKey.storyStartIdx));
         Assert.Contains("minicut_episode_1", PDataBase.minicut);
-        NoExceptions();
         TestWorld.NoErrors();
     }
 
@@ -283,7 +272,6 @@ public class StoryTests
         Assert.Equal(type == Type.unityN, PDataBase.IsClearUnityN);
         Assert.Equal(type == Type.unityS, PDataBase.IsClearUnityS && PDataBase.IsUnityIllust);
         Assert.Equal(type == Type.bcstStoryStart, PDataBase.boolKey.Contains(Enums.PDataBoolKey.bcstEpisode));
-        NoExceptions();
         TestWorld.NoErrors();
     }
 
@@ -311,7 +299,6 @@ public class StoryTests
         Click(lobby, "goEndingH");
         Assert.True(EngineHost.RunUntil(() => CurrentScene() == "cover", 5f));
         Assert.Equal(4, Scene_cover.endingHBoyNo);
-        NoExceptions();
         TestWorld.NoErrors();
     }
 
@@ -350,7 +337,6 @@ public class StoryTests
             Assert.True(Path(p + "/content").activeSelf == (p == panel), p);
         if (panel == "Panel_main" || panel == "Panel_bcst")
             Assert.Contains("Episode " + (curEpisode + 1) + " title", Get<UILabel>("lblTitle").text);
-        NoExceptions();
         TestWorld.NoErrors();
     }
 
@@ -384,7 +370,6 @@ public class StoryTests
         Assert.Equal(curEpisode == 25 ? value : -1, Scene_cover.endingHBoyNo);
         if (storyType == Type.dateS)
             Assert.Equal(PData.boy[chr].GetItem(Enums.BoyItemType.couple0).id, PData.ChrItem[chr][0]);
-        NoExceptions();
         TestWorld.NoErrors();
     }
 
@@ -408,7 +393,6 @@ public class StoryTests
             Assert.True(EngineHost.RunUntil(() => CurrentScene() == "logo", 5f));
             Assert.Equal(curEpisode + 1, PData.CurEpisode);
         }
-        NoExceptions();
         TestWorld.NoErrors();
     }
 
@@ -431,7 +415,6 @@ public class StoryTests
         Assert.Equal(Type.dateS, DialogManager.storyType);
         Assert.Equal((Enums.ChrList)1, DialogManager.chrIdx);
         Assert.True(GameObject.Find("Panel_share").transform.GetChild(0).gameObject.activeSelf);
-        NoExceptions();
         TestWorld.NoErrors();
     }
 
@@ -441,22 +424,11 @@ public class StoryTests
     void Start(int curEpisode)
     {
         TestWorld.Boot();
-        Application.logMessageReceived += (msg, trace, type) =>
-        {
-            if (type == LogType.Exception)
-                exceptions.Add(msg + "\n" + trace);
-        };
         PData.CurEpisode = curEpisode;
         Scene_story.entryType = Enums.StoryEntryType.none;
         Scene_story.sceneStoryFlagNo = 0;
         Scene_cover.coverFlagNo = 0;
         Scene_cover.endingHBoyNo = -1;
-    }
-
-    /// <summary>Scripts' exceptions are logged by the engine, not thrown; none is expected.</summary>
-    void NoExceptions()
-    {
-        Assert.True(exceptions.Count == 0, string.Join("\n", exceptions));
     }
 
     static void Push(UIManager.Scene scene)
