@@ -73,6 +73,7 @@ public static class BootScene
         // The charge-induce prompt, child 0 of "ChargeInduce" (the broadcast's back key looks there):
         // its layer closes it on "PRINOTO_PopupChargeCancel"; PuChargeInduce writes the free-video
         // counter into the label at 1/2/3/1 and shows the done state 1/2/4 at the daily limit.
+        // UIManager.OnClick takes "free0" (offerwall) and "videoAD_0" (the play button).
         framework.chargeInducePopup = Child(Child(framework.gameObject, "ChargeInduce"), "chargeInducePopup");
         framework.chargeInducePopup.AddComponent<PuChargeInduce>();
         framework.chargeInducePopup.AddComponent<Layer_PrinotoChargePopup>();
@@ -81,9 +82,10 @@ public static class BootScene
         Child(window, "title");
         Child(window, "label");
         GameObject free = Child(window, "free");
-        for (int i = 0; i < 3; i++)
+        Child(free, "free0");
+        for (int i = 1; i < 3; i++)
             Child(free, "item" + i);
-        GameObject video = Child(free, "video");
+        GameObject video = Child(free, "videoAD_0");
         Child(video, "icon");
         Child(video, "count").AddComponent<UILabel>();
         Child(free, "videoDone");

@@ -200,7 +200,7 @@ public class MenuTests
     {
         ChargeShop();
         PDataBase.BuyInappPackage(Enums.SKU.thevoice_gold_pk_gold);
-        for (int i = 0; i < 5; i++)
+        for (int i = 0; i < 4; i++)
             PDataBase.UpdateDailyMission(Enums.DailyMissionType.video);
 
         Click(new GameObject("puCharge"));
@@ -230,11 +230,7 @@ public class MenuTests
             for (int g = 1; g <= 3; g++)
                 Assert.Equal(r >= 2, At(pages, g, r, 1, 0).activeSelf);
         }
-        // Five videos today is the daily limit: the play row gives way to the done state.
-        GameObject video = At(pu, 2, 1, 2);
-        Assert.EndsWith("(5/5)", At(video, 1).GetComponent<UILabel>().text);
-        Assert.False(At(video, 1).activeSelf);
-        Assert.True(At(video, 3).activeSelf);
+        Assert.EndsWith("(4/5)", At(pu, 2, 1, 2, 1).GetComponent<UILabel>().text);
 
         Click(At(pu, 1));
         EngineHost.Tick();
@@ -243,8 +239,23 @@ public class MenuTests
         Assert.True(prompt.activeSelf);
         Assert.Empty(UIManager.Instance.topPanel);
         Assert.True(pu == null);
-        // The prompt's own counter, at the limit too, and its cancel button closes it.
-        Assert.Equal("Play ([81E6CD]5[-]/5)", At(prompt, 1, 2, 3, 1).GetComponent<UILabel>().text);
+        // The prompt's own counter and play button: the watched video pays 100 and closes it.
+        Assert.Equal("Play ([81E6CD]4[-]/5)", At(prompt, 1, 2, 3, 1).GetComponent<UILabel>().text);
+        ulong gold = PDataBase.wealth[(int)WealthInfo.Type.cash].Value;
+        Click(At(prompt, 1, 2, 3));
+        EngineHost.Run(1f);
+        Assert.Equal(gold + 100, PDataBase.wealth[(int)WealthInfo.Type.cash].Value);
+        Assert.Equal(5, PDataBase.dailyMission[Enums.DailyMissionType.video]);
+        Assert.False(prompt.activeSelf);
+
+        // Five videos today is the daily limit: in the shop and the prompt the play row gives way
+        // to the done state, and the prompt's cancel button closes it.
+        Click(new GameObject("puCharge"));
+        GameObject video = At(UIManager.Instance.topPanel.Peek(), 2, 1, 2);
+        Assert.EndsWith("(5/5)", At(video, 1).GetComponent<UILabel>().text);
+        Assert.False(At(video, 1).activeSelf);
+        Assert.True(At(video, 3).activeSelf);
+        UIFramework.Instance.OpenChargeInducePopup(true);
         Assert.True(At(prompt, 1, 2, 4).activeSelf);
         UIFramework.Instance.SendMessage("OnClick", prompt.transform.Find("PRINOTO_PopupChargeCancel").gameObject);
         Assert.False(prompt.activeSelf);

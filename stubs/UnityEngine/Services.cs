@@ -464,7 +464,6 @@ namespace UnityEngine
         }
     }
 
-    // There is no immediate-mode GUI here: nothing is drawn and no button is ever pressed.
     // Immediate-mode buttons are not drawn; one reads as clicked once when the host pressed its
     // text (EngineHost.PressButton) for this frame.
     public static class GUI
