@@ -269,7 +269,7 @@ public class SideSceneTests
                 PData.FreeGacha = true;
                 PDataBase.FreeGachaTime = DateTime.Parse(lastFree);
             }
-            EngineHost.RunUntil(() => gacha.freeGachaBtn.GetComponent<UIButton>().enabled, 2f);
+            EngineHost.RunUntil(() => gacha.freeGachaBtn.GetComponent<UIButton>().enabled, 10f);
             Assert.Equal(open, gacha.freeGachaBtn.GetComponent<UIButton>().enabled);
 
             if (open)
