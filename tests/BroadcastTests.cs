@@ -6,11 +6,6 @@ using Xunit;
 // The broadcast station: on-air episode, previous broadcasts, special voices (jobs 15-17).
 public class BroadcastTests
 {
-    static void Click(Component target, string button)
-    {
-        target.SendMessage("OnClick", new GameObject(button));
-    }
-
     static bool Shown(string panel)
     {
         return GameObject.Find(panel).transform.GetChild(0).gameObject.activeSelf;
@@ -114,7 +109,7 @@ public class BroadcastTests
         UISlider singers = SingerSlider(BCSceneManager.Instance.CurrentScene().scene);
         singers.value = 0.6f;
 
-        Click(cover, "puChoiceBcst_select");
+        SceneKitE.Click(cover, "puChoiceBcst_select");
         Assert.True(EngineHost.RunUntil(() => BCSceneManager.Instance.CurrentScene().name == "bcst", 5f));
         Scene_bcst bcst = Station(BCSceneManager.Instance.CurrentScene().scene);
         EngineHost.Tick();
@@ -124,7 +119,7 @@ public class BroadcastTests
         Assert.Equal(3, PDataBase.GetInteger(Enums.PDataIntegerKey.bcstEpisode));
         Assert.Equal(new[] { 520 }, OwnedBcstVoices(3, 4));
 
-        Click(bcst, "puEndOk");
+        SceneKitE.Click(bcst, "puEndOk");
         Assert.True(EngineHost.RunUntil(() => BCSceneManager.Instance.CurrentScene().name == "story", 5f));
         Assert.False(PDataBase.integer.ContainsKey(Enums.PDataIntegerKey.bcstEpisode));
         Assert.Contains(Enums.PDataBoolKey.bcstEpisodeEnd, PDataBase.boolKey);
@@ -137,7 +132,7 @@ public class BroadcastTests
     {
         Scene_cover cover = Cover(8);
 
-        Click(cover, "puChoiceBcst_cancel");
+        SceneKitE.Click(cover, "puChoiceBcst_cancel");
         Assert.True(UIFramework.Instance.isPopup());
         UIFramework.Instance.OnClick(new GameObject("PRINOTO_PopupOk"));
 
@@ -196,7 +191,7 @@ public class BroadcastTests
         EngineHost.Tick();
         UIFramework.Instance.OpenChargeInducePopup(true);
 
-        Click(bcst, "back");
+        SceneKitE.Click(bcst, "back");
 
         Assert.False(UIFramework.Instance.chargeInducePopup.activeSelf);
         Assert.True(Shown("Panel_onAir"));
@@ -213,7 +208,7 @@ public class BroadcastTests
         Scene_bcst.story = false;
         Scene_bcst bcst = Station(root, 6);
         EngineHost.Tick();
-        Click(bcst, "prev");
+        SceneKitE.Click(bcst, "prev");
         return bcst;
     }
 
@@ -229,7 +224,7 @@ public class BroadcastTests
     {
         Scene_bcst bcst = PrevPanel(2, episode, cleared, (ulong)tickets);
 
-        Click(bcst, "bcstVoiceItem" + voice);
+        SceneKitE.Click(bcst, "bcstVoiceItem" + voice);
 
         Assert.Equal(popup == "Panel_puBuyVoice", Shown("Panel_puBuyVoice"));
         Assert.Equal(popup == "Panel_puBuyItem", Shown("Panel_puBuyItem"));
@@ -245,7 +240,7 @@ public class BroadcastTests
         Assert.Equal("bcstVoiceItem513", row.name);
 
         bcst.SendMessage("OnClick", row);
-        Click(bcst, "buyVoice");
+        SceneKitE.Click(bcst, "buyVoice");
 
         Assert.Contains(513, PDataBase.items);
         Assert.Equal(1UL, PDataBase.wealth[1].Value);
@@ -266,7 +261,7 @@ public class BroadcastTests
         Scene_bcst bcst = Station(root, 2);
         EngineHost.Tick();
         AudioController.SetItemLength("bcst_special", 120f);
-        Click(bcst, "special");
+        SceneKitE.Click(bcst, "special");
         GameObject row = bcst.specialStoryGrid.transform.GetChild(0).gameObject;
         GameObject preview = row.transform.GetChild(1).Find("previewVideoAD").gameObject;
 
@@ -292,7 +287,7 @@ public class BroadcastTests
         Scene_bcst.story = false;
         Scene_bcst bcst = Station(root, 2);
         EngineHost.Tick();
-        Click(bcst, "special");
+        SceneKitE.Click(bcst, "special");
 
         bcst.SendMessage("OnClick", bcst.specialStoryGrid.transform.GetChild(0).gameObject);
         bcst.SendMessage("OnClick", bcst.specialStoryGrid.transform.GetChild(1).gameObject);

@@ -227,6 +227,12 @@ static class SceneKitE
         return Make(parent, name, typeof(T)).GetComponent<T>();
     }
 
+    /// <summary>An NGUI click, sent to the scene script, on a new button of that name.</summary>
+    public static void Click(Component target, string button)
+    {
+        target.SendMessage("OnClick", new GameObject(button));
+    }
+
     /// <summary>
     /// A popup opened by name (OpenPu type 0): a hidden child 0 with its layer, holding an image
     /// box (1: sprite, price tag) and a text box (2: two labels).

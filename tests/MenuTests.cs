@@ -241,10 +241,10 @@ public class MenuTests
         Assert.True(pu == null);
         // The prompt's own counter and play button: the watched video pays 100 and closes it.
         Assert.Equal("Play ([81E6CD]4[-]/5)", At(prompt, 1, 2, 3, 1).GetComponent<UILabel>().text);
-        ulong gold = PDataBase.wealth[(int)WealthInfo.Type.cash].Value;
+        ulong gold = TestWorld.Gold;
         Click(At(prompt, 1, 2, 3));
         EngineHost.Run(1f);
-        Assert.Equal(gold + 100, PDataBase.wealth[(int)WealthInfo.Type.cash].Value);
+        Assert.Equal(gold + 100, TestWorld.Gold);
         Assert.Equal(5, PDataBase.dailyMission[Enums.DailyMissionType.video]);
         Assert.False(prompt.activeSelf);
 

@@ -9,10 +9,6 @@ using Xunit;
 /// </summary>
 public class RewardTests
 {
-    static ulong Gold { get { return PDataBase.wealth[(int)WealthInfo.Type.cash].Value; } }
-    static ulong Draw { get { return PDataBase.wealth[(int)WealthInfo.Type.gacha].Value; } }
-    static ulong Listen { get { return PDataBase.wealth[(int)WealthInfo.Type.voice].Value; } }
-
     static string Notice
     {
         get
@@ -70,7 +66,7 @@ public class RewardTests
 
         EnterCoupon(receiver, "gold1000-2020");
 
-        Assert.Equal(1000UL, Gold);
+        Assert.Equal(1000UL, TestWorld.Gold);
         Assert.True(PDataBase.IsADFree);
         Assert.Equal(string.Empty, receiver.puCoupon.mInputText.value);
         TestWorld.NoErrors();
@@ -92,12 +88,12 @@ public class RewardTests
         if (redeemedBefore != null)
             EnterCoupon(receiver, redeemedBefore);
         UIFramework.Instance.notice.SetActive(false);
-        ulong wallet = Gold + Draw + Listen;
+        ulong wallet = TestWorld.Gold + TestWorld.Draw + TestWorld.Listen;
 
         EnterCoupon(receiver, code);
 
         Assert.Equal(XMLTable.StringTable.GetMent(Enums.StringTableType.coupon_fail_message, row), Notice);
-        Assert.Equal(wallet, Gold + Draw + Listen);
+        Assert.Equal(wallet, TestWorld.Gold + TestWorld.Draw + TestWorld.Listen);
         TestWorld.NoErrors();
     }
 
@@ -119,9 +115,9 @@ public class RewardTests
 
         UIManager.CouponReward(new CouponServerData.Reward { compIdx = compIdx, compCnt = compCnt });
 
-        Assert.Equal(draw, Draw);
-        Assert.Equal(listen, Listen);
-        Assert.Equal(gold, Gold);
+        Assert.Equal(draw, TestWorld.Draw);
+        Assert.Equal(listen, TestWorld.Listen);
+        Assert.Equal(gold, TestWorld.Gold);
         Assert.True(PDataBase.IsADFree);
         Assert.Equal(sdkAdFree, Day7ADLib.Instance.IsAdFree);
         if (view != null)
@@ -167,12 +163,12 @@ public class RewardTests
         scene.boyFaces = new GameObject[0];
 
         main.SetActive(true);
-        EngineHost.RunUntil(() => Draw > 0, 3f);
+        EngineHost.RunUntil(() => TestWorld.Draw > 0, 3f);
         EngineHost.Run(0.2f);
 
-        Assert.Equal(3UL, Draw);
-        Assert.Equal(500UL, Gold);
-        Assert.Equal(0UL, Listen);
+        Assert.Equal(3UL, TestWorld.Draw);
+        Assert.Equal(500UL, TestWorld.Gold);
+        Assert.Equal(0UL, TestWorld.Listen);
         Assert.True(UIFramework.Instance.isPopup());
         TestWorld.NoErrors();
     }
@@ -188,9 +184,9 @@ public class RewardTests
 
         UIManager.TimeEventReward(new DataServerEvent.Reward { compIdx = compIdx, compCnt = 7 });
 
-        Assert.Equal(draw, Draw);
-        Assert.Equal(listen, Listen);
-        Assert.Equal(gold, Gold);
+        Assert.Equal(draw, TestWorld.Draw);
+        Assert.Equal(listen, TestWorld.Listen);
+        Assert.Equal(gold, TestWorld.Gold);
         Assert.True(UIFramework.Instance.isPopup());
         TestWorld.NoErrors();
     }
@@ -210,12 +206,12 @@ public class RewardTests
 
         Click("evt" + idx);
         EngineHost.Run(0.2f);
-        Assert.Equal(300UL, Gold);
+        Assert.Equal(300UL, TestWorld.Gold);
         Assert.True(PDataBase.isClearWealthEvent[idx]);
 
         Click("evt" + idx);
         EngineHost.Run(0.2f);
-        Assert.Equal(300UL, Gold);
+        Assert.Equal(300UL, TestWorld.Gold);
         TestWorld.NoErrors();
     }
 
@@ -236,7 +232,7 @@ public class RewardTests
 
         PDataBase.ShareSNS(idx, Enums.SNSType.twitter, Enums.SNSShareState.reward);
 
-        Assert.Equal(gold, Gold);
+        Assert.Equal(gold, TestWorld.Gold);
         Assert.True(PDataBase.isSNSShare[(int)idx, (int)Enums.SNSType.twitter, (int)Enums.SNSShareState.reward]);
         Assert.True(ES2.Load3DArray<bool>(PDataBase.DataKey.ES2ID_pDataBase_isSNSShare)[(int)idx, 0, 1]);
         TestWorld.NoErrors();
@@ -252,7 +248,7 @@ public class RewardTests
         Click("shareTW");
         EngineHost.Run(0.5f);
 
-        Assert.Equal(100UL, Gold);
+        Assert.Equal(100UL, TestWorld.Gold);
         Assert.True(PDataBase.isSNSShare[0, (int)Enums.SNSType.twitter, (int)Enums.SNSShareState.reward]);
         TestWorld.NoErrors();
     }

@@ -10,10 +10,6 @@ using Xunit;
 /// </summary>
 public class ShopTests
 {
-    static ulong Gold { get { return PDataBase.wealth[(int)WealthInfo.Type.cash].Value; } }
-    static ulong Draw { get { return PDataBase.wealth[(int)WealthInfo.Type.gacha].Value; } }
-    static ulong Listen { get { return PDataBase.wealth[(int)WealthInfo.Type.voice].Value; } }
-
     /// <summary>
     /// Boot, then add the share panel that package purchases open. Also used by RewardTests.
     /// </summary>
@@ -137,8 +133,8 @@ public class ShopTests
 
         Buy(id, giveCash);
 
-        Assert.Equal(draw, Draw);
-        Assert.Equal(gold, Gold);
+        Assert.Equal(draw, TestWorld.Draw);
+        Assert.Equal(gold, TestWorld.Gold);
         Assert.Equal(adFree, Day7ADLib.Instance.IsAdFree);
         TestWorld.NoErrors();
     }
@@ -152,7 +148,7 @@ public class ShopTests
         Buy("thevoice_gold_pk_ticket");
         Buy("thevoice_gold_pk_ticket");
         UIManager.CouponReward(new CouponServerData.Reward { compIdx = 4, compCnt = 1 });
-        Assert.Equal(240UL, Draw);
+        Assert.Equal(240UL, TestWorld.Draw);
         Assert.True(PDataBase.buyPkg[Enums.SKU.thevoice_gold_pk_ticket]);
         Assert.True(PDataBase.IsADFree);
         TestWorld.NoErrors();
@@ -174,7 +170,7 @@ public class ShopTests
 
         Assert.Contains("[Day7InappManager] InappPurchase " + sku + " (not paid)", log);
         // The billing stand-in never pays, so nothing is granted.
-        Assert.Equal(0UL, Gold + Draw + Listen);
+        Assert.Equal(0UL, TestWorld.Gold + TestWorld.Draw + TestWorld.Listen);
         Assert.Equal(items, PDataBase.items.Count);
         Assert.Empty(PDataBase.buyPkg);
         Assert.False(PDataBase.IsADFree);
@@ -194,9 +190,9 @@ public class ShopTests
 
         Click(button);
 
-        Assert.Equal(10UL, Gold);
-        Assert.Equal(draw, Draw);
-        Assert.Equal(listen, Listen);
+        Assert.Equal(10UL, TestWorld.Gold);
+        Assert.Equal(draw, TestWorld.Draw);
+        Assert.Equal(listen, TestWorld.Listen);
         Assert.True(UIFramework.Instance.isPopup());
         TestWorld.NoErrors();
     }
@@ -211,8 +207,8 @@ public class ShopTests
 
         Click(button);
 
-        Assert.Equal(gold, Gold);
-        Assert.Equal(0UL, Draw + Listen);
+        Assert.Equal(gold, TestWorld.Gold);
+        Assert.Equal(0UL, TestWorld.Draw + TestWorld.Listen);
         Assert.Equal("Not enough 골드", UIFramework.Instance.label[1].GetComponent<UILabel>().text);
         TestWorld.NoErrors();
     }
@@ -251,7 +247,7 @@ public class ShopTests
 
         Day7OfferwallAds.RaiseOfferwallSuccess(500);
 
-        Assert.Equal(gold, Gold);
+        Assert.Equal(gold, TestWorld.Gold);
         Assert.Equal(countAfter, PDataBase.dailyMission[Enums.DailyMissionType.free]);
         TestWorld.NoErrors();
     }
@@ -275,7 +271,7 @@ public class ShopTests
         EngineHost.Run(1f);
 
         Assert.Equal(new[] { int.Parse(button.Substring(8)) }, called);
-        Assert.Equal(gold, Gold);
+        Assert.Equal(gold, TestWorld.Gold);
         Assert.Equal(countAfter, PDataBase.dailyMission[Enums.DailyMissionType.video]);
         TestWorld.NoErrors();
     }

@@ -11,11 +11,6 @@ using Xunit;
 // Room, locker, gacha and album (jobs 22-25).
 public class SideSceneTests
 {
-    static void Click(Component target, string button)
-    {
-        target.SendMessage("OnClick", new GameObject(button));
-    }
-
     // --- Room (job 22) ---
 
     Scene_room OpenRoom(int gp, int owned = 0)
@@ -52,7 +47,7 @@ public class SideSceneTests
         Scene_room room = OpenRoom(160);
         Assert.True(room.rewardBtn.transform.Find("symbol").gameObject.activeSelf);
 
-        Click(room, "item_story1");
+        SceneKitE.Click(room, "item_story1");
 
         Assert.Equal(1, PData.RoomFree);
         Assert.Contains(1, PDataBase.roomItems);
@@ -73,7 +68,7 @@ public class SideSceneTests
         GameObject item = room.roomItems[2];
 
         room.SendMessage("OnClick", item);
-        Click(room, "buyOk");
+        SceneKitE.Click(room, "buyOk");
 
         Assert.Equal(bought, PDataBase.roomItems.Contains(3));
         Assert.Equal(bought ? 500UL : (ulong)gold, PDataBase.wealth[2].Value);
@@ -119,7 +114,7 @@ public class SideSceneTests
             Scene_story story = StoryTests.PushStory(XMLTable.StoryInfoTable.Type.room);
             // Read to the end of the three-line script.
             for (int line = 0; line < 3; line++)
-                Click(story, "next");
+                SceneKitE.Click(story, "next");
             Assert.Equal(10, PData.boy[(int)Enums.ChrList.서아인].Fp);
             UIManager.LoadLevel(BCSceneManager.ACTION.ACTION_POP);
             EngineHost.RunUntil(() => UnityEngine.SceneManagement.SceneManager.sceneCount == 2, 5f);
@@ -158,8 +153,8 @@ public class SideSceneTests
         SceneKitE.InfoPopup(root, "Panel_puGetFP");
         EngineHost.Tick();
 
-        Click(locker, "lock_1");
-        Click(locker, "buyOk");
+        SceneKitE.Click(locker, "lock_1");
+        SceneKitE.Click(locker, "buyOk");
 
         Assert.Contains(5, PDataBase.lockerItems);
         Assert.Equal(500UL, PDataBase.wealth[2].Value);
@@ -211,7 +206,7 @@ public class SideSceneTests
         Scene_gacha gacha = OpenGacha(1);
         int owned = OwnedGachaVoices();
 
-        Click(gacha, "one");
+        SceneKitE.Click(gacha, "one");
 
         Assert.Equal(0UL, PDataBase.wealth[0].Value);
         Assert.Equal(1, OwnedGachaVoices() - owned + (int)PDataBase.wealth[1].Value);
@@ -227,7 +222,7 @@ public class SideSceneTests
         foreach (XMLTable.GachaTable row in XMLTable.TableBase.GetTable<XMLTable.GachaTable>(Enums.Table.gacha))
             PData.Item.GetItem(row.voiceNo);
 
-        Click(gacha, "five");
+        SceneKitE.Click(gacha, "five");
 
         Assert.Equal(0UL, PDataBase.wealth[0].Value);
         Assert.Equal(6UL, PDataBase.wealth[1].Value);
@@ -243,7 +238,7 @@ public class SideSceneTests
         Scene_gacha gacha = OpenGacha(5);
         PData.Mileage = mileage;
 
-        Click(gacha, draw);
+        SceneKitE.Click(gacha, draw);
 
         Assert.Equal(expected, PData.Mileage);
         TestWorld.NoErrors();
@@ -274,7 +269,7 @@ public class SideSceneTests
 
             if (open)
             {
-                Click(gacha, "freeGacha");
+                SceneKitE.Click(gacha, "freeGacha");
                 Assert.True(PData.FreeGacha);
                 Assert.Equal(DateTime.Parse(serverTime), PDataBase.FreeGachaTime);
                 Assert.Equal(3, PData.Mileage);
@@ -344,7 +339,7 @@ public class SideSceneTests
         bool[] open = album.miniIllust.Select(m => m.GetComponent<BoxCollider>().enabled).ToArray();
         Assert.Equal(new[] { false, false, true, false, false }, open);
 
-        Click(album, "boy_2");
+        SceneKitE.Click(album, "boy_2");
         Assert.All(album.miniIllust, m => Assert.False(m.GetComponent<BoxCollider>().enabled));
         TestWorld.NoErrors();
     }

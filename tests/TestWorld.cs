@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
+using FenbeNia;
 using UnityEngine;
 using Xunit;
 
@@ -23,6 +24,11 @@ public static class TestWorld
 
     /// <summary>What scripts threw since the engine was reset (the engine logs it and goes on).</summary>
     public static readonly List<string> Errors = new List<string>();
+
+    /// <summary>The wallet: gold, draw tickets and listening tickets.</summary>
+    public static ulong Gold { get { return PDataBase.wealth[(int)WealthInfo.Type.cash].Value; } }
+    public static ulong Draw { get { return PDataBase.wealth[(int)WealthInfo.Type.gacha].Value; } }
+    public static ulong Listen { get { return PDataBase.wealth[(int)WealthInfo.Type.voice].Value; } }
 
     /// <summary>Empty engine and first-run save data.</summary>
     public static void Fresh()
