@@ -688,10 +688,10 @@ public class Scene_bcst : MonoBehaviour
     /// </summary>
     void PlayAll()
     {
-        voiceQueue.Clear();
         if(UIManager.IsActiveChild("Panel_prevStory"))
         {
             if(prevAllPlayFlag) return;
+            voiceQueue.Clear();
             for(int i = 0; i < prevStoryGrid.transform.childCount; i++)
             {
                 var gFlag = prevStoryGrid.transform.GetChild(i).GetChild(0).GetComponent<UISprite>().spriteName;
@@ -716,6 +716,7 @@ public class Scene_bcst : MonoBehaviour
         else if(UIManager.IsActiveChild("Panel_special"))
         {
             if(specialAllPlayFlag) return;
+            voiceQueue.Clear();
             for(int i = 0; i < specialStoryGrid.transform.childCount; i++)
             {
                 var gFlag = specialStoryGrid.transform.GetChild(i).GetChild(0).GetComponent<UISprite>().spriteName;
@@ -975,6 +976,7 @@ public class Scene_bcst : MonoBehaviour
         else if(UIManager.IsActiveChild("Panel_prevStory"))
         {
             prevPlayFlag = false;
+            if(voiceQueue.Count == 0) prevAllPlayFlag = false;
             limitTimeFlag = false;
             voideoPreviewFlag = false;
             for(int i = 0; i < prevStoryGrid.transform.childCount; i++)
@@ -994,6 +996,7 @@ public class Scene_bcst : MonoBehaviour
         else if(UIManager.IsActiveChild("Panel_special"))
         {
             specialPlayFlag = false;
+            if(voiceQueue.Count == 0) specialAllPlayFlag = false;
             limitTimeFlag = false;
             for(int i = 0; i < specialStoryGrid.transform.childCount; i++)
             {

@@ -40,7 +40,7 @@ public class BroadcastTests
         bcst.playBtn = SceneKitE.Make(root, "play", typeof(UISprite), typeof(UISpriteAnimation));
         bcst.panelLobbyNameObj = SceneKitE.Make(root, "lobbyName", typeof(UILabel), typeof(TypewriterEffect));
         bcst.scriptBtns = new GameObject[0];
-        bcst.checkAllObj = new[] { SceneKitE.Make(root, "checkAll", typeof(UISprite), typeof(UIButton)), SceneKitE.Make(root, "checkAll", typeof(UISprite), typeof(UIButton)) };
+        bcst.checkAllObj = new[] { Check(root, "checkAll"), Check(root, "checkAll") };
         bcst.onAirGrid = SceneKitE.Make(SceneKitE.Make(root, "onAirScroll", typeof(UIScrollView)), "onAirGrid");
         bcst.prevScrollView = SceneKitE.Make(root, "prevScroll");
         bcst.prevStoryGrid = SceneKitE.Make(bcst.prevScrollView, "prevGrid");
@@ -61,7 +61,7 @@ public class BroadcastTests
     static void Row(GameObject grid)
     {
         GameObject row = SceneKitE.Make(grid, "row");
-        SceneKitE.Make(row, "check", typeof(UISprite), typeof(UIButton));
+        Check(row, "check");
         GameObject body = SceneKitE.Make(row, "body");
         SceneKitE.Make(body, "eq", typeof(UISprite), typeof(UISpriteAnimation));
         SceneKitE.Make(body, "lock");
@@ -74,6 +74,14 @@ public class BroadcastTests
         }
         SceneKitE.Make(body, "playing");
         SceneKitE.Make(body, "previewVideoAD");
+    }
+
+    // A check box, unchecked.
+    static GameObject Check(GameObject parent, string name)
+    {
+        GameObject check = SceneKitE.Make(parent, name, typeof(UISprite), typeof(UIButton));
+        check.GetComponent<UIButton>().normalSprite = "voice_check1_off";
+        return check;
     }
 
     // The singer slider of Panel_puChoiceBcst, wired to PuChoiceBcst as in the prefab.
@@ -295,6 +303,38 @@ public class BroadcastTests
 
         Assert.True(AudioController.IsPlaying("bcst_special"));
         Assert.Equal(XMLTable.VoiceTable.GetTableVoice(XMLTable.VoiceTable.Type.bcstSpecial, 0, 207).text, bcst.lblPlayerTitle.text);
+        TestWorld.NoErrors();
+    }
+
+    // Play-all of the checked rows: a second press while it runs is ignored and the chain goes on;
+    // once it has ended, play-all starts it again.
+    [Theory]
+    [InlineData("prev", "play_0", 2, 512, 513)]
+    [InlineData("special", "play_1", 0, 206, 207)]
+    public void PlayAllPlaysTheCheckedRowsAndCanBePressedAgainOnceItEnds(string panel, string playAll, int boy, int first, int second)
+    {
+        GameObject root = SceneKitE.Open(UIManager.Scene.bcst);
+        PData.Item.GetItem(first);
+        PData.Item.GetItem(second);
+        Scene_bcst.boyIdx = boy;
+        Scene_bcst.story = false;
+        Scene_bcst bcst = Station(root, 2);
+        EngineHost.Tick();
+        SceneKitE.Click(bcst, panel);
+        GameObject grid = panel == "prev" ? bcst.prevStoryGrid : bcst.specialStoryGrid;
+        XMLTable.VoiceTable.Type type = panel == "prev" ? XMLTable.VoiceTable.Type.bcstStory : XMLTable.VoiceTable.Type.bcstSpecial;
+        AudioController.SetItemLength(XMLTable.VoiceTable.GetTableVoice(type, boy, first).fName, 1f);
+        bcst.SendMessage("OnClick", grid.transform.GetChild(0).GetChild(0).gameObject);
+        bcst.SendMessage("OnClick", grid.transform.GetChild(1).GetChild(0).gameObject);
+
+        SceneKitE.Click(bcst, playAll);
+        EngineHost.Run(0.5f);
+        SceneKitE.Click(bcst, playAll);
+        Assert.True(EngineHost.RunUntil(() => bcst.lblPlayerTitle.text == XMLTable.VoiceTable.GetTableVoice(type, boy, second).text, 3f));
+        Assert.True(EngineHost.RunUntil(() => bcst.lblPlayerTitle.text == string.Empty, 3f));
+
+        SceneKitE.Click(bcst, playAll);
+        Assert.Equal(XMLTable.VoiceTable.GetTableVoice(type, boy, first).text, bcst.lblPlayerTitle.text);
         TestWorld.NoErrors();
     }
 }
