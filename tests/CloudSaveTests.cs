@@ -38,6 +38,27 @@ public class CloudSaveTests
         TestWorld.NoErrors();
     }
 
+    // An empty first value still takes its place, so the values after it keep theirs.
+    [Fact]
+    public void AnEmptyFirstValueKeepsTheLaterValuesInPlace()
+    {
+        TestWorld.Boot();
+        SignIn(1);
+        PlayerPrefs.SetString(PDataBase.DataKey.ES2ID_pDataBase_bool, "");
+
+        PDataBase.SetName("Kim", "Ara");
+        EngineHost.Run(1.5f);
+
+        string saved = File.ReadAllText(CloudSaveManager.SaveFilePath);
+        string[] values = Regex.Split(saved.Substring(saved.IndexOf('\n') + 1), "#dt2#");
+        var fields = typeof(PDataBase.DataKey).GetFields();
+        Assert.Equal(fields.Length, values.Length);
+        Assert.Equal("", values[0]);
+        int nameAt = System.Array.FindIndex(fields, f => f.Name == "ES2ID_pDataBase_name");
+        Assert.Equal(PlayerPrefs.GetString(PDataBase.DataKey.ES2ID_pDataBase_name), values[nameAt]);
+        TestWorld.NoErrors();
+    }
+
     [Theory]
     [InlineData(0)]
     [InlineData(2)]

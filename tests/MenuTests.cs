@@ -302,6 +302,23 @@ public class MenuTests
         TestWorld.NoErrors();
     }
 
+    // The player cancels the short-wallet notice: the fade that ends later does not open the
+    // shop it offered.
+    [Fact]
+    public void CancelledShortWalletNoticeDoesNotOpenTheShopLater()
+    {
+        ChargeShop();
+
+        Click(new GameObject("puBuyGacha0"));
+        Assert.True(UIFramework.Instance.isPopup());
+        UIFramework.Instance.OnClick(new GameObject("PRINOTO_PopupCancel"));
+        UIFramework.Instance.AniFadeAction();
+
+        Assert.False(UIFramework.Instance.isPopup());
+        Assert.Empty(UIManager.Instance.topPanel);
+        TestWorld.NoErrors();
+    }
+
     // ---- Helpers ----
 
     void Boot()

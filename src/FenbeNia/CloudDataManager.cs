@@ -170,7 +170,7 @@ public class CloudDataManager : SA.Common.Pattern.Singleton<CloudDataManager>
             var tag = tags[i].GetValue(key).ToString();
             // Separator goes before every value but the first, e.g. three keys give
             // "a#dt2#b#dt2##null#".
-            if(sb.Length > 0)
+            if(i > 0)
                 sb.Append(dataToken2);
 
             if (PlayerPrefs.HasKey(tag) == true)

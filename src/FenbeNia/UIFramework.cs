@@ -205,6 +205,11 @@ namespace FenbeNia {
                     act = null;
                     ok = false;
                 }
+                else
+                {
+                    // A cancel drops the callback, so a later AniFadeAction cannot run it.
+                    act = null;
+                }
             }
 
             if (puType == (byte)1 && act != null)
@@ -214,6 +219,11 @@ namespace FenbeNia {
                     act(arg);
                     act = null;
                     ok = false;
+                }
+                else
+                {
+                    // A cancel drops the callback, so a later AniFadeAction cannot run it.
+                    act = null;
                 }
             }
         }
