@@ -35,7 +35,7 @@ namespace FenbeNia
             AsyncOperation asyn = null;
             if (add == true)
             {
-                asyn = SceneManager.LoadSceneAsync(levelName);
+                asyn = SceneManager.LoadSceneAsync(levelName, LoadSceneMode.Additive);
             }
             else
             {

@@ -81,6 +81,7 @@ namespace FenbeNia
 
         public void SetTime(float sec)
         {
+            setTimeSec = (int)sec;
             expirationDateTime = DateTime.Now.AddMilliseconds(sec * 1000);
         }
 
@@ -101,11 +102,11 @@ namespace FenbeNia
         {
             if (reverse)
             {
-                return (setTimeSec - RemainingTimeHMS.TotalSeconds) / setTimeSec;
+                return (setTimeSec - RemainingTimeDHMS.TotalSeconds) / setTimeSec;
             }
             else
             {
-                return (RemainingTimeHMS.TotalSeconds) / setTimeSec;
+                return (RemainingTimeDHMS.TotalSeconds) / setTimeSec;
             }
         }
     }
