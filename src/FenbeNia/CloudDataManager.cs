@@ -91,6 +91,7 @@ public class CloudDataManager : SA.Common.Pattern.Singleton<CloudDataManager>
     void OnLoadFailed()
     {
         Debug.Log("OnLoadFailed");
+        settingPopupFlag = false;
         var popup = (UIManager.OpenPu("prefab/Panel_puCloudOk", null, 1).transform.GetChild(0).gameObject);
         popup.transform.GetChild(1).GetChild(1).GetComponent<UILabel>().text = XMLTable.StringTable.GetMent(Enums.StringTableType.main_login_fail);        
         PrinoToSingletonNewGameObject<UIManager>.Instance.ShowLoadingProgress(false);

@@ -63,6 +63,7 @@ namespace FenbeNia
         #region PrinoToSingletonGameObject
         protected override void Awake()
         {
+            base.Awake();
             if (Prisalin.IsDebugBuild())
             {
                 if (deleteFile)
@@ -71,7 +72,7 @@ namespace FenbeNia
                     PlayerPrefs.DeleteKey(saveDataPlayerBaseKeyName);
                     PlayerPrefs.Save();
                     File.Delete(getDataPath() + saveDataPlayerFileName);
-                    File.Delete(getDataPath() + saveDataPlayerBaseKeyName);
+                    File.Delete(getDataPath() + "/" + saveDataPlayerBaseKeyName + ".dat");
                     deleteFile = false;
                     Debug.LogWarning("[ PrinoTo F/W Log ] File deleted.");
                 }
@@ -157,12 +158,14 @@ namespace FenbeNia
 
             try
             {
-                FileStream fileStream = File.Open(path, FileMode.OpenOrCreate);
-                if (graph != null)
+                using (FileStream fileStream = File.Open(path, FileMode.Create))
                 {
-                    StorageManager.SerializePlayerData(graph).WriteTo(fileStream);
+                    if (graph != null)
+                    {
+                        StorageManager.SerializePlayerData(graph).WriteTo(fileStream);
+                    }
+                    fileStream.Close();
                 }
-                fileStream.Close();
 
                 return true;
             }
@@ -261,6 +264,8 @@ namespace FenbeNia
         public static void SetSerializePData(object graph)
         {
             MemoryStream parsingObj = SerializePlayerData(graph);
+            if (parsingObj == null)
+                return;
             PlayerPrefs.SetString(graph.ToString(), Convert.ToBase64String(parsingObj.GetBuffer()));
         }
 

@@ -37,15 +37,16 @@ namespace XMLTable
 		//GetToken.
 		public static string GetValue(Type type, int idx)
 		{
-			// ElementAt throws when idx is past the rows of that type; the stack trace text is
-			// then returned as the value, so callers get a string either way.
+			// ElementAt throws when idx is past the rows of that type; the error is logged and an
+			// empty code returned, so callers get a string either way.
 			try
 			{
 				return FenbeNia.XMLTableManager.adjustCodeTable.Where(t => t.type == (int)type).ElementAt(idx).value;
 			}
 			catch (Exception e)
 			{
-				return e.StackTrace;
+				Debug.LogError(e);
+				return string.Empty;
 			}
 		}
 
