@@ -91,6 +91,7 @@ public class CloudDataManager : SA.Common.Pattern.Singleton<CloudDataManager>
     void OnLoadFailed()
     {
         Debug.Log("OnLoadFailed");
+        settingPopupFlag = false;
         var popup = (UIManager.OpenPu("prefab/Panel_puCloudOk", null, 1).transform.GetChild(0).gameObject);
         popup.transform.GetChild(1).GetChild(1).GetComponent<UILabel>().text = XMLTable.StringTable.GetMent(Enums.StringTableType.main_login_fail);        
         PrinoToSingletonNewGameObject<UIManager>.Instance.ShowLoadingProgress(false);
@@ -170,7 +171,7 @@ public class CloudDataManager : SA.Common.Pattern.Singleton<CloudDataManager>
             var tag = tags[i].GetValue(key).ToString();
             // Separator goes before every value but the first, e.g. three keys give
             // "a#dt2#b#dt2##null#".
-            if(sb.Length > 0)
+            if(i > 0)
                 sb.Append(dataToken2);
 
             if (PlayerPrefs.HasKey(tag) == true)
