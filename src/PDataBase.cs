@@ -372,20 +372,19 @@ public class PDataBase
 		if (ES2.Exists(DataKey.ES2ID_pData_mission))
             mission = ES2.LoadDictionary<Enums.MissionType, int>(DataKey.ES2ID_pData_mission);
         else
-        {
             mission = new Dictionary<Enums.MissionType, int>();
-            foreach (Enums.MissionType type in Enum.GetValues(typeof(Enums.MissionType)))
+        // A save from an older version lacks the mission types added since; they start at 0.
+        foreach (Enums.MissionType type in Enum.GetValues(typeof(Enums.MissionType)))
+            if (!mission.ContainsKey(type))
                 mission.Add(type, 0);
-        }
 
         if (ES2.Exists(DataKey.ES2ID_pData_dailyMission))
             dailyMission = ES2.LoadDictionary<Enums.DailyMissionType, int>(DataKey.ES2ID_pData_dailyMission);
         else
-        {
             dailyMission = new Dictionary<Enums.DailyMissionType, int>();
-            foreach (Enums.DailyMissionType type in Enum.GetValues(typeof(Enums.DailyMissionType)))
+        foreach (Enums.DailyMissionType type in Enum.GetValues(typeof(Enums.DailyMissionType)))
+            if (!dailyMission.ContainsKey(type))
                 dailyMission.Add(type, 0);
-        }
         if (ES2.Exists(DataKey.ES2ID_pData_dailyMissionTime))
             dailyMissionTime = ES2.LoadDictionary<Enums.DailyMissionType, string>(DataKey.ES2ID_pData_dailyMissionTime);
         else
@@ -587,7 +586,7 @@ public class PDataBase
             if (!activeDailyPackage)
                 return;
 
-            DailyPackage = DateTime.Now;
+            DailyPackage = serverTime;
         }
         else
         {
@@ -637,9 +636,8 @@ public class PDataBase
             }
         }
 
-        // This loop indexes mission by every enum value, so mission needs an entry for each
-        // MissionType. A fresh save fills one in, but a loaded dictionary keeps whatever keys it
-        // was saved with.
+        // This loop indexes mission by every enum value; the load gives each MissionType an
+        // entry, a loaded dictionary included.
         int checkCount = 0;
         foreach (Enums.MissionType missionType in Enum.GetValues(typeof(Enums.MissionType)))
         {

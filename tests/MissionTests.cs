@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using FenbeNia;
 using UnityEngine;
@@ -48,6 +49,23 @@ public class MissionTests
         TestWorld.NoErrors();
     }
 
+    // The premium popup's "not today" tick is stamped in server time, so a device clock a day
+    // behind the server does not bring the popup back on the same server day.
+    [Fact]
+    public void DailyPackageTickHidesThePopupForTheRestOfTheServerDay()
+    {
+        TestWorld.Fresh();
+        PDataBase.serverTime = DateTime.Now.AddDays(1);
+        Assert.True(PDataBase.activeDailyPackage);
+
+        PDataBase.SetDailyPackage(true);
+
+        Assert.False(PDataBase.activeDailyPackage);
+        PDataBase.Init();
+        Assert.False(PDataBase.activeDailyPackage);
+        TestWorld.NoErrors();
+    }
+
     [Fact]
     public void MissionPaysItsGoldOnceWhenItReachesTheTarget()
     {
@@ -66,6 +84,28 @@ public class MissionTests
         Assert.True(UIFramework.Instance.toast.activeSelf);
         PDataBase.Init();
         Assert.Equal(5, PDataBase.mission[Enums.MissionType.dress]);
+        TestWorld.NoErrors();
+    }
+
+    [Fact]
+    public void ASaveWithoutANewerMissionTypeStillCountsAndPays()
+    {
+        // A restart on a save written before the gacha mission existed.
+        TestWorld.Boot();
+        PDataBase.wealth[2].SetValue(0);
+        var older = new Dictionary<Enums.MissionType, int>();
+        foreach (Enums.MissionType type in Enum.GetValues(typeof(Enums.MissionType)))
+            if (type != Enums.MissionType.gacha)
+                older.Add(type, 0);
+        ES2.Save(older, PDataBase.DataKey.ES2ID_pData_mission);
+        PDataBase.Init();
+
+        for (int i = 0; i < 5; i++)
+            PDataBase.UpdateMission(Enums.MissionType.dress);
+        PDataBase.UpdateMission(Enums.MissionType.gacha);
+
+        Assert.Equal(150UL, PDataBase.wealth[2].Value);
+        Assert.Equal(1, PDataBase.mission[Enums.MissionType.gacha]);
         TestWorld.NoErrors();
     }
 
