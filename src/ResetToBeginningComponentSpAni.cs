@@ -33,7 +33,8 @@ public class ResetToBeginningComponentSpAni : MonoBehaviour
 		while(true)
 		{
 			ResetToBeginning();
-			GetComponent<UI2DSpriteAnimation>().enabled = true;
+			if((bool)GetComponent<UI2DSpriteAnimation>())
+				GetComponent<UI2DSpriteAnimation>().enabled = true;
 			yield return new WaitForSeconds(delay != -1 ? delay : Random.Range(1, 7));
 		}
 	}

@@ -31,12 +31,15 @@ public class iGoSingleTone<T> : MonoBehaviour where T : MonoBehaviour
 	
 	protected virtual void OnDisable()
 	{
-		// Disabling also clears Instance, so it reads null until another Awake runs.
-		s_instance = null;
+		// Disabling the instance also clears Instance, so it reads null until another Awake runs.
+		// A duplicate that destroys itself leaves the instance in place.
+		if(Instance == this)
+			s_instance = null;
 	}
 
 	protected virtual void OnDestroy()
 	{
-		s_instance = null;
+		if(Instance == this)
+			s_instance = null;
 	}
 }
