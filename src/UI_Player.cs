@@ -49,7 +49,7 @@ public class UI_Player : MonoBehaviour, ICharacterUI {
     public void SetParts(XMLTable.PlayerPartsTable tbl) {
         // "-" in the table marks no extra hair and becomes null, which hides the extra hair
         // sprite.
-        SetParts((PartsType)tbl.type, tbl.imgBody, tbl.extraHair == "-" ? null : tbl.extraHair);
+        SetParts((PartsType)tbl.parts, tbl.imgBody, tbl.extraHair == "-" ? null : tbl.extraHair);
     }
     public void SetParts(PartsType type, string nameImg, string extraHair = null) {
         Sprite spriteTmp = Resources.Load<Sprite>(string.Format("image/char/player/{0}/{1}", type.ToString(), nameImg));
@@ -69,7 +69,7 @@ public class UI_Player : MonoBehaviour, ICharacterUI {
                 // The extra hair layer is child 0 of the hair sprite.
                 UI2DSprite hair_ex = tmp.transform.GetChild(0).GetComponent<UI2DSprite>();
                 
-                if (extraHair != null) {
+                if (extraHair != null && extraHair != "-") {
                     hair_ex.enabled = true;
                     hair_ex.sprite2D = Resources.Load<Sprite>(string.Format("image/char/player/{0}/{1}", type.ToString(), extraHair));
                     hair_ex.MakePixelPerfect();
@@ -82,7 +82,8 @@ public class UI_Player : MonoBehaviour, ICharacterUI {
     }
 
     public void SetFace(int idx) {
-        // Player rows use chrType -1, and dressType is matched against the body slot parts[1].
+        // Player rows use chrType -1, and dressType is matched against the makeup item worn in
+        // the face slot parts[1].
         XMLTable.ChrFaceTable tbl = XMLTable.TableBase.GetTable<XMLTable.ChrFaceTable>(Enums.Table.chrFace).Where((t) => t.chrType == -1 && t.faceType == idx).Single((t) => t.dressType == PDataBase.parts[1]);
         SetParts(PartsType.face, tbl.face0);
         SetParts(PartsType.eyebrow, tbl.eyebrow0);
