@@ -231,8 +231,8 @@ public class PData : PDataBase
         
         foreach (Enums.ChrList chrIdx in Enum.GetValues(typeof(Enums.ChrList)))
         {
-            // Fp2 is cleared in memory only; boy itself is not deleted from storage, so it reloads
-            // from the saved array.
+            // Fp2's setter saves the boy array, so the cleared points are what the reload below
+            // reads back.
             boy[(int)chrIdx].Fp2 = 0;
         }
 

@@ -8,7 +8,7 @@ public class Sp2dLocalize : MonoBehaviour {
             GetComponent<UITexture>().mainTexture = GetTexture(GetComponent<UITexture>().mainTexture.name);
 		else if(GetComponent<UI2DSprite>())
 		{
-			GetComponent<UI2DSprite>().sprite2D = GetSp2D(GetComponent<UI2DSprite>().mainTexture.name);
+			GetComponent<UI2DSprite>().sprite2D = GetSp2D(GetComponent<UI2DSprite>().sprite2D.name);
 			if(GetComponent<UIButton>())
 				GetComponent<UIButton>().normalSprite2D = GetComponent<UI2DSprite>().sprite2D;
 		}

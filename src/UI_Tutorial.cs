@@ -46,7 +46,7 @@ public partial class UI_Tutorial : MonoBehaviour
         float delay;
         // The previous row's ment_delay is used as a delay only when it parses as a number; it
         // also serves as ment text.
-        if(idx >= 1 && float.TryParse(XMLTableManager.tutorialTable[idx - 1].ment_delay, out delay)){
+        if(idx >= 1 && XMLTableManager.tutorialTable != null && float.TryParse(XMLTableManager.tutorialTable[idx - 1].ment_delay, out delay)){
             yield return new WaitForSeconds(delay);   
         }
         // Steps 28 and 55 add fixed waits on top of any table delay.
@@ -57,7 +57,7 @@ public partial class UI_Tutorial : MonoBehaviour
         else if (idx == 55) {
             yield return new WaitForSeconds(4.0f);
         }
-        // Checked only after the waits, and after index idx - 1 was already read.
+        // A missing table ends the step here, after the waits.
         if (XMLTableManager.tutorialTable == null) yield break;
 		switch (XMLTableManager.tutorialTable[idx].type)
         {
