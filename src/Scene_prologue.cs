@@ -138,6 +138,8 @@ public class Scene_prologue : DialogManager
 				{
 					goChr[i].SetActive(false);	
 				}
+
+				continue;
 			}
 			else if (chrIdx == -1) // 유저일때
 			{
@@ -583,6 +585,7 @@ public class Scene_prologue : DialogManager
 		
 		yield return new WaitForSeconds(1.0f);
 		
+		doorFlag = false;
 		Next();
 	}
 
@@ -665,8 +668,9 @@ public class Scene_prologue : DialogManager
 		}
         else if (gui.name == "next")
         {
-			// Any running voice, minicut, typing, file form, door or zoom blocks going forward.
-			if (voicePlayFlag || minicutOpen || typingFlag || fileOpenFlag || doorFlag || zoomFlag)
+			// Any running voice, minicut, typing, file form, door or zoom blocks going forward, and a
+			// narration row (direct 0) moves on by itself.
+			if (voicePlayFlag || minicutOpen || typingFlag || fileOpenFlag || doorFlag || zoomFlag || curTable.direct == 0)
 				return;
 
 			Next();

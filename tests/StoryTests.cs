@@ -55,6 +55,21 @@ public class StoryTests
         TestWorld.NoErrors();
     }
 
+    // Row 0, a narration with both character slots empty, moves on by itself once; a tap
+    // meanwhile is ignored.
+    [Fact]
+    public void PrologueNarrationMovesOnByItselfOnceWithItsOwnLine()
+    {
+        Scene_prologue prologue = OpenPrologue(false);
+        EngineHost.Run(0.5f);
+        Click(prologue, "next");
+        EngineHost.Run(4f);
+
+        Assert.Equal(1, prologue.curTable.idx);
+        Assert.Equal("Prologue narration", Get<UILabel>("narration/1/lbl").text);
+        TestWorld.NoErrors();
+    }
+
     // ---- Job 7: playback engine ----
 
     [Theory]
@@ -571,7 +586,8 @@ public class StoryTests
         return Script<Scene_date>(date => date.puSkip = Path("puSkip"));
     }
 
-    Scene_prologue OpenPrologue()
+    /// <summary>The prologue from its first row, then (nameForm) at the name form.</summary>
+    Scene_prologue OpenPrologue(bool nameForm = true)
     {
         Start(0);
         Push(UIManager.Scene.prologue);
@@ -587,10 +603,12 @@ public class StoryTests
             p.sp2dScene = Get<UI2DSprite>("bg");
             p.lblName = Get<UILabel>("lblName");
             p.lblLine = Get<UILabel>("lblLine");
-            p.goChr = new[] { Path("chr0"), Path("chr1") };
+            p.goChr = new GameObject[2];
             p.voiceBoys = Enumerable.Range(0, 6).Select(i => Path("voiceBoy" + i)).ToArray();
         });
 
+        if (!nameForm)
+            return prologue;
         // Row 6 is the name form.
         prologue.Next(6);
         EngineHost.Tick();
