@@ -81,6 +81,7 @@ public abstract class DialogManager : PrinoToSingletonNewGameObject<DialogManage
 	{
 		storyType = _storyType;
 		chrIdx = _chrIdx;
+		typeIdx = _typeIdx;
 		filePath = _filePath;
 	}
 	
@@ -117,7 +118,7 @@ public abstract class DialogManager : PrinoToSingletonNewGameObject<DialogManage
 		}
 		else if (storyType == XMLTable.StoryInfoTable.Type.room)
 		{
-			if (chrIdx2.Length > 1)
+			if (chrIdx2.Length > 2)
 				storyInfoTable = XMLTable.StoryInfoTable.GetTable(XMLTable.StoryInfoTable.Type.room, chrIdx2[0], chrIdx2[1], chrIdx2[2]).First();
 			else
 				storyInfoTable = XMLTable.StoryInfoTable.GetTable(XMLTable.StoryInfoTable.Type.room, chrIdx2[0]).First();
@@ -247,9 +248,12 @@ public abstract class DialogManager : PrinoToSingletonNewGameObject<DialogManage
 
 			if (curTable.ani[0] == 5 || curTable.ani[0] == 6 || curTable.ani[0] == 10 || curTable.ani[0] == 12 || curTable.ani[0] == 4 || curTable.ani[0] == 7)
 			{
-				curTable = table[curDialogIdx - 1];
-				SetNameAndLine(null);
-				curTable = table[curDialogIdx];
+				if (curDialogIdx > 0)
+				{
+					curTable = table[curDialogIdx - 1];
+					SetNameAndLine(null);
+					curTable = table[curDialogIdx];
+				}
 				if (!string.Empty.Equals(nextBgm))
 					UIManager.Instance.AudioPlayMusic(nextBgm, true);
 

@@ -111,6 +111,17 @@ public class StoryTests
         TestWorld.NoErrors();
     }
 
+    // Only a room story of three boys is looked up by all three; fewer go by the first.
+    [Fact]
+    public void RoomStoryOfTwoBoysStartsTheFirstBoysStory()
+    {
+        Scene_story story = OpenStory(0, Type.room, 0, null,
+            () => DialogManager.SetStory(Type.room, new[] { (Enums.ChrList)5, (Enums.ChrList)4 }));
+
+        Assert.Equal("Room story 1 title", story.storyInfoTable.title);
+        TestWorld.NoErrors();
+    }
+
     // jobs.md 4.1 slip 2: an album replay neither starts at the episode's resume line nor, on
     // leaving, removes it.
     [Fact]
