@@ -61,10 +61,12 @@ public partial class Scene_gacha : MonoBehaviour
         if (www.error != null)
         {
             Debug.LogError( www.error );
+            www.Dispose();
             yield break;
         }
 
         var data = new JSONObject(www.text);
+        www.Dispose();
         // The server time is kept so that a free draw can store it as the time of the last free
         // draw.
         this.serverTime = DateTime.Parse(data["Item"][0]["servertime"].str);
@@ -160,10 +162,14 @@ public partial class Scene_gacha : MonoBehaviour
 
     /// <summary>
     /// The first claim grants the voice items, the second a room coupon; the claim count rises on
-    /// every call.
+    /// each claim. A claim needs the mileage tier of ChangeRewardBtn: 300 for the first, 500 for
+    /// the second.
     /// </summary>
     private void OpenRewardPu()
     {
+        if (PData.MileageGacha >= (PData.Mileage >= 500 ? 2 : PData.Mileage >= 300 ? 1 : 0))
+            return;
+
         if (PData.MileageGacha == 0)
         {
             for (int i = 0; i < Constants.gachaMileageRewardVoice.Length; i++)

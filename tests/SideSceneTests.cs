@@ -244,6 +244,25 @@ public class SideSceneTests
         TestWorld.NoErrors();
     }
 
+    // Mileage tiers: 300 opens the first reward (the voices), 500 the second (a room coupon).
+    [Theory]
+    [InlineData(299, 0, 0)]
+    [InlineData(300, 0, 1)]
+    [InlineData(500, 2, 2)]
+    public void TheMileageRewardIsGrantedOnlyWithinTheReachedTier(int mileage, int claimed, int claimedAfter)
+    {
+        Scene_gacha gacha = OpenGacha(0);
+        PData.Mileage = mileage;
+        PData.MileageGacha = claimed;
+        SceneKitE.InfoPopup(BCSceneManager.Instance.CurrentScene().scene, "Panel_puGetVoice");
+
+        SceneKitE.Click(gacha, "reward");
+
+        Assert.Equal(claimedAfter, PData.MileageGacha);
+        Assert.Equal(claimedAfter > claimed, PDataBase.items.Contains(Constants.gachaMileageRewardVoice[0]));
+        TestWorld.NoErrors();
+    }
+
     [Theory]
     [InlineData("2026-03-10 19:59:59", null, false)]
     [InlineData("2026-03-10 20:00:00", null, true)]
