@@ -196,6 +196,7 @@ public class Scene_album : MonoBehaviour {
 			if(minicutOpen) {
 				return;
 			}
+			minicutOpenFlag = false;
 			UIManager.SetActiveChild("Panel_illustMini", false);
 		}
 		else if(gui.name == "closeIllust") {

@@ -230,8 +230,12 @@ public class Scene_room : MonoBehaviour
 
 	private void OpenChoiceItem()
 	{
+		// Opens only while the GP tier is ahead of the rewards taken, as ChangeRewardBtn shows it.
+		if (PData.RoomFree >= CheckGpPoint())
+			return;
+
 		// The next tier to claim is one past those already taken, so RoomFree 0 opens the tier 1
-		// choice. A value above 4 matches no case, which leaves both item ids at 0.
+		// choice; with at most tier 4 reached it runs 1 to 4.
 		int rewardNo	= PData.RoomFree + 1;
 
 		ChrList itemChr1= ChrList.김해성;

@@ -57,6 +57,22 @@ public class SideSceneTests
         TestWorld.NoErrors();
     }
 
+    // GP 100 reaches no tier; GP 500 with all four claimed has none left.
+    [Theory]
+    [InlineData(100, 0)]
+    [InlineData(500, 4)]
+    public void TheGrowthRewardButtonOffersNothingWithNoTierLeft(int gp, int claimed)
+    {
+        Scene_room room = OpenRoom(gp);
+        PData.RoomFree = claimed;
+        GameObject choice = SceneKitE.InfoPopup(BCSceneManager.Instance.CurrentScene().scene, "Panel_puChoiceItem");
+
+        SceneKitE.Click(room, "reward");
+
+        Assert.False(choice.activeSelf);
+        TestWorld.NoErrors();
+    }
+
     [Theory]
     [InlineData(2500, true)]
     [InlineData(1999, false)]
