@@ -21,6 +21,7 @@ public partial class Scene_download : MonoBehaviour
     public UILabel tipMent;
     private int toggleIdx;
     private int prevTootleIdx = -1;
+    private bool downloadFailed;
 
     int totalCnt;
 
@@ -111,6 +112,16 @@ public partial class Scene_download : MonoBehaviour
             }
             else if (gui.name == "goNext")
             {
+                // After a failed download Next requests the missing bundles again instead of going
+                // on without them.
+                if (downloadFailed)
+                {
+                    goNext.SetActive(false);
+                    bar.SetActive(true);
+                    StartDownload(null);
+                    return;
+                }
+
                 // Stops the voice loop before continuing so it does not keep playing in the next
                 // scene.
                 UIManagerBase<UIManager>.AudioStopCategory(Enums.AudioCategory.voice);
@@ -217,10 +228,11 @@ public partial class Scene_download : MonoBehaviour
     private void onDownLoadComplete(bool isSuccess)
     {
         // Callbacks are cleared whether or not the download succeeded, and Next is shown in both
-        // cases.
+        // cases; after a failure it downloads again.
         Singleton<AssetBundleManager>.Instance.downloadProgress = null;
         Singleton<AssetBundleManager>.Instance.downloadComplete = null;
 
+        downloadFailed = !isSuccess;
         bar.SetActive(false);
         goNext.SetActive(true);
     }

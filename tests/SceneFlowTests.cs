@@ -163,6 +163,45 @@ public class SceneFlowTests
         TestWorld.NoErrors();
     }
 
+    // A failed download does not go on: Next requests the missing bundles again, and goes on once
+    // they all arrived.
+    [Fact]
+    public void DownloadSceneGoesOnOnlyOnceEveryBundleArrived()
+    {
+        StackUp("main");
+        string server = Environment.GetEnvironmentVariable("GAME_SERVER");
+        try
+        {
+            Scene_main.idx = Enums.StartType.방송시작;
+            Environment.SetEnvironmentVariable("GAME_SERVER", "http://127.0.0.1:9/");
+            UIManager.LoadLevel(A.ACTION_PUSH, UIManager.Scene.download);
+            Assert.True(EngineHost.RunUntil(() => Top() == "download", 3f));
+            GameObject holder = Child(Root(), "Scene_download", false);
+            Scene_download download = holder.AddComponent<Scene_download>();
+            download.bar = Child(holder, "bar");
+            download.bar.AddComponent<UISlider>();
+            download.goNext = Child(holder, "goNext", false);
+            download.boyName = download.boyPosition = download.boyVoiceActor = download.bundleCount = download.tipMent = holder.AddComponent<UILabel>();
+            holder.SetActive(true);
+
+            Assert.True(EngineHost.RunUntil(() => download.goNext.activeSelf, 10f));
+            Environment.SetEnvironmentVariable("GAME_SERVER", server);
+            download.OnClick(download.goNext);
+            Assert.False(download.goNext.activeSelf);
+            Assert.True(EngineHost.RunUntil(() => download.goNext.activeSelf, 10f));
+            AssertStack("start,logo,main,download");
+
+            download.OnClick(download.goNext);
+            Assert.True(EngineHost.RunUntil(() => Top() == "lobby", 3f));
+            AssertStack("start,logo,main,lobby");
+            TestWorld.NoErrors();
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("GAME_SERVER", server);
+        }
+    }
+
     // ---- The scene stack under every job ----
 
     [Theory]
