@@ -57,6 +57,22 @@ public class SideSceneTests
         TestWorld.NoErrors();
     }
 
+    // GP 100 reaches no tier; GP 500 with all four claimed has none left.
+    [Theory]
+    [InlineData(100, 0)]
+    [InlineData(500, 4)]
+    public void TheGrowthRewardButtonOffersNothingWithNoTierLeft(int gp, int claimed)
+    {
+        Scene_room room = OpenRoom(gp);
+        PData.RoomFree = claimed;
+        GameObject choice = SceneKitE.InfoPopup(BCSceneManager.Instance.CurrentScene().scene, "Panel_puChoiceItem");
+
+        SceneKitE.Click(room, "reward");
+
+        Assert.False(choice.activeSelf);
+        TestWorld.NoErrors();
+    }
+
     [Theory]
     [InlineData(2500, true)]
     [InlineData(1999, false)]
@@ -241,6 +257,25 @@ public class SideSceneTests
         SceneKitE.Click(gacha, draw);
 
         Assert.Equal(expected, PData.Mileage);
+        TestWorld.NoErrors();
+    }
+
+    // Mileage tiers: 300 opens the first reward (the voices), 500 the second (a room coupon).
+    [Theory]
+    [InlineData(299, 0, 0)]
+    [InlineData(300, 0, 1)]
+    [InlineData(500, 2, 2)]
+    public void TheMileageRewardIsGrantedOnlyWithinTheReachedTier(int mileage, int claimed, int claimedAfter)
+    {
+        Scene_gacha gacha = OpenGacha(0);
+        PData.Mileage = mileage;
+        PData.MileageGacha = claimed;
+        SceneKitE.InfoPopup(BCSceneManager.Instance.CurrentScene().scene, "Panel_puGetVoice");
+
+        SceneKitE.Click(gacha, "reward");
+
+        Assert.Equal(claimedAfter, PData.MileageGacha);
+        Assert.Equal(claimedAfter > claimed, PDataBase.items.Contains(Constants.gachaMileageRewardVoice[0]));
         TestWorld.NoErrors();
     }
 
