@@ -169,7 +169,6 @@ public class SceneFlowTests
     public void DownloadSceneGoesOnOnlyOnceEveryBundleArrived()
     {
         StackUp("main");
-        string server = Environment.GetEnvironmentVariable("GAME_SERVER");
         try
         {
             Scene_main.idx = Enums.StartType.방송시작;
@@ -185,7 +184,7 @@ public class SceneFlowTests
             holder.SetActive(true);
 
             Assert.True(EngineHost.RunUntil(() => download.goNext.activeSelf, 10f));
-            Environment.SetEnvironmentVariable("GAME_SERVER", server);
+            Environment.SetEnvironmentVariable("GAME_SERVER", TestWorld.Server);
             download.OnClick(download.goNext);
             Assert.False(download.goNext.activeSelf);
             Assert.True(EngineHost.RunUntil(() => download.goNext.activeSelf, 10f));
@@ -198,7 +197,7 @@ public class SceneFlowTests
         }
         finally
         {
-            Environment.SetEnvironmentVariable("GAME_SERVER", server);
+            Environment.SetEnvironmentVariable("GAME_SERVER", TestWorld.Server);
         }
     }
 

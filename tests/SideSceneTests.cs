@@ -289,7 +289,6 @@ public class SideSceneTests
     [InlineData("2026-04-01 21:00:00", "2026-03-31 20:30:00", true)]
     public void TheFreeDrawOpensFrom20To22OncePerServerDay(string serverTime, string lastFree, bool open)
     {
-        string server = Environment.GetEnvironmentVariable("GAME_SERVER");
         HttpListener timer = TimeServer(serverTime);
         try
         {
@@ -314,7 +313,7 @@ public class SideSceneTests
         finally
         {
             timer.Close();
-            Environment.SetEnvironmentVariable("GAME_SERVER", server);
+            Environment.SetEnvironmentVariable("GAME_SERVER", TestWorld.Server);
         }
     }
 
@@ -345,6 +344,8 @@ public class SideSceneTests
                 }
             }
         });
+        // The fixture starts first, so that its start does not point GAME_SERVER back at its own server.
+        System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(TestWorld).TypeHandle);
         Environment.SetEnvironmentVariable("GAME_SERVER", url);
         return http;
     }

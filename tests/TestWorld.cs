@@ -19,8 +19,11 @@ public static class TestWorld
     {
         string dir = Path.Combine(Path.GetTempPath(), "game-tests-" + Environment.ProcessId);
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", dir);
-        Environment.SetEnvironmentVariable("GAME_SERVER", GameServer.Start());
+        Environment.SetEnvironmentVariable("GAME_SERVER", Server);
     }
+
+    /// <summary>The local server stand-in's base URL; a test that points GAME_SERVER elsewhere puts this back.</summary>
+    public static readonly string Server = GameServer.Start();
 
     /// <summary>What scripts threw since the engine was reset (the engine logs it and goes on).</summary>
     public static readonly List<string> Errors = new List<string>();
