@@ -207,7 +207,7 @@ public abstract class DialogManager : PrinoToSingletonNewGameObject<DialogManage
 			curDialogIdx = idx;
 		}
 
-		if (Prisalin.IsDebugBuild())
+		if (Lumi.IsDebugBuild())
 			print("curDialogIdx : " + curDialogIdx + ", table.Length : " + table.Length);
 		if (curDialogIdx >= table.Length)
 		{
@@ -369,7 +369,7 @@ public abstract class DialogManager : PrinoToSingletonNewGameObject<DialogManage
 				lblLine.text = ReplaceString(curTable.Line[0]);
 
 			TweenAlpha.Begin(lblLine.gameObject, 0.5f, 1.0f, 0f).from = 0f;
-			Prisalin.TweenResetStart(lblLine.gameObject, false, -1f, -1f);
+			Lumi.TweenResetStart(lblLine.gameObject, false, -1f, -1f);
 
 		}
 		else

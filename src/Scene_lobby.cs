@@ -371,20 +371,20 @@ public class Scene_lobby : MonoBehaviour
         if (PData.CurEpisode < 25)
         {
             var nextStoryType = StoryInfoTable.GetTable(PData.CurEpisode + 1).ElementAt(0).type;
-            Prisalin.SetTextUILabel("lblCurEpisode", string.Format(XMLTable.StringTable.GetMent(Enums.StringTableType.lobby_episode, 0), PData.CurEpisode + 1));
+            Lumi.SetTextUILabel("lblCurEpisode", string.Format(XMLTable.StringTable.GetMent(Enums.StringTableType.lobby_episode, 0), PData.CurEpisode + 1));
 
             if (PDataBase.boolKey.Contains(Enums.PDataBoolKey.bcstEpisode) || PDataBase.integer.ContainsKey(Enums.PDataIntegerKey.bcstEpisode))
             {
                 strType = Enums.StringTableType.onAir;
-                Prisalin.SetSpriteNameUISprite("spNextEpisode", "btn_p4_1_3");
+                Lumi.SetSpriteNameUISprite("spNextEpisode", "btn_p4_1_3");
                 UIManager.SetActiveChild("nextEpisode", true, 1);
             }
             else if (nextStoryType == 1 || nextStoryType == 2)
             {
                 strType = Enums.StringTableType.date;
-                Prisalin.SetNormalSpriteUIButton("nextEpisode", "btn_p4_2_1");
-                Prisalin.SetSpriteNameUISprite("spNextEpisode", "btn_p4_2_2");
-                Prisalin.SetTextUILabel("lblCurEpisode", string.Empty);
+                Lumi.SetNormalSpriteUIButton("nextEpisode", "btn_p4_2_1");
+                Lumi.SetSpriteNameUISprite("spNextEpisode", "btn_p4_2_2");
+                Lumi.SetTextUILabel("lblCurEpisode", string.Empty);
             }
 
             print(string.Format("SetStoryBtn() type:{0}, str:{1}",nextStoryType, strType));
@@ -392,9 +392,9 @@ public class Scene_lobby : MonoBehaviour
         else
         {
             strType = Enums.StringTableType.goEnding;
-            Prisalin.SetNormalSpriteUIButton("nextEpisode", "btn_p4_2_1");
-            Prisalin.SetSpriteNameUISprite("spNextEpisode", "btn_p4_2_3");
-            Prisalin.SetTextUILabel("lblCurEpisode", string.Empty);
+            Lumi.SetNormalSpriteUIButton("nextEpisode", "btn_p4_2_1");
+            Lumi.SetSpriteNameUISprite("spNextEpisode", "btn_p4_2_3");
+            Lumi.SetTextUILabel("lblCurEpisode", string.Empty);
 
             UIManager.SetActiveChild("nextEpisode", true, 2);
         }
@@ -445,7 +445,7 @@ public class Scene_lobby : MonoBehaviour
 
         for (int i = 0; i < goGrid.transform.childCount; i++)
         {
-            int setId = Prisalin.StringRemove0UptoWord(goGrid.transform.GetChild(i).name, "itemPlayerSet");
+            int setId = Lumi.StringRemove0UptoWord(goGrid.transform.GetChild(i).name, "itemPlayerSet");
 
             if (PDataBase.items.Contains(setId))
             {
@@ -917,7 +917,7 @@ public class Scene_lobby : MonoBehaviour
     {
         if (UIManager.IsActiveChild("goPartsParent"))
         {
-            UpdateUi_ItemPlayer(Prisalin.StringRemove0UptoWord(centerOnChild.centeredObject.name, "itemPlayerSet"));
+            UpdateUi_ItemPlayer(Lumi.StringRemove0UptoWord(centerOnChild.centeredObject.name, "itemPlayerSet"));
         }
     }
 
@@ -990,7 +990,7 @@ public class Scene_lobby : MonoBehaviour
 
         // Only ids present both in this boy's type-2 voices and in owned items can be picked; the
         // empty case returns above.
-        int id = Prisalin.GetRndValue(intColl);
+        int id = Lumi.GetRndValue(intColl);
 
         ItemLobbyVoice item = gui.GetComponent<ItemLobbyVoice>();
         item.tbl = tblByIdx.Single(t => t.id == id);
@@ -1151,7 +1151,7 @@ public class Scene_lobby : MonoBehaviour
         {
             HashSet<int> items = PDataBase.items;
 
-            idSet = Prisalin.StringRemove0UptoWord(gui.GetComponentInParent<ItemPlayerSet>().name, "itemPlayerSet");
+            idSet = Lumi.StringRemove0UptoWord(gui.GetComponentInParent<ItemPlayerSet>().name, "itemPlayerSet");
             IEnumerable<PlayerPartsTable> tbl = XMLTableManager.table[Enums.Table.playerItem].OfType<PlayerPartsTable>().Where(t => t.setId == idSet);
 
             // A set cannot be bought as a set once any of its parts is owned.
@@ -1448,7 +1448,7 @@ public class Scene_lobby : MonoBehaviour
         {
 			// Only records the picked boy; endingChoiceAfter then opens the happy-ending popup
 			// with it.
-			Scene_cover.endingHBoyNo = Prisalin.StringRemove0UptoWord (gui.name, "puChoiceBoyItem");
+			Scene_cover.endingHBoyNo = Lumi.StringRemove0UptoWord (gui.name, "puChoiceBoyItem");
         }
 		else if (gui.name == "endingChoiceAfter")
 		{
@@ -1471,7 +1471,7 @@ public class Scene_lobby : MonoBehaviour
             UIManager.SetActiveChild("goMent", false);
             UIManager.SetActiveChild("goPartsParent", true); 
 
-            UpdateUi_ItemPlayer(Prisalin.StringRemove0UptoWord(gui.name, "itemPlayerSet"));
+            UpdateUi_ItemPlayer(Lumi.StringRemove0UptoWord(gui.name, "itemPlayerSet"));
         }
         //----- lobby item
         else if (gui.name.Contains("itemLobbyVoice")) // boy lobby voice btn
@@ -1498,7 +1498,7 @@ public class Scene_lobby : MonoBehaviour
         }
         else if (gui.name.Contains("itemLobby"))
         {
-            idPuItem = Prisalin.StringRemove0UptoWord(gui.name, "itemLobby");
+            idPuItem = Lumi.StringRemove0UptoWord(gui.name, "itemLobby");
             if (PData.LobbyIdx == -1)
             {
                 // ElementAt(0) throws if no player item has this id.

@@ -160,7 +160,7 @@ public class Scene_story : DialogManager
 
 	private void SetSkipBtn()
 	{
-		if(Prisalin.IsDebugBuild())
+		if(Lumi.IsDebugBuild())
 		{
 			skipBtn.SetActive(true);
 		}
@@ -528,7 +528,7 @@ public class Scene_story : DialogManager
 		{
 			// The error is rethrown after the toast, which only shows the failing dialogue index
 			// in debug builds.
-			if(Prisalin.IsDebugBuild())
+			if(Lumi.IsDebugBuild())
 			{
 				PrinoToSingletonGameObject<UIFramework>.Instance.SetToast("Line : " + curDialogIdx);
 			}
@@ -755,7 +755,7 @@ public class Scene_story : DialogManager
 	{
 		for(int i = 0; i < lblChoice.Length; i++)
 		{
-			lblChoice[i].GetComponentInParent<UISprite>().color = Prisalin.HexToColor("ffffff");
+			lblChoice[i].GetComponentInParent<UISprite>().color = Lumi.HexToColor("ffffff");
 		}
 
 		if(PData.Item.Contains(XMLTable.ItemTable.Type.hint, curTable.chr1))
@@ -767,7 +767,7 @@ public class Scene_story : DialogManager
 				if(curTable.FP[i] == 15)
 				{
 					lblChoice[i].text = "[ffffff]" + curTable.Line[i];
-					lblChoice[i].GetComponentInParent<UISprite>().color = Prisalin.HexToColor("4DA2DDFF");
+					lblChoice[i].GetComponentInParent<UISprite>().color = Lumi.HexToColor("4DA2DDFF");
 				}
 			}
 		}
@@ -1302,8 +1302,8 @@ public class Scene_story : DialogManager
 				PDataBase.SetDateClear(PData.CurEpisode, (int)DialogManager.chrIdx);
 
 				UIManager.OpenPu("Panel_puGetGacha");
-				Prisalin.SetTextUILabel("puGetGacha_lbl0", string.Format(XMLTable.StringTable.GetMent(Enums.StringTableType.story_nDatePuGacha, 0), XMLTable.ConstantsTable.GetTable(XMLTable.ConstantsTable.Type.rewardDateN, 0).valueDisplay));
-				Prisalin.SetTextUILabel("puGetGacha_lbl1", string.Format(XMLTable.StringTable.GetMent(Enums.StringTableType.story_nDatePuGacha, 1), XMLTable.ConstantsTable.GetTable(XMLTable.ConstantsTable.Type.rewardDateN, 0).valueDisplay));
+				Lumi.SetTextUILabel("puGetGacha_lbl0", string.Format(XMLTable.StringTable.GetMent(Enums.StringTableType.story_nDatePuGacha, 0), XMLTable.ConstantsTable.GetTable(XMLTable.ConstantsTable.Type.rewardDateN, 0).valueDisplay));
+				Lumi.SetTextUILabel("puGetGacha_lbl1", string.Format(XMLTable.StringTable.GetMent(Enums.StringTableType.story_nDatePuGacha, 1), XMLTable.ConstantsTable.GetTable(XMLTable.ConstantsTable.Type.rewardDateN, 0).valueDisplay));
 			}
 			else
 			{
@@ -1770,7 +1770,7 @@ public class Scene_story : DialogManager
 		{
 			// The hint index is read from the parent's name after "itemHint". The same index picks
 			// the item, the sprite and the character name.
-			idxPuHint = Prisalin.StringRemove0UptoWord(gui.transform.parent.name, "itemHint");
+			idxPuHint = Lumi.StringRemove0UptoWord(gui.transform.parent.name, "itemHint");
 			XMLTable.ItemTable item = XMLTable.ItemTable.GetItemInfo(XMLTable.ItemTable.Type.hint, idxPuHint);
 
 			UnityEngine.GameObject createObj = UIManager.OpenPu("Panel_puBuyHint").transform.GetChild(0).gameObject;
@@ -1848,7 +1848,7 @@ public class Scene_story : DialogManager
 			if(choiceClickFlag)
 				return ;
 
-			lastChoiceIdx = Prisalin.StringRemove0UptoWord(gui.name, "choiceDate");
+			lastChoiceIdx = Lumi.StringRemove0UptoWord(gui.name, "choiceDate");
 			StartCoroutine(ChoiceAction(gui));
 		}
 		else if(gui.name.Contains("asdf"))

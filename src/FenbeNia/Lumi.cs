@@ -8,7 +8,7 @@ using UnityEngine;
 namespace FenbeNia
 {
     /// <summary>
-    /// Small helpers for strings, tables and NGUI objects. Older files reach them as Prisalin.
+    /// Small helpers for strings, tables and NGUI objects.
     /// </summary>
     public static class Lumi
     {

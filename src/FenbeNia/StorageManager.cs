@@ -64,7 +64,7 @@ namespace FenbeNia
         protected override void Awake()
         {
             base.Awake();
-            if (Prisalin.IsDebugBuild())
+            if (Lumi.IsDebugBuild())
             {
                 if (deleteFile)
                 {

@@ -4,11 +4,11 @@ namespace XMLTable{
 	
 	/// <summary>
 	/// One row of the story table; properties are virtual and string-typed columns are filled by
-	/// Prisalin.InitTableStringProperty in the constructor.
+	/// Lumi.InitTableStringProperty in the constructor.
 	/// </summary>
 	public class StoryTable : TableBase{
 		public StoryTable(){
-			Prisalin.InitTableStringProperty<StoryTable> ( this );
+			Lumi.InitTableStringProperty<StoryTable> ( this );
 		}
 		
 		virtual public string ani0 { get; set; }

@@ -7,7 +7,7 @@ namespace XMLTable{
 	public class StringTable : TableBase{
 		
 		public StringTable(){
-			Prisalin.InitTableStringProperty<StringTable> ( this );
+			Lumi.InitTableStringProperty<StringTable> ( this );
 		}
 		
 		virtual public int type { get; set; }

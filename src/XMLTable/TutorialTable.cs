@@ -8,7 +8,7 @@ namespace XMLTable {
     public class TutorialTable {
 
         public TutorialTable() {
-            Prisalin.InitTableStringProperty<TutorialTable>(this);
+            Lumi.InitTableStringProperty<TutorialTable>(this);
         }
 
         virtual public int idx { get; set; }
