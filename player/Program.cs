@@ -17,7 +17,7 @@ public static class Program
         Console.WriteLine("data: " + Application.persistentDataPath);
 
         BootScene.Load();
-        BCSceneManager.Instance.SceneChageEnd += name => Console.WriteLine("scene: " + name);
+        BCSceneManager.Instance.SceneChangeEnd += name => Console.WriteLine("scene: " + name);
 
         EngineHost.Run(seconds);
 

@@ -55,12 +55,12 @@ public class BCSceneManager : MonoBehaviour
     /// <summary>
     /// Raised with the name of the scene that will be on top, before a change.
     /// </summary>
-    public event System.Action<string> SceneChageStart;
+    public event System.Action<string> SceneChangeStart;
 
     /// <summary>
     /// Raised with the name of the scene now on top, after a change.
     /// </summary>
-    public event System.Action<string> SceneChageEnd;
+    public event System.Action<string> SceneChangeEnd;
 
     List<SceneInfo> scenes = new List<SceneInfo>();
     Request request;
@@ -179,8 +179,8 @@ public class BCSceneManager : MonoBehaviour
 
         string target = push ? r.sceneName : scenes[scenes.Count - 1 - popCount].name;
 
-        if (SceneChageStart != null)
-            SceneChageStart(target);
+        if (SceneChangeStart != null)
+            SceneChangeStart(target);
 
         for (int i = 0; i < popCount; i++)
         {
@@ -204,8 +204,8 @@ public class BCSceneManager : MonoBehaviour
 
         changing = false;
 
-        if (SceneChageEnd != null)
-            SceneChageEnd(target);
+        if (SceneChangeEnd != null)
+            SceneChangeEnd(target);
     }
 
     /// <summary>

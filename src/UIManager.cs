@@ -90,8 +90,8 @@ public class UIManager : UIManagerBase<UIManager>
         }
 
         // These are subscribed in Start and never removed in OnDisable, unlike the handlers above.
-        BCSceneManager.Instance.SceneChageStart += OnSceneChangeStart;
-        BCSceneManager.Instance.SceneChageEnd += OnSceneChangeEnd;
+        BCSceneManager.Instance.SceneChangeStart += OnSceneChangeStart;
+        BCSceneManager.Instance.SceneChangeEnd += OnSceneChangeEnd;
     }
 
     protected override void Update()

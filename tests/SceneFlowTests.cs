@@ -216,8 +216,8 @@ public class SceneFlowTests
         StackUp("main", "lobby");
         List<string> starts = new List<string>();
         List<string> ends = new List<string>();
-        BCSceneManager.Instance.SceneChageStart += starts.Add;
-        BCSceneManager.Instance.SceneChageEnd += ends.Add;
+        BCSceneManager.Instance.SceneChangeStart += starts.Add;
+        BCSceneManager.Instance.SceneChangeEnd += ends.Add;
 
         UIManager.LoadLevel(action, Parse(scene), Parse(old));
 
