@@ -164,7 +164,7 @@ namespace FenbeNia {
             label[puType].GetComponent<UILabel>().text = text;
 
             // Hides every button set first, then shows only the one chosen by type.
-            if (puType == (byte)0)
+            if (puType == 0)
             {
                 foreach (GameObject g in btn1)
                 {
@@ -172,7 +172,7 @@ namespace FenbeNia {
                 }
                 btn1[(int)type].SetActive(true);
             }
-            else if (puType == (byte)1)
+            else if (puType == 1)
             {
                 foreach (GameObject g in btn2)
                 {
@@ -196,7 +196,7 @@ namespace FenbeNia {
             if (litRotAni && litRotAni.activeSelf)
                 litRotAni.SetActive (false);
 
-            if (puType == (byte)0 && act != null)
+            if (puType == 0 && act != null)
             {
                 if (btn1[0].activeSelf || ok)
                 {
@@ -212,7 +212,7 @@ namespace FenbeNia {
                 }
             }
 
-            if (puType == (byte)1 && act != null)
+            if (puType == 1 && act != null)
             {
                 if (btn2[0].activeSelf || ok)
                 {
