@@ -99,7 +99,7 @@ namespace FenbeNia
 
             for (int i = 0; i < count; i++)
             {
-                children[i] = (GameObject)NGUITools.AddChild(grid.gameObject, prefab);
+                children[i] = NGUITools.AddChild(grid.gameObject, prefab);
                 grid.Reposition();
                 yield return children;
             }
