@@ -244,26 +244,26 @@ namespace FenbeNia {
                 string spriteName = string.Empty;
 
                 // premium stays the default for any type outside the three cases.
-                PuCharge.PuChargeState puTemp = PuCharge.PuChargeState.premium;
+                PuCharge.PuChargeState chargeState = PuCharge.PuChargeState.premium;
                 switch (targetWI.type)
                 {
                     case (int)FenbeNia.WealthInfo.Type.gacha:
                         spriteName = "ticket1_2";
-                        puTemp = PuCharge.PuChargeState.gacha;
+                        chargeState = PuCharge.PuChargeState.gacha;
                         break;
                     case (int)FenbeNia.WealthInfo.Type.voice:
                         spriteName = "ticket2_2";
-                        puTemp = PuCharge.PuChargeState.listen;
+                        chargeState = PuCharge.PuChargeState.listen;
                         break;
                     case (int)FenbeNia.WealthInfo.Type.cash:
                         spriteName = "gold_2";
-                        puTemp = PuCharge.PuChargeState.gold;
+                        chargeState = PuCharge.PuChargeState.gold;
                         break;
                 }
 
                 // Uses the charge layout (puType 1) and passes the charge state as the failure
                 // callback's argument.
-                PrinoToSingletonGameObject<UIFramework>.Instance.OpenPopup(popupText, "NOTICE", UIFramework.ButtonType.two, failureAct, puTemp, 1, spriteName);
+                PrinoToSingletonGameObject<UIFramework>.Instance.OpenPopup(popupText, "NOTICE", UIFramework.ButtonType.two, failureAct, chargeState, 1, spriteName);
 
                 Debug.LogWarning("[ PrinoTo F/W Log ] " + (TypeKor)targetWI.type + " 부족.");
 
