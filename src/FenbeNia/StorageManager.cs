@@ -411,9 +411,9 @@ namespace FenbeNia
             tripleDes.Mode = CipherMode.ECB;
             ICryptoTransform transform = tripleDes.CreateDecryptor();
             byte[] decrypt_data = transform.TransformFinalBlock(data_byte, 0, data_byte.Length);
-            string str_decryt = Encoding.UTF8.GetString(decrypt_data);
+            string str_decrypt = Encoding.UTF8.GetString(decrypt_data);
             Debug.Log("GetString hashKey: " + hashKey);
-            return str_decryt;
+            return str_decrypt;
         }
         #endregion [ encrypt|decrypt ]
 
