@@ -72,7 +72,7 @@ namespace XMLTable{
 			int[] a = new int[2];
 			int.TryParse( ani0, out a[0] );
 			int.TryParse( ani1, out a[1] );
-			return new int[] {a[0], a[1]}; 
+			return a; 
 			} 
 		}
 		virtual public string scene { get; set; }
