@@ -57,7 +57,6 @@ public class CloudDataManager : SA.Common.Pattern.Singleton<CloudDataManager>
             settingPopupFlag = false;
          
             var stringData = XMLTable.StringTable.GetMent(Enums.StringTableType.main_login_fail);
-            stringData = XMLTable.StringTable.GetMent(Enums.StringTableType.main_login_fail);
 
             // The popup layout is addressed by child index, so these paths break if the prefab
             // hierarchy changes.
