@@ -171,7 +171,7 @@ public abstract class DialogManager : PrinoToSingletonNewGameObject<DialogManage
 
 				for (int j = 0; j < 2; j++)
 				{
-					if (curTable.ani[j] == 16)  // 유니티 초기화
+					if (curTable.ani[j] == (int)XMLTable.StoryTable.AniType.chDress)  // 유니티 초기화
 					{
 						for (int k = 0; k < Constants.playerUnityWear.Length; k++)
 							PData.Item.SetPartsItem(Constants.playerUnityWear[k]);
@@ -237,7 +237,7 @@ public abstract class DialogManager : PrinoToSingletonNewGameObject<DialogManage
 
 			for (int i = 0; i < 2; i++)
 			{
-				if (curTable.ani[i] == 16)  // 유니티 초기화
+				if (curTable.ani[i] == (int)XMLTable.StoryTable.AniType.chDress)  // 유니티 초기화
 				{
 					for (int j = 0; j < Constants.playerUnityWear.Length; j++)
 						PData.Item.SetPartsItem(Constants.playerUnityWear[j]);
@@ -246,7 +246,7 @@ public abstract class DialogManager : PrinoToSingletonNewGameObject<DialogManage
 				}
 			}
 
-			if (curTable.ani[0] == 5 || curTable.ani[0] == 6 || curTable.ani[0] == 10 || curTable.ani[0] == 12 || curTable.ani[0] == 4 || curTable.ani[0] == 7)
+			if (curTable.ani[0] == (int)XMLTable.StoryTable.AniType.choiceType0 || curTable.ani[0] == (int)XMLTable.StoryTable.AniType.choiceType1 || curTable.ani[0] == (int)XMLTable.StoryTable.AniType.illust0end || curTable.ani[0] == (int)XMLTable.StoryTable.AniType.inapp || curTable.ani[0] == (int)XMLTable.StoryTable.AniType.appearC || curTable.ani[0] == (int)XMLTable.StoryTable.AniType.choiceEnd)
 			{
 				if (curDialogIdx > 0)
 				{
