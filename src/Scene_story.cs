@@ -345,10 +345,10 @@ public class Scene_story : DialogManager
 		// 이전 그림으로 변경
 		if(curDialogIdx > 0)
 		{
-			// Animation codes 8 and 9 on the previous row mark an illustration. The background
-			// saved before it was shown is put back so the illustration does not carry over to
-			// this line.
-			if(table[curTable.idx - 1].ani[0] == 8 || table[curTable.idx - 1].ani[0] == 9)
+			// The illust0 and illust1 animations on the previous row mark an illustration. The
+			// background saved before it was shown is put back so the illustration does not carry
+			// over to this line.
+			if(table[curTable.idx - 1].ani[0] == (int)XMLTable.StoryTable.AniType.illust0 || table[curTable.idx - 1].ani[0] == (int)XMLTable.StoryTable.AniType.illust1)
 			{
 				sp2dScene.sprite2D = spSceneTmp;
 			}
@@ -597,10 +597,10 @@ public class Scene_story : DialogManager
 			break;
 			case XMLTable.StoryTable.AniType.fifo:
 			{
-				int time = XMLTable.TableBase.GetTable<XMLTable.ConstantsTable>(Enums.Table.constants).Where(tbl => tbl.type == 0).ElementAt(0).Value;
+				int time = XMLTable.TableBase.GetTable<XMLTable.ConstantsTable>(Enums.Table.constants).Where(tbl => tbl.type == (int)XMLTable.ConstantsTable.Type.timeFadeIO).ElementAt(0).Value;
 				PrinoToSingletonGameObject<UIFramework>.Instance.AniFadeInOut(time);
 				// Waits half of the fade so the scene changes while the screen is hidden. The fade
-				// length comes from constants row type 0.
+				// length comes from the timeFadeIO constant.
 				yield return new WaitForSeconds(time / 2.0f);
 			}
 			break;
@@ -730,7 +730,7 @@ public class Scene_story : DialogManager
 	private IEnumerator OpenIllustFull()
 	{
 		illustOpen = true;
-		int time = XMLTable.TableBase.GetTable<XMLTable.ConstantsTable>(Enums.Table.constants).Where(tbl => tbl.type == 0).ElementAt(0).Value;
+		int time = XMLTable.TableBase.GetTable<XMLTable.ConstantsTable>(Enums.Table.constants).Where(tbl => tbl.type == (int)XMLTable.ConstantsTable.Type.timeFadeIO).ElementAt(0).Value;
 
 		PrinoToSingletonGameObject<UIFramework>.Instance.WhiteAniFadeInOut(time);
 		yield return new WaitForSeconds(time / 2.0f);
