@@ -171,10 +171,10 @@ public class Scene_bcst : MonoBehaviour
             // here as an item. Because of this, the on-air voice does not need to be bought first.
             if(!PDataBase.IsClearGame)
             {
-                // Picks, from this character's type-4 voices, the one at the index that
+                // Picks, from this character's bcstStory voices, the one at the index that
                 // Lumi.GetArrayIdx returns for PData.CurEpisode in the episode list. ElementAt
                 // throws if that index is past the end of the filtered rows.
-                VoiceTable table = TableBase.GetTable<VoiceTable>(Enums.Table.voice).Where(t => t.type == 4 && t.boyIdx == boyIdx).ElementAt(Lumi.GetArrayIdx(new int[] { 1, 4, 8, 13, 18, 22 }, PData.CurEpisode));
+                VoiceTable table = TableBase.GetTable<VoiceTable>(Enums.Table.voice).Where(t => t.type == (int)VoiceTable.Type.bcstStory && t.boyIdx == boyIdx).ElementAt(Lumi.GetArrayIdx(new int[] { 1, 4, 8, 13, 18, 22 }, PData.CurEpisode));
                 PData.Item.GetItem(table.id);
             }
             UIManager.OpenPuTutorial(4);
@@ -317,11 +317,11 @@ public class Scene_bcst : MonoBehaviour
                     if("voice_check1_list".Equals(sprName))
                         specialStoryGrid.transform.GetChild(i).GetChild(0).GetComponent<UIButton>().normalSprite = "voice_check1_off";
                 }
-                // Assumes the grid children follow the same order as this character's type-4 voice
-                // rows. ElementAt(i) throws if the grid has more children than rows.
+                // Assumes the grid children follow the same order as this character's bcstStory
+                // voice rows. ElementAt(i) throws if the grid has more children than rows.
                 for(int i = 0; i < prevStoryGrid.transform.childCount; i++)
                 {
-                    var Voice = TableBase.GetTable<VoiceTable>(Enums.Table.voice).Where(t => t.type == 4 && t.boyIdx == boyIdx).ElementAt(i);
+                    var Voice = TableBase.GetTable<VoiceTable>(Enums.Table.voice).Where(t => t.type == (int)VoiceTable.Type.bcstStory && t.boyIdx == boyIdx).ElementAt(i);
                     prevStoryGrid.transform.GetChild(i).GetChild(1).GetChild(3).GetComponent<UILabel>().text = string.Format("{0}{1}", "[ffffff]", Voice.text);
                     prevStoryGrid.transform.GetChild(i).GetChild(1).GetChild(0).GetComponent<UISprite>().spriteName = "equalizeroff";
                     prevStoryGrid.transform.GetChild(i).GetChild(1).GetChild(0).transform.localScale = new Vector3(.7f, .7f, 1f);
@@ -526,7 +526,7 @@ public class Scene_bcst : MonoBehaviour
 
         for(int i = 0; i < prevStoryGrid.transform.childCount; i++)
         {
-            var Voice = TableBase.GetTable<VoiceTable>(Enums.Table.voice).Where(t => t.type == 4 && t.boyIdx == boyIdx).ElementAt(i);
+            var Voice = TableBase.GetTable<VoiceTable>(Enums.Table.voice).Where(t => t.type == (int)VoiceTable.Type.bcstStory && t.boyIdx == boyIdx).ElementAt(i);
             prevStoryGrid.transform.GetChild(i).name = string.Format("bcstVoiceItem{0}", Voice.id);
             prevStoryGrid.transform.GetChild(i).GetChild(1).GetChild(3).GetComponent<UILabel>().text = Voice.text;
             prevStoryGrid.transform.GetChild(i).GetChild(1).GetChild(2).GetChild(2).GetComponent<UILabel>().text = StringTable.GetMent(Enums.StringTableType.bcst_prev_need_item, 0);
@@ -761,7 +761,7 @@ public class Scene_bcst : MonoBehaviour
             for(int i = 0; i < prevStoryGrid.transform.childCount; i++)
             {
                 var val = Lumi.StringRemove0UptoWord(prevStoryGrid.transform.GetChild(i).name, "bcstVoiceItem");
-                var Voice = TableBase.GetTable<VoiceTable>(Enums.Table.voice).Where(t => t.type == 4 && t.boyIdx == boyIdx).ElementAt(i).text;
+                var Voice = TableBase.GetTable<VoiceTable>(Enums.Table.voice).Where(t => t.type == (int)VoiceTable.Type.bcstStory && t.boyIdx == boyIdx).ElementAt(i).text;
                 if(val == curVoice.id)
                 {
                     prevStoryGrid.transform.GetChild(i).GetChild(1).GetChild(3).GetComponent<UILabel>().text = string.Format("{0}{1}", Constants.colorPreset[1], Voice);
@@ -787,7 +787,7 @@ public class Scene_bcst : MonoBehaviour
             for(int i = 0; i < specialStoryGrid.transform.childCount; i++)
             {
                 var val = Lumi.StringRemove0UptoWord(specialStoryGrid.transform.GetChild(i).name, "bcstSpecialVoiceItem");
-                var Voice = TableBase.GetTable<VoiceTable>(Enums.Table.voice).Where(t => t.type == 5 && t.boyIdx == boyIdx).ElementAt(i).text;
+                var Voice = TableBase.GetTable<VoiceTable>(Enums.Table.voice).Where(t => t.type == (int)VoiceTable.Type.bcstSpecial && t.boyIdx == boyIdx).ElementAt(i).text;
                 if(val == curVoice.id)
                 {
                     specialStoryGrid.transform.GetChild(i).GetChild(1).GetChild(3).GetChild(1).GetComponent<UILabel>().text = string.Format("{0}{1}", Constants.colorPreset[1], Voice);
@@ -840,7 +840,7 @@ public class Scene_bcst : MonoBehaviour
 
         for(int i = 0; i < specialStoryGrid.transform.childCount; i++)
         {
-            var Voice = TableBase.GetTable<VoiceTable>(Enums.Table.voice).Where(t => t.type == 5 && t.boyIdx == boyIdx).ElementAt(i);
+            var Voice = TableBase.GetTable<VoiceTable>(Enums.Table.voice).Where(t => t.type == (int)VoiceTable.Type.bcstSpecial && t.boyIdx == boyIdx).ElementAt(i);
             specialStoryGrid.transform.GetChild(i).name = string.Format("bcstSpecialVoiceItem{0}", Voice.id);
             specialStoryGrid.transform.GetChild(i).GetChild(1).GetChild(3).GetComponent<UISprite>().spriteName = string.Format("play_image_p9_sp1_{0}", i + 1);
             specialStoryGrid.transform.GetChild(i).GetChild(1).GetChild(3).GetChild(0).GetComponent<UILabel>().text = StringTable.GetMent(Enums.StringTableType.bcst_special_voice_time_title, i);
@@ -984,7 +984,7 @@ public class Scene_bcst : MonoBehaviour
                 var val = Lumi.StringRemove0UptoWord(prevStoryGrid.transform.GetChild(i).name, "bcstVoiceItem");
                 if(PDataBase.items.Contains(val))
                 {
-                    var Voice = TableBase.GetTable<VoiceTable>(Enums.Table.voice).Where(t => t.type == 4 && t.boyIdx == boyIdx).ElementAt(i).text;
+                    var Voice = TableBase.GetTable<VoiceTable>(Enums.Table.voice).Where(t => t.type == (int)VoiceTable.Type.bcstStory && t.boyIdx == boyIdx).ElementAt(i).text;
                     prevStoryGrid.transform.GetChild(i).GetChild(1).GetChild(3).GetComponent<UILabel>().text = string.Format("{0}{1}", "[ffffff]", Voice);
                     prevStoryGrid.transform.GetChild(i).GetChild(1).GetChild(0).GetComponent<UISprite>().spriteName = "equalizeroff";
                     prevStoryGrid.transform.GetChild(i).GetChild(1).GetChild(0).transform.localScale = new Vector3(.7f, .7f, 1f);
@@ -1003,7 +1003,7 @@ public class Scene_bcst : MonoBehaviour
                 var val = Lumi.StringRemove0UptoWord(specialStoryGrid.transform.GetChild(i).name, "bcstSpecialVoiceItem");
                 if(PDataBase.items.Contains(val))
                 {
-                    var Voice = TableBase.GetTable<VoiceTable>(Enums.Table.voice).Where(t => t.type == 5 && t.boyIdx == boyIdx).ElementAt(i).text;
+                    var Voice = TableBase.GetTable<VoiceTable>(Enums.Table.voice).Where(t => t.type == (int)VoiceTable.Type.bcstSpecial && t.boyIdx == boyIdx).ElementAt(i).text;
                     specialStoryGrid.transform.GetChild(i).GetChild(1).GetChild(3).GetChild(1).GetComponent<UILabel>().text = string.Format("{0}{1}", "[ffffff]", Voice);
                     specialStoryGrid.transform.GetChild(i).GetChild(1).GetChild(0).GetComponent<UISprite>().spriteName = "equalizeroff";
                     specialStoryGrid.transform.GetChild(i).GetChild(1).GetChild(0).transform.localScale = new Vector3(.7f, .7f, 1f);
@@ -1106,7 +1106,7 @@ public class Scene_bcst : MonoBehaviour
             for(int i = 0; i < prevStoryGrid.transform.childCount; i++)
             {
                 var val = Lumi.StringRemove0UptoWord(prevStoryGrid.transform.GetChild(i).name, "bcstVoiceItem");
-                var Voice = TableBase.GetTable<VoiceTable>(Enums.Table.voice).Where(t => t.type == 4 && t.boyIdx == boyIdx).ElementAt(i).text;
+                var Voice = TableBase.GetTable<VoiceTable>(Enums.Table.voice).Where(t => t.type == (int)VoiceTable.Type.bcstStory && t.boyIdx == boyIdx).ElementAt(i).text;
                 if(val == bcstNo)
                 {
                     prevStoryGrid.transform.GetChild(i).GetChild(1).GetChild(3).GetComponent<UILabel>().text = string.Format("{0}{1}", Constants.colorPreset[1], Voice);
@@ -1143,7 +1143,7 @@ public class Scene_bcst : MonoBehaviour
                     var val = Lumi.StringRemove0UptoWord(gui.name, "bcstVoiceItem");
                     // Looks the voice up by id for the tapped row. ElementAt(0) throws if no row
                     // of this character has that id.
-                    var Voice = TableBase.GetTable<VoiceTable>(Enums.Table.voice).Where(t => t.type == 4 && t.boyIdx == boyIdx && t.id == val).ElementAt(0).text;
+                    var Voice = TableBase.GetTable<VoiceTable>(Enums.Table.voice).Where(t => t.type == (int)VoiceTable.Type.bcstStory && t.boyIdx == boyIdx && t.id == val).ElementAt(0).text;
                     gui.transform.GetChild(1).GetChild(3).GetComponent<UILabel>().text = string.Format("{0}{1}", "[ffffff]", Voice);
                     gui.transform.GetChild(1).GetChild(0).GetComponent<UISprite>().spriteName = "equalizeroff";
                     gui.transform.GetChild(1).GetChild(0).transform.localScale = new Vector3(.7f, .7f, 1f);
@@ -1157,7 +1157,7 @@ public class Scene_bcst : MonoBehaviour
                 if(gui != null)
                 {
                     var val = Lumi.StringRemove0UptoWord(gui.name, "bcstVoiceItem");
-                    var Voice = TableBase.GetTable<VoiceTable>(Enums.Table.voice).Where(t => t.type == 4 && t.boyIdx == boyIdx && t.id == val).ElementAt(0).text;
+                    var Voice = TableBase.GetTable<VoiceTable>(Enums.Table.voice).Where(t => t.type == (int)VoiceTable.Type.bcstStory && t.boyIdx == boyIdx && t.id == val).ElementAt(0).text;
                     gui.transform.GetChild(1).GetChild(3).GetComponent<UILabel>().text = string.Format("{0}{1}", Constants.colorPreset[1], Voice);
                     gui.transform.GetChild(1).GetChild(0).GetComponent<UISpriteAnimation>().enabled = true;
                     gui.transform.GetChild(1).GetChild(4).gameObject.SetActive(false);
@@ -1197,7 +1197,7 @@ public class Scene_bcst : MonoBehaviour
             for(int i = 0; i < specialStoryGrid.transform.childCount; i++)
             {
                 var val = Lumi.StringRemove0UptoWord(specialStoryGrid.transform.GetChild(i).name, "bcstSpecialVoiceItem");
-                var Voice = TableBase.GetTable<VoiceTable>(Enums.Table.voice).Where(t => t.type == 5 && t.boyIdx == boyIdx).ElementAt(i).text;
+                var Voice = TableBase.GetTable<VoiceTable>(Enums.Table.voice).Where(t => t.type == (int)VoiceTable.Type.bcstSpecial && t.boyIdx == boyIdx).ElementAt(i).text;
                 if(val == bcstNo)
                 {
                     // Rows are highlighted only for owned voices. A preview of an unowned voice
@@ -1242,7 +1242,7 @@ public class Scene_bcst : MonoBehaviour
                 if(gui != null)
                 {
                     var val = Lumi.StringRemove0UptoWord(gui.name, "bcstSpecialVoiceItem");
-                    var Voice = TableBase.GetTable<VoiceTable>(Enums.Table.voice).Where(t => t.type == 5 && t.boyIdx == boyIdx && t.id == val).ElementAt(0).text;
+                    var Voice = TableBase.GetTable<VoiceTable>(Enums.Table.voice).Where(t => t.type == (int)VoiceTable.Type.bcstSpecial && t.boyIdx == boyIdx && t.id == val).ElementAt(0).text;
                     gui.transform.GetChild(1).GetChild(3).GetChild(1).GetComponent<UILabel>().text = string.Format("{0}{1}", "[ffffff]", Voice);
                     gui.transform.GetChild(1).GetChild(0).GetComponent<UISprite>().spriteName = "equalizeroff";
                     gui.transform.GetChild(1).GetChild(0).transform.localScale = new Vector3(.7f, .7f, 1f);
@@ -1257,7 +1257,7 @@ public class Scene_bcst : MonoBehaviour
                 if(gui != null)
                 {
                     var val = Lumi.StringRemove0UptoWord(gui.name, "bcstSpecialVoiceItem");
-                    var Voice = TableBase.GetTable<VoiceTable>(Enums.Table.voice).Where(t => t.type == 5 && t.boyIdx == boyIdx && t.id == val).ElementAt(0).text;
+                    var Voice = TableBase.GetTable<VoiceTable>(Enums.Table.voice).Where(t => t.type == (int)VoiceTable.Type.bcstSpecial && t.boyIdx == boyIdx && t.id == val).ElementAt(0).text;
                     gui.transform.GetChild(1).GetChild(3).GetChild(1).GetComponent<UILabel>().text = string.Format("{0}{1}", Constants.colorPreset[1], Voice);
                     gui.transform.GetChild(1).GetChild(0).gameObject.SetActive(true);
                     gui.transform.GetChild(1).GetChild(0).GetComponent<UISpriteAnimation>().enabled = true;
@@ -1538,7 +1538,7 @@ public class Scene_bcst : MonoBehaviour
                 else
                 {
                     var obj = UIManager.OpenPu("Panel_puBuyVoice").transform.GetChild(0).gameObject;
-                    var Voice = TableBase.GetTable<VoiceTable>(Enums.Table.voice).Where(t => t.type == 4 && t.boyIdx == boyIdx && t.id == bcstNo).ElementAt(0);
+                    var Voice = TableBase.GetTable<VoiceTable>(Enums.Table.voice).Where(t => t.type == (int)VoiceTable.Type.bcstStory && t.boyIdx == boyIdx && t.id == bcstNo).ElementAt(0);
                     obj.transform.GetChild(2).GetChild(0).GetComponent<UILabel>().text = string.Format(StringTable.GetMent(Enums.StringTableType.room_item_buy_title, 0), Voice.text);
                 }
             }
@@ -1574,7 +1574,7 @@ public class Scene_bcst : MonoBehaviour
                         else
                         {
                             var obj = UIManager.OpenPu("Panel_puBuyVoice").transform.GetChild(0).gameObject;
-                            var Voice = TableBase.GetTable<VoiceTable>(Enums.Table.voice).Where(t => t.type == 4 && t.boyIdx == boyIdx && t.id == bcstNo).ElementAt(0);
+                            var Voice = TableBase.GetTable<VoiceTable>(Enums.Table.voice).Where(t => t.type == (int)VoiceTable.Type.bcstStory && t.boyIdx == boyIdx && t.id == bcstNo).ElementAt(0);
                             obj.transform.GetChild(2).GetChild(0).GetComponent<UILabel>().text = string.Format(StringTable.GetMent(Enums.StringTableType.room_item_buy_title, 0), Voice.text);
                         }
                     }
@@ -1637,7 +1637,7 @@ public class Scene_bcst : MonoBehaviour
                 else
                 {
                     var obj = UIManager.OpenPu("Panel_puBuyVoice").transform.GetChild(0).gameObject;
-                    var Voice = TableBase.GetTable<VoiceTable>(Enums.Table.voice).Where(t => t.type == 4 && t.boyIdx == boyNo && t.id == bcstNo).ElementAt(0);
+                    var Voice = TableBase.GetTable<VoiceTable>(Enums.Table.voice).Where(t => t.type == (int)VoiceTable.Type.bcstStory && t.boyIdx == boyNo && t.id == bcstNo).ElementAt(0);
                     obj.transform.GetChild(2).GetChild(0).GetComponent<UILabel>().text = string.Format(StringTable.GetMent(Enums.StringTableType.room_item_buy_title, 0), Voice.text);
                 }
             }
