@@ -196,8 +196,8 @@ public partial class Scene_date : MonoBehaviour
                     // Single throws unless exactly one table row matches the boy's equipped item
                     // id.
                     var type = PData.boy[(int)enumItem].tblItem.Single(t => { return t.id == PData.ChrItem[(int)enumItem][0]; }).type;
-                    // A boy wearing a type 5 or 6 item is put back to his default item.
-                    if (type == 5 || type == 6)
+                    // A boy wearing a couple item is put back to his default item.
+                    if (type == (int)Enums.BoyItemType.couple0 || type == (int)Enums.BoyItemType.couple1)
                         PData.Item.SetDefaultChrItem(enumItem);
                 }
                 var itemTbl = XMLTable.ItemTable.GetTableFromId<XMLTable.BoyItemTable>(Enums.Table.boyItem, curItemCouple.id);
@@ -226,7 +226,7 @@ public partial class Scene_date : MonoBehaviour
             foreach (Enums.ChrList enumItem in System.Enum.GetValues(typeof(Enums.ChrList)))
             {
                 var type = PData.boy[(int)enumItem].tblItem.Single(t => { return t.id == PData.ChrItem[(int)enumItem][0]; }).type;
-                if (type == 5 || type == 6)
+                if (type == (int)Enums.BoyItemType.couple0 || type == (int)Enums.BoyItemType.couple1)
                     PData.Item.SetDefaultChrItem(enumItem);
             }
             // The same id is also looked up in the player parts table, so the outfit is bought as
