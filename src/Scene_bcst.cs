@@ -114,7 +114,7 @@ public class Scene_bcst : MonoBehaviour
     /// Set just before an ad-rewarded preview is started. PlayOnAirVoiceData treats a set flag as a
     /// new track, and OnAirPlayVoice turns it into limitTimeFlag.
     /// </summary>
-    bool voideoPreviewFlag = false;
+    bool videoPreviewFlag = false;
 
     void Start()
     {
@@ -965,7 +965,7 @@ public class Scene_bcst : MonoBehaviour
         if(UIManager.IsActiveChild("Panel_onAir"))
         {
             limitTimeFlag = false;
-            voideoPreviewFlag = false;
+            videoPreviewFlag = false;
             onAirPlayFlag = false;
             onAirPlayNo = 0;
             onAirGrid.transform.GetChild(boyIdx).GetChild(1).gameObject.SetActive(true);
@@ -978,7 +978,7 @@ public class Scene_bcst : MonoBehaviour
             prevPlayFlag = false;
             if(voiceQueue.Count == 0) prevAllPlayFlag = false;
             limitTimeFlag = false;
-            voideoPreviewFlag = false;
+            videoPreviewFlag = false;
             for(int i = 0; i < prevStoryGrid.transform.childCount; i++)
             {
                 var val = Lumi.StringRemove0UptoWord(prevStoryGrid.transform.GetChild(i).name, "bcstVoiceItem");
@@ -1046,7 +1046,7 @@ public class Scene_bcst : MonoBehaviour
     {
         // onAirPlayNo is updated before OnAirPlayVoice runs, so the next tap on the same episode
         // takes the toggle branch.
-        if(onAirPlayNo != bcstNo || voideoPreviewFlag)
+        if(onAirPlayNo != bcstNo || videoPreviewFlag)
         {
             onAirPlayNo = bcstNo;
             OnAirPlayVoice();
@@ -1271,12 +1271,12 @@ public class Scene_bcst : MonoBehaviour
 
     /// <summary>
     /// Called when the ad reward for an on-air or previous story arrives. On air the limit is left
-    /// off here, because OnAirPlayVoice sets it from voideoPreviewFlag. In the previous panel the
+    /// off here, because OnAirPlayVoice sets it from videoPreviewFlag. In the previous panel the
     /// limit is set directly.
     /// </summary>
     private void PlayPuPreview()
     {
-        voideoPreviewFlag = true;
+        videoPreviewFlag = true;
         UIManager.ClosePu();
 
         if(UIManager.IsActiveChild("Panel_onAir"))
@@ -1332,9 +1332,9 @@ public class Scene_bcst : MonoBehaviour
     {
         if(tempBoyNo > -1)
         { 
-            if(voideoPreviewFlag)
+            if(videoPreviewFlag)
             {
-                voideoPreviewFlag = false;
+                videoPreviewFlag = false;
                 limitTimeFlag = true;
             }
             // Called while boyIdx still holds the old character, so the old row is reset and the
@@ -1616,7 +1616,7 @@ public class Scene_bcst : MonoBehaviour
             {
                 tempBoyNo = boyNo;
                 limitTimeFlag = false;
-                voideoPreviewFlag = false;
+                videoPreviewFlag = false;
                 clickFlag = true;
                 PlayOnAirVoiceData(boyNo);
             }
