@@ -181,7 +181,7 @@ public class Scene_bcst : MonoBehaviour
             UIManager.SetActiveChild("Panel_top", true);
             UIManager.SetActiveChild("Panel_bcst", true);
             UIManager.SetActiveChild("Panel_onAir", true);
-            StartCoroutine(DealyScroll());
+            StartCoroutine(DelayScroll());
             Lumi.SetSpriteNameUISprite("spPlayerBoy", "play_image_p9_b" + (boyIdx + 1));
             InitVoicePlayer();
             PDataBase.UpdateWealthInfo();
@@ -197,7 +197,7 @@ public class Scene_bcst : MonoBehaviour
     /// Jumps the on-air list to its far end, waits half a second, then springs it back to the
     /// origin at strength 6. The player sees the list scroll into place.
     /// </summary>
-    IEnumerator DealyScroll()
+    IEnumerator DelayScroll()
     {
         var scrollView = onAirGrid.transform.parent.GetComponent<UIScrollView>();
         scrollView.SetDragAmount(1f, 1f, false);
