@@ -1446,15 +1446,15 @@ public class Scene_story : DialogManager
 		break;
 		}
 
-		bool isVice = false;
+		bool isVoiceOwned = false;
 		List<int> chrArr = new List<int>();
 		if(!functionFlag)
 		{
 			chrArr.Add(chrNo1);
 			PData.boy[chrNo1].Fp += 10;
 
-			// isVice means the voice was already owned. The voice popup is then skipped, although
-			// Fp was still raised by 10.
+			// isVoiceOwned is set when the voice was already owned. The voice popup is then skipped,
+			// although Fp was still raised by 10.
 			if(!PDataBase.items.Contains(Constants.roomStoryRewardVoice[chrNo1, 0]))
 			{
 				PData.Item.GetItem(Constants.roomStoryRewardVoice[chrNo1, 0]);
@@ -1462,7 +1462,7 @@ public class Scene_story : DialogManager
 			}
 			else
 			{
-				isVice = true;
+				isVoiceOwned = true;
 			}
 		}
 		else
@@ -1489,7 +1489,7 @@ public class Scene_story : DialogManager
 			}
 			else
 			{
-				isVice = true;
+				isVoiceOwned = true;
 			}
 		}
 
@@ -1511,7 +1511,7 @@ public class Scene_story : DialogManager
 
 		yield return new WaitForSeconds(3f);
 
-		if(!isVice)
+		if(!isVoiceOwned)
 		{
 			UIManager.ClosePu();
 
