@@ -1369,7 +1369,7 @@ public class Scene_story : DialogManager
 
 		endingBackKeyFlag = true;
 
-		bool functionFlag = false;
+		bool isMulti = false;
 		int chrNo1 = 0;
 		int chrNo2 = 0;
 		int chrNo3 = 0;
@@ -1383,7 +1383,7 @@ public class Scene_story : DialogManager
 		case 5:
 		case 6:
 		{
-			functionFlag = false;
+			isMulti = false;
 
 			switch(roomStoryNo)
 			{
@@ -1423,7 +1423,7 @@ public class Scene_story : DialogManager
 		case 7:
 		case 8:
 		{
-			functionFlag = true;
+			isMulti = true;
 
 			switch(roomStoryNo)
 			{
@@ -1448,7 +1448,7 @@ public class Scene_story : DialogManager
 
 		bool isVoiceOwned = false;
 		List<int> chrArr = new List<int>();
-		if(!functionFlag)
+		if(!isMulti)
 		{
 			chrArr.Add(chrNo1);
 			PData.boy[chrNo1].Fp += 10;
