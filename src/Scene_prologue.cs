@@ -706,19 +706,19 @@ public class Scene_prologue : DialogManager
 		{
 			// Line breaks are removed from both fields before the empty check, so input made only
 			// of line breaks counts as empty.
-			string _name = fileObj.transform.GetChild(1).GetChild(1).GetChild(1).GetChild(1).GetComponent<UIInput>().value.Replace(Environment.NewLine, string.Empty);
+			string lastName = fileObj.transform.GetChild(1).GetChild(1).GetChild(1).GetChild(1).GetComponent<UIInput>().value.Replace(Environment.NewLine, string.Empty);
 			
-			string _line = fileObj.transform.GetChild(1).GetChild(1).GetChild(1).GetChild(2).GetComponent<UIInput>().value.Replace(Environment.NewLine, string.Empty);
+			string firstName = fileObj.transform.GetChild(1).GetChild(1).GetChild(1).GetChild(2).GetComponent<UIInput>().value.Replace(Environment.NewLine, string.Empty);
 			
-			// Both the name and the line are required; if either is missing, a notice is shown and
+			// Both name parts are required; if either is missing, a notice is shown and
 			// the story stays on this row.
-			if (string.Empty.Equals(_name) || string.Empty.Equals(_line))
+			if (string.Empty.Equals(lastName) || string.Empty.Equals(firstName))
 			{
 				UIFramework.Instance.SetNotice(StringTable.GetMent(Enums.StringTableType.main_puSetting_name_toast, 0));
 			}
 			else
 			{
-				PDataBase.SetName(_name, _line);
+				PDataBase.SetName(lastName, firstName);
 				
 				Next();
 			}
