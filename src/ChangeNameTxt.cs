@@ -14,9 +14,9 @@ public class ChangeNameTxt : MonoBehaviour
 	{
 		// Depends on the exact prefab hierarchy; reordering the input fields' parents or siblings
 		// breaks these child indices.
-		string szFirstName = gameObject.transform.parent.parent.GetChild(1).GetChild(1).GetChild(1).GetComponent<UIInput>().value;
-		string szLastName = gameObject.transform.parent.parent.GetChild(1).GetChild(1).GetChild(2).GetComponent<UIInput>().value;
+		string szLastName = gameObject.transform.parent.parent.GetChild(1).GetChild(1).GetChild(1).GetComponent<UIInput>().value;
+		string szFirstName = gameObject.transform.parent.parent.GetChild(1).GetChild(1).GetChild(2).GetComponent<UIInput>().value;
 
-		gameObject.GetComponent<UILabel>().text = string.Format(StringTable.GetMent(StringTableType.pu_prologue_file,17),szFirstName,szLastName);
+		gameObject.GetComponent<UILabel>().text = string.Format(StringTable.GetMent(StringTableType.pu_prologue_file,17),szLastName,szFirstName);
 	}
 }
