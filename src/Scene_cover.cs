@@ -87,8 +87,8 @@ public partial class Scene_cover : MonoBehaviour {
                 case StoryInfoTable.Type.dateN :
                     UIManagerBase<UIManager>.SetActiveChild ("Panel_dateN", true, 0);
 
-                    GameObject a = NGUITools.AddChild (GameObject.Find ("Panel_chr"), UIManager.LoadAsset<GameObject> ("prefab/char/", "chr", false, null));
-                    a.GetComponentInChildren<UI_Chr>().Init((int)DialogManager.chrIdx);
+                    GameObject chrObj = NGUITools.AddChild (GameObject.Find ("Panel_chr"), UIManager.LoadAsset<GameObject> ("prefab/char/", "chr", false, null));
+                    chrObj.GetComponentInChildren<UI_Chr>().Init((int)DialogManager.chrIdx);
                     break;
 
                 case StoryInfoTable.Type.dateS :
