@@ -310,7 +310,7 @@ public class PData : PDataBase
                         {
                             GameObject.FindObjectOfType<Scene_lobby>().UpdateUi_ItemBoy();
                         }
-                        GameObject.FindObjectOfType<Scene_lobby>().CheckRommExclamationBtn();
+                        GameObject.FindObjectOfType<Scene_lobby>().CheckRoomExclamationBtn();
                     }
 
                     // These voice items go through GetItem, which skips ids already owned.

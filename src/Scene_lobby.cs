@@ -218,30 +218,30 @@ public class Scene_lobby : MonoBehaviour
 
     void CheckExclamationBtn()
     {
-        CheckRommExclamationBtn();
-        CheckGaChaExclamationBtn();
+        CheckRoomExclamationBtn();
+        CheckGachaExclamationBtn();
     }
 
-    public void CheckRommExclamationBtn()
+    public void CheckRoomExclamationBtn()
     {
-        int roomTikcetCp = 0;
+        int roomTicketCount = 0;
 
         // The number of free room tickets the GP tier earns: 1 from 150, up to 4 from 500. An
         // exclamation mark shows while fewer than that have been used.
         if (PData.GP >= 150 && PData.GP < 300)
-            roomTikcetCp = 1;
+            roomTicketCount = 1;
         else if (PData.GP >= 300 && PData.GP < 400)
-            roomTikcetCp = 2;
+            roomTicketCount = 2;
         else if (PData.GP >= 400 && PData.GP < 500)
-            roomTikcetCp = 3;
+            roomTicketCount = 3;
         else if (PData.GP >= 500)
-            roomTikcetCp = 4;
+            roomTicketCount = 4;
 
-        if (PData.RoomFree < roomTikcetCp)
+        if (PData.RoomFree < roomTicketCount)
             UIManager.AddExclamationPoint(GameObject.Find("room"));
     }
 
-    void CheckGaChaExclamationBtn()
+    void CheckGachaExclamationBtn()
     {
         // Mileage tiers allow one gacha from 300 and two from 500.
         if (PData.Mileage >= 300 && PData.Mileage < 500)
@@ -810,7 +810,7 @@ public class Scene_lobby : MonoBehaviour
                 UpdateUi_ItemSet();
                 UpdateUi_ItemPlayer();
                 ViewSliderCp();
-                CheckRommExclamationBtn();
+                CheckRoomExclamationBtn();
 
                 UIManager.SendRetention(tbl.name);
 
@@ -900,7 +900,7 @@ public class Scene_lobby : MonoBehaviour
 					PrinoToSingletonNewGameObject<UIManager>.Instance.OpenSnsShare(1, 2, null, tbl); // 1 normal 2 couple
                 }
 
-				CheckRommExclamationBtn();
+				CheckRoomExclamationBtn();
                 UpdateUi_ItemBoy();
 				UpdateUi_ItemCouple();
 
