@@ -344,9 +344,8 @@ public class Scene_lobby : MonoBehaviour
         }
 
         // The gridMenu is shown only in a room and the CP slider only in the lobby.
-        int intO = PData.LobbyIdx == -1 ? 0 : 1; // lobby;0 , room;1
-        UIManager.SetActiveChild("gridMenu", intO != 0, 3); // lobby;0 , room;1
-        UIManager.SetActiveChild("sliderCpParent", (PData.LobbyIdx != -1 ? 0 : 1) != 0); // lobby;0 , room;1
+        UIManager.SetActiveChild("gridMenu", PData.LobbyIdx != -1, 3);
+        UIManager.SetActiveChild("sliderCpParent", PData.LobbyIdx == -1);
         ViewSliderCp();
     }
 
@@ -625,7 +624,7 @@ public class Scene_lobby : MonoBehaviour
         // Share of this boy's type-2 voices the player owns, rounded to a whole percent; e.g. 3
         // owned of 8 gives 37.5, shown as "38%". With no voices for the boy this divides by zero
         // and gives NaN.
-        double rateNum = Math.Round((double)tbl.Select(t => t.id).Intersect(PDataBase.items).Count() / (double)tbl.Count() * 100);
+        double rateNum = Math.Round((double)tbl.Select(t => t.id).Intersect(PDataBase.items).Count() / tbl.Count() * 100);
         lblVoiceRate.text = string.Format("{0}%", rateNum);
 
 
@@ -751,7 +750,7 @@ public class Scene_lobby : MonoBehaviour
         goChild.GetComponent<UIButton>().enabled = false; // 버튼 정지
         goChild.GetComponent<BoxCollider>().enabled = false;
 
-        GameObject.Find("puBuyItem_lbl").GetComponent<UILabel>().text = XMLTable.StringTable.GetMent(Enums.StringTableType.wouldYouLikeToBuy).Replace("{0}", itemName); ;
+        GameObject.Find("puBuyItem_lbl").GetComponent<UILabel>().text = XMLTable.StringTable.GetMent(Enums.StringTableType.wouldYouLikeToBuy).Replace("{0}", itemName);
 		GameObject.Find ("puBuyItem_lblTip").GetComponent<UILabel> ().text = XMLTable.StringTable.GetMent (PData.LobbyIdx != -1 ? ( gui.name.Contains("Couple") ? StringTableType.lobby_puBuyCoupleLook : StringTableType.lobby_puBuyBoyParts) : StringTableType.lobby_puBuyPlayerParts).Replace("$0", itemName);
     }
 
@@ -1125,15 +1124,14 @@ public class Scene_lobby : MonoBehaviour
         {
             SpringPanel sp = GameObject.Find("Scroll View setItem").GetComponent<SpringPanel>();
 
-			Vector2 scrollview = GameObject.Find ("Scroll View setItem").GetComponent<UIPanel> ().GetViewSize ();
-			float panelPosX = scrollview.x;
+			float viewWidth = GameObject.Find ("Scroll View setItem").GetComponent<UIPanel> ().GetViewSize ().x;
             int count = GameObject.Find("GridPlayerSet").transform.childCount;
             float curX = sp.target.x;
 
             if (gui.name == "left")
-                sp.target = new Vector2(Mathf.Min(0, curX + panelPosX), 0);
+                sp.target = new Vector2(Mathf.Min(0, curX + viewWidth), 0);
             else
-                sp.target = new Vector2(Mathf.Max(-panelPosX * (count - 1), curX - panelPosX), 0);
+                sp.target = new Vector2(Mathf.Max(-viewWidth * (count - 1), curX - viewWidth), 0);
 
             sp.enabled = true;
             // After the spring ends, the grid recenters, which fires OnGridMoveFinished and
@@ -1226,7 +1224,7 @@ public class Scene_lobby : MonoBehaviour
 					} 
 				}
                 PData.Item.SetChrItem(tbl.id);
-				boyObj.transform.GetChild(0).GetComponent<UI_Chr>().SetParts((ItemTable)tbl);
+				boyObj.transform.GetChild(0).GetComponent<UI_Chr>().SetParts(tbl);
                 UpdateUi_ItemBoy();
                 UpdateUi_ItemCouple();
             }
@@ -1593,7 +1591,7 @@ public class Scene_lobby : MonoBehaviour
 				{
 					playerObj.GetComponent<UI_Player> ().SetParts ((UI_Player.PartsType)PT.parts, PT.imgBody, PT.extraHair);
 				}
-				boyObj.transform.GetChild(0).GetComponent<UI_Chr>().SetParts ((ItemTable)tbl);
+				boyObj.transform.GetChild(0).GetComponent<UI_Chr>().SetParts (tbl);
 				UpdateUi_ItemCouple();
 				UpdateUi_ItemBoy();
 
@@ -1610,8 +1608,7 @@ public class Scene_lobby : MonoBehaviour
         {
             // The boy index comes from the number after the first underscore, e.g. "boy_2" gives
             // 2; int.Parse throws if that part is not a number.
-            int _curIdx = int.Parse(gui.name.Split('_')[1]);
-            PData.LobbyIdx = _curIdx;
+            PData.LobbyIdx = int.Parse(gui.name.Split('_')[1]);
             SetLobby();
         }
         else if (gui.name == "room") // lobby btns
