@@ -39,7 +39,7 @@ public class PuPrologue : MonoBehaviour
         // The prologue is marked as done before the download so the skip is remembered.
         PDataBase.IsClearProlog = true;
 
-        Scene_main.idx = Enums.StartType.방송시작;
+        Scene_main.startType = Enums.StartType.방송시작;
 
         UIManager.DownloadAssetBundle(false, false);
     }
@@ -47,7 +47,7 @@ public class PuPrologue : MonoBehaviour
     public void GoPrologue()
     {
         Day7ADLib.Instance.HideADMainIcon();
-        Scene_main.idx = Enums.StartType.프롤로그;
+        Scene_main.startType = Enums.StartType.프롤로그;
 
         UIManager.DownloadAssetBundle(false, false);
     }

@@ -52,11 +52,11 @@ public class PuResDown : MonoBehaviour
         {
             if (Scene_bcst.story == true)
             {
-                Scene_main.idx = Enums.StartType.커버방송;
+                Scene_main.startType = Enums.StartType.커버방송;
             }
             else
             {
-                Scene_main.idx = Enums.StartType.로비방송;
+                Scene_main.startType = Enums.StartType.로비방송;
             }
         }
 

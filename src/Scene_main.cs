@@ -18,7 +18,7 @@ public class Scene_main : MonoBehaviour
     /// <summary>
     /// Static so the chosen start mode survives until the download callback runs.
     /// </summary>
-    public static Enums.StartType idx = Enums.StartType.none;
+    public static Enums.StartType startType = Enums.StartType.none;
 
     private void Awake()
     {
@@ -131,11 +131,11 @@ public class Scene_main : MonoBehaviour
     }
 
     /// <summary>
-    /// Resumes the mode stored in idx; the none start type does nothing.
+    /// Resumes the mode stored in startType; the none start type does nothing.
     /// </summary>
     public void DownloadAssetBundleCallback(object o)
     {
-        switch (idx)
+        switch (startType)
         {
             // Story start still requires the prologue; otherwise the prologue popup opens instead
             // of the download.
@@ -175,7 +175,7 @@ public class Scene_main : MonoBehaviour
             if (PDataBase.IsClearProlog)
             {
                 // Set before the download so the callback knows which mode to resume.
-                idx = Enums.StartType.방송시작;
+                startType = Enums.StartType.방송시작;
 
                 Day7ADLib.Instance.HideADMainIcon();
                 UIManager.DownloadAssetBundle();
@@ -185,14 +185,14 @@ public class Scene_main : MonoBehaviour
         }
         else if (gui.name == "room")
         {
-            idx = Enums.StartType.부실가기;
+            startType = Enums.StartType.부실가기;
 
             Day7ADLib.Instance.HideADMainIcon();
             UIManager.DownloadAssetBundle();
         }
         else if (gui.name == "album")
         {
-            idx = Enums.StartType.방송앨범;
+            startType = Enums.StartType.방송앨범;
 
             Day7ADLib.Instance.HideADMainIcon();
             UIManager.DownloadAssetBundle();

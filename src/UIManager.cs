@@ -645,7 +645,7 @@ public class UIManager : UIManagerBase<UIManager>
         Singleton<AssetBundleManager>.Instance.downloadComplete = null;
 
         // isSuccess is not checked, so navigation goes ahead after a failed download too.
-        switch (Scene_main.idx)
+        switch (Scene_main.startType)
         {
             case StartType.방송시작:
                 LoadLevel(BCSceneManager.ACTION.ACTION_INSERT, UIManager.Scene.lobby, UIManager.Scene.main);

@@ -94,7 +94,7 @@ public class SceneFlowTests
         Replace("main");
         Scene_main main = BuildMain();
         PDataBase.IsClearProlog = false;
-        Scene_main.idx = Enums.StartType.none;
+        Scene_main.startType = Enums.StartType.none;
 
         main.gameObject.SendMessage("OnClick", new GameObject("air"));
         EngineHost.Run(1f);
@@ -102,7 +102,7 @@ public class SceneFlowTests
         GameObject popup = GameObject.Find("Panel_puPrologue");
         Assert.True(popup.transform.GetChild(0).gameObject.activeSelf);
         Assert.Same(popup, UIManager.Instance.topPanel.Peek());
-        Assert.Equal(Enums.StartType.none, Scene_main.idx);
+        Assert.Equal(Enums.StartType.none, Scene_main.startType);
         AssertStack("start,main");
         TestWorld.NoErrors();
     }
@@ -117,7 +117,7 @@ public class SceneFlowTests
 
         main.gameObject.SendMessage("OnClick", new GameObject("air"));
 
-        Assert.Equal(Enums.StartType.방송시작, Scene_main.idx);
+        Assert.Equal(Enums.StartType.방송시작, Scene_main.startType);
         Assert.True(EngineHost.RunUntil(() => Top() == "download", 3f));
         AssertStack("start,main,download");
         TestWorld.NoErrors();
@@ -154,7 +154,7 @@ public class SceneFlowTests
     public void DownloadCompletionRoutesByTheStartMode(Enums.StartType idx, string stack, string expected)
     {
         StackUp(stack.Split(','));
-        Scene_main.idx = idx;
+        Scene_main.startType = idx;
 
         UIManager.onABDownloadComplete(true);
         EngineHost.Run(1f);
@@ -171,7 +171,7 @@ public class SceneFlowTests
         StackUp("main");
         try
         {
-            Scene_main.idx = Enums.StartType.방송시작;
+            Scene_main.startType = Enums.StartType.방송시작;
             Environment.SetEnvironmentVariable("GAME_SERVER", "http://127.0.0.1:9/");
             UIManager.LoadLevel(A.ACTION_PUSH, UIManager.Scene.download);
             Assert.True(EngineHost.RunUntil(() => Top() == "download", 3f));
