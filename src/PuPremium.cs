@@ -34,7 +34,7 @@ public class PuPremium : MonoBehaviour
 
         // The scroll view jumps to the far end and then springs back to the origin after half a
         // second.
-        StartCoroutine(DealyScroll());
+        StartCoroutine(DelayScroll());
     }
 
     public void UpdateUI()
@@ -189,7 +189,7 @@ public class PuPremium : MonoBehaviour
         //-------------------------------------스토리권 패키지-------------------------------------
     }
 
-    IEnumerator DealyScroll()
+    IEnumerator DelayScroll()
     {
         // grid's parent must carry the UIScrollView, or scrollView is null and the next line
         // throws.

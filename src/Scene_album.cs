@@ -14,7 +14,7 @@ public class Scene_album : MonoBehaviour {
 	int boyIdx;
 
 	bool minicutBtnFlag;
-	bool viewChangeFalg;
+	bool viewChangeFlag;
 
 	bool minicutOpen;
 	bool minicutOpenFlag;
@@ -91,7 +91,7 @@ public class Scene_album : MonoBehaviour {
 					}
 
 					// 카메라 중일때는 못나간다.
-					if(viewChangeFalg) {
+					if(viewChangeFlag) {
 						return;
 					}
 					BackKeyAction();
@@ -184,7 +184,7 @@ public class Scene_album : MonoBehaviour {
 	public void OnClick(GameObject gui) {
 		if(gui.name == string.Empty) {
 		} else if(gui.name == "back") {
-			if(viewChangeFalg) {
+			if(viewChangeFlag) {
 				return;
 			}
 			BackKeyAction();
@@ -333,7 +333,7 @@ public class Scene_album : MonoBehaviour {
 	IEnumerator PlayViewChange(bool rewindFlag) {
 
 		// While this flag is set, back and Escape do nothing until the 2-second animation ends.
-		viewChangeFalg = true;
+		viewChangeFlag = true;
 
 		string aniName = "albumAnimation";
 		if(rewindFlag) {
@@ -347,7 +347,7 @@ public class Scene_album : MonoBehaviour {
 		else {
 			minicutLabel.text = XMLTable.StringTable.GetMent(Enums.StringTableType.album_top_menu, 3);
 		}
-		viewChangeFalg = false;
+		viewChangeFlag = false;
 
 		// The next flip plays the opposite direction: after forward, the rewind plays, and after
 		// rewind, forward plays again.

@@ -20,7 +20,7 @@ public partial class Scene_download : MonoBehaviour
     public UILabel bundleCount;
     public UILabel tipMent;
     private int toggleIdx;
-    private int prevTootleIdx = -1;
+    private int prevToggleIdx = -1;
     private bool downloadFailed;
 
     int totalCnt;
@@ -61,7 +61,7 @@ public partial class Scene_download : MonoBehaviour
 
     void Init()
     {    
-        // Character 0 is shown and voiced first, but prevTootleIdx stays -1, so selecting 0 later
+        // Character 0 is shown and voiced first, but prevToggleIdx stays -1, so selecting 0 later
         // redraws it.
         ViewLabelText(0);
         StartDownload(null);
@@ -134,7 +134,7 @@ public partial class Scene_download : MonoBehaviour
     private void ViewToggleChange(int idx)
     {
         // Reselecting the current character does nothing, so its voice loop is not restarted.
-        if (prevTootleIdx == idx)
+        if (prevToggleIdx == idx)
             return;
 
         for (int i = 0; i < profileImg.Length; i++)
@@ -153,7 +153,7 @@ public partial class Scene_download : MonoBehaviour
 
         ViewLabelText(idx);
 
-        prevTootleIdx = idx;
+        prevToggleIdx = idx;
     }
 
     private void ViewLabelText(int idx)

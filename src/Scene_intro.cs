@@ -28,14 +28,14 @@ public class Scene_intro : MonoBehaviour
     }
     void InitUI()
     {
-        StartCoroutine(DealyView());
+        StartCoroutine(DelayView());
     }
 
     /// <summary>
     /// Waits 1 second, plays one random intro clip from 1 to 6, waits for its length plus 1 second,
     /// then routes.
     /// </summary>
-    IEnumerator DealyView() {
+    IEnumerator DelayView() {
         yield return new WaitForSeconds(1.0f);
 
         int[] arr = new int[6] { 1,2,3,4,5,6 };

@@ -294,8 +294,8 @@ public class Scene_locker : MonoBehaviour
 		// Item names are 1-based; the story table is indexed from 0, so item_3 opens entry 2.
 		Scene_cover.lockerStoryNo = storyNo - 1;
 
-		var drmaInfo = XMLTable.StoryInfoTable.GetTable(XMLTable.StoryInfoTable.Type.locker).ElementAt(Scene_cover.lockerStoryNo);
-		DialogManager.SetStory((XMLTable.StoryInfoTable.Type)drmaInfo.type, Enums.ChrList.김해성);
+		var dramaInfo = XMLTable.StoryInfoTable.GetTable(XMLTable.StoryInfoTable.Type.locker).ElementAt(Scene_cover.lockerStoryNo);
+		DialogManager.SetStory((XMLTable.StoryInfoTable.Type)dramaInfo.type, Enums.ChrList.김해성);
 
 		UIManager.LoadLevel(BCSceneManager.ACTION.ACTION_PUSH, UIManager.Scene.cover);
 	}

@@ -220,7 +220,7 @@ public class Scene_room : MonoBehaviour
 		UIManager.LoadLevel(BCSceneManager.ACTION.ACTION_PUSH, UIManager.Scene.cover, UIManager.Scene.none, null);
 	}
 
-	private void GoRoomStoryMisson()
+	private void GoRoomStoryMission()
 	{
 		Scene_cover.coverFlagNo		= 3;
 		Scene_cover.roomStoryNo		= 10;
@@ -523,7 +523,7 @@ public class Scene_room : MonoBehaviour
 			}
 			else if (storyNo == 10)
 			{
-				GoRoomStoryMisson();
+				GoRoomStoryMission();
 				return;
 			}
 
