@@ -13,7 +13,7 @@ public class Scene_locker : MonoBehaviour
 	//현재 상태
 	State state = State.IDLE;
 
-	private int _idx;
+	private int boyIdx;
 	private bool doorOpenFlag = false;
 
 	public static int endingBoyIdx = -1;
@@ -33,7 +33,7 @@ public class Scene_locker : MonoBehaviour
 	public GameObject[] itemsLock;
 
 	/// <summary>
-	/// Indexed by _idx, so order must match character order in Constants.lockerItems and the left
+	/// Indexed by boyIdx, so order must match character order in Constants.lockerItems and the left
 	/// menu.
 	/// </summary>
 	string[] soundMap =
@@ -47,7 +47,7 @@ public class Scene_locker : MonoBehaviour
 	};
 
 	/// <summary>
-	/// Hex colours per character, indexed by _idx like soundMap.
+	/// Hex colours per character, indexed by boyIdx like soundMap.
 	/// </summary>
 	string[] doorColor =
 	{
@@ -60,7 +60,7 @@ public class Scene_locker : MonoBehaviour
 	};
 
 	/// <summary>
-	/// Init must run before InitUI because SetLocker reads _idx chosen there.
+	/// Init must run before InitUI because SetLocker reads boyIdx chosen there.
 	/// </summary>
 	void Start()
 	{
@@ -70,11 +70,11 @@ public class Scene_locker : MonoBehaviour
 
 	void Init()
 	{
-		_idx = PData.LobbyIdx;
+		boyIdx = PData.LobbyIdx;
 		// An ending replay overrides the lobby's selection; the back button resets this static to
 		// -1.
 		if (endingBoyIdx > -1)
-			_idx = endingBoyIdx;
+			boyIdx = endingBoyIdx;
 
 		PDataBase.UpdateWealthInfo();
 
@@ -98,29 +98,29 @@ public class Scene_locker : MonoBehaviour
 		// Reset so the door can be opened again after switching character.
 		doorOpenFlag = false;
 
-		door.GetComponent<UI2DSprite>().color = FenbeNia.Lumi.HexToColor(doorColor[_idx], 255);
-		door.GetComponent<UIButton>().defaultColor = FenbeNia.Lumi.HexToColor(doorColor[_idx], 255);
+		door.GetComponent<UI2DSprite>().color = FenbeNia.Lumi.HexToColor(doorColor[boyIdx], 255);
+		door.GetComponent<UIButton>().defaultColor = FenbeNia.Lumi.HexToColor(doorColor[boyIdx], 255);
 
-		UIManager.Instance.AudioPlayMusic(soundMap[_idx], true);
+		UIManager.Instance.AudioPlayMusic(soundMap[boyIdx], true);
 		SetLeftBoyBtn();
 		ment.SetActive(false);
 		// An all-zero quaternion is passed here rather than Quaternion.identity.
 		door.transform.localRotation = new Quaternion(0, 0, 0, 0);
-		chr.GetComponent<UI_Chr>().Init(_idx);
-		nameTag.text = Constants.lockerItems[_idx, 0];
+		chr.GetComponent<UI_Chr>().Init(boyIdx);
+		nameTag.text = Constants.lockerItems[boyIdx, 0];
 		for (int i = 0; i < items.Length; i++)
 		{
 			// Columns 5 and 6 of lockerItems hold item numbers; items.Length must not exceed what
 			// the row provides from column 5.
-			string spriteName = string.Format("item_{0}", Constants.lockerItems[_idx, i + 5]);
+			string spriteName = string.Format("item_{0}", Constants.lockerItems[boyIdx, i + 5]);
 			items[i].name = spriteName;
 			items[i].transform.GetComponent<UIButton>().normalSprite2D = FindLockerItemImg(spriteName);
 			items[i].transform.GetComponent<UI2DSprite>().MakePixelPerfect();
 		}
 		// Column 3 is the gem price, shown with thousands separators, e.g. 1500 becomes "1,500".
-		priceTag.transform.GetChild(1).GetComponent<UILabel>().text = int.Parse(Constants.lockerItems[_idx, 3]).ToString("N0");
-		profile.sprite2D = FindProfileImg(Constants.lockerItems[_idx, 7]);
-		note.sprite2D = FindNoteImg(Constants.lockerItems[_idx, 8]);
+		priceTag.transform.GetChild(1).GetComponent<UILabel>().text = int.Parse(Constants.lockerItems[boyIdx, 3]).ToString("N0");
+		profile.sprite2D = FindProfileImg(Constants.lockerItems[boyIdx, 7]);
+		note.sprite2D = FindNoteImg(Constants.lockerItems[boyIdx, 8]);
 
 		ViewLockerItem();
 	}
@@ -128,10 +128,10 @@ public class Scene_locker : MonoBehaviour
 	void SetLeftBoyBtn()
 	{
 		// Child order under leftBoyMenu must follow character index, as child i is checked when i
-		// equals _idx.
+		// equals boyIdx.
 		for (int i = 0; i < leftBoyMenu.transform.childCount; i++)
 		{
-			if (i == _idx)
+			if (i == boyIdx)
 				leftBoyMenu.transform.GetChild(i).GetComponent<UIToggle>().Set(true, true);
 			else
 				leftBoyMenu.transform.GetChild(i).GetComponent<UIToggle>().Set(false, true);
@@ -180,7 +180,7 @@ public class Scene_locker : MonoBehaviour
 		doorOpenFlag = true;
 		door.transform.GetComponent<Animation>().Play();
 
-		XMLTable.VoiceTable voice = XMLTable.VoiceTable.GetRandom(XMLTable.VoiceTable.Type.locker, _idx);
+		XMLTable.VoiceTable voice = XMLTable.VoiceTable.GetRandom(XMLTable.VoiceTable.Type.locker, boyIdx);
 
 		ment.transform.GetChild(0).GetChild(0).GetComponent<UILabel>().text = voice.text;
 		ment.SetActive(true);
@@ -191,10 +191,10 @@ public class Scene_locker : MonoBehaviour
 	{
 		GameObject pu = UIManager.OpenPu("Panel_puBuyItem").transform.GetChild(0).gameObject;
 
-		pu.transform.GetChild(1).GetChild(0).GetComponent<UISprite>().spriteName = Constants.lockerItems[_idx, 9];
-		pu.transform.GetChild(1).GetChild(1).GetChild(1).GetComponent<UILabel>().text = int.Parse(Constants.lockerItems[_idx, 3]).ToString("N0");
+		pu.transform.GetChild(1).GetChild(0).GetComponent<UISprite>().spriteName = Constants.lockerItems[boyIdx, 9];
+		pu.transform.GetChild(1).GetChild(1).GetChild(1).GetComponent<UILabel>().text = int.Parse(Constants.lockerItems[boyIdx, 3]).ToString("N0");
 		pu.transform.GetChild(2).GetChild(0).GetComponent<UILabel>().text = string.Format(
-			XMLTable.StringTable.GetMent(Enums.StringTableType.room_item_buy_title, 0), Constants.lockerItems[_idx, 1]);
+			XMLTable.StringTable.GetMent(Enums.StringTableType.room_item_buy_title, 0), Constants.lockerItems[boyIdx, 1]);
 		pu.transform.GetChild(2).GetChild(1).GetComponent<UILabel>().text = XMLTable.StringTable.GetMent(Enums.StringTableType.locker_buy_pu_ment, 0);
 	}
 
@@ -203,7 +203,7 @@ public class Scene_locker : MonoBehaviour
 		UIManager.ClosePu();
 
 		// Throws if column 3 is not a plain integer.
-		var price = int.Parse(Constants.lockerItems[_idx, 3]);
+		var price = int.Parse(Constants.lockerItems[boyIdx, 3]);
 
 		FenbeNia.WealthInfo info = new FenbeNia.WealthInfo(FenbeNia.WealthInfo.Type.cash, price);
 		bool isChargeUiOpenIfNeeded = true;
@@ -211,17 +211,17 @@ public class Scene_locker : MonoBehaviour
 		if (FenbeNia.WealthInfo.CheckWealth(info, isChargeUiOpenIfNeeded, UIManager.OpenChargePuCallback) == FenbeNia.WealthInfo.ErrorCode.S_OK)
 		{
 			// The purchased item is always column 5, the first item slot.
-			var buyItemNo = int.Parse(Constants.lockerItems[_idx, 5]);
+			var buyItemNo = int.Parse(Constants.lockerItems[boyIdx, 5]);
 			PData.LockerItem.GetItem(buyItemNo);
 
 			UIManager.SendRetention(string.Format("{0} {1} {2}", 
-				XMLTable.StringTable.GetMent(Enums.StringTableType.nameBoy, _idx), 
+				XMLTable.StringTable.GetMent(Enums.StringTableType.nameBoy, boyIdx), 
 				XMLTable.StringTable.GetMent(Enums.StringTableType.lobby_menu, 3), 
-				Constants.lockerItems[_idx, 1]));
+				Constants.lockerItems[boyIdx, 1]));
 
-			var boy = PData.boy[_idx];
+			var boy = PData.boy[boyIdx];
 			// Column 4 is the affection gain, added before the popup and shown as "+N".
-			boy.Fp += int.Parse(Constants.lockerItems[_idx, 4]);
+			boy.Fp += int.Parse(Constants.lockerItems[boyIdx, 4]);
 			UIManager.OpenPu("Panel_puGetFP");
 
 			//애니메이션
@@ -232,7 +232,7 @@ public class Scene_locker : MonoBehaviour
 			Transform grid = GameObject.Find("GridBoyFp").transform;
 			grid.GetChild(0).gameObject.SetActive(true);
 			grid.GetChild(0).GetComponent<UISprite>().spriteName = boy.tbl.imgProfile;
-			grid.GetChild(0).GetChild(0).GetChild(0).GetChild(0).GetComponent<UILabel>().text = string.Format("+{0}", Constants.lockerItems[_idx, 4]);
+			grid.GetChild(0).GetChild(0).GetChild(0).GetChild(0).GetComponent<UILabel>().text = string.Format("+{0}", Constants.lockerItems[boyIdx, 4]);
 
 			grid.GetComponent<UIGrid>().Reposition();
 
@@ -252,7 +252,7 @@ public class Scene_locker : MonoBehaviour
 	{
 		for (var i = 0; i < itemsLock.Length; i++)
 		{
-			var itemNo = int.Parse(Constants.lockerItems[_idx, (i + 5)]);
+			var itemNo = int.Parse(Constants.lockerItems[boyIdx, (i + 5)]);
 			if (PData.LockerItem.Contains(itemNo))
 			{
 				// Only odd item numbers toggle the price tag, so its visibility follows the priced
@@ -353,9 +353,7 @@ public class Scene_locker : MonoBehaviour
 		{
 			// Button names "boy_N" give the character index directly; N must be within the table
 			// rows.
-			var _no = int.Parse(gui.name.Split('_')[1]);
-
-			_idx = _no;
+			boyIdx = int.Parse(gui.name.Split('_')[1]);
 			SetLocker();
 		}
 	}
