@@ -124,19 +124,19 @@ public partial class Scene_gacha : MonoBehaviour
 
     private void ChangeRewardBtn()
     {
-        int isReward = 0;
+        int rewardTier = 0;
         // Tier from mileage: 0 below 300, 1 from 300 to 499, 2 from 500 up.
         if (PData.Mileage >= 300 && PData.Mileage < 500)
         {
-            isReward = 1;
+            rewardTier = 1;
         }
         else if (PData.Mileage >= 500)
         {
-            isReward = 2;
+            rewardTier = 2;
         }
 
         // The reward is unlocked while fewer rewards have been claimed than the tier allows.
-        if (PData.MileageGacha < isReward)
+        if (PData.MileageGacha < rewardTier)
         {
             rewardBtn.transform.Find("symbol").gameObject.SetActive(true);
             rewardBtn.transform.Find("lock").gameObject.SetActive(false);
@@ -151,7 +151,7 @@ public partial class Scene_gacha : MonoBehaviour
     private void ViewSlidMileage()
     {
         // Fills the bar from 0 to 1; the cast to float avoids integer division.
-        slideMileage.value = (float)PData.Mileage / (float)XMLTable.ConstantsTable.GetTable(XMLTable.ConstantsTable.Type.maxMileage, 0).Value;
+        slideMileage.value = (float)PData.Mileage / XMLTable.ConstantsTable.GetTable(XMLTable.ConstantsTable.Type.maxMileage, 0).Value;
     }
 
     private void SetGachaCountText()
@@ -230,8 +230,7 @@ public partial class Scene_gacha : MonoBehaviour
             int sum = PData.Mileage + point;
             if (sum > (XMLTable.ConstantsTable.GetTable(XMLTable.ConstantsTable.Type.maxMileage, 0).Value))
             {
-                int val = (XMLTable.ConstantsTable.GetTable(XMLTable.ConstantsTable.Type.maxMileage, 0).Value - PData.Mileage);
-                PData.Mileage += val;
+                PData.Mileage += XMLTable.ConstantsTable.GetTable(XMLTable.ConstantsTable.Type.maxMileage, 0).Value - PData.Mileage;
             }
             else
             {
@@ -295,7 +294,7 @@ public partial class Scene_gacha : MonoBehaviour
             var nameStr = string.Empty;
             bool isLockType = false;
 
-            var type = (int)item[(object)"type"];
+            var type = (int)item["type"];
             // 틱켓타입이면
             if (type == 2)
             {
@@ -306,7 +305,7 @@ public partial class Scene_gacha : MonoBehaviour
             // 아이템 타입이 틱켓이아니면
             else
             {
-                var boyIdx = (int)item[(object)"boyIdx"];
+                var boyIdx = (int)item["boyIdx"];
                 var voice = from t in XMLTable.TableBase.GetTable<XMLTable.GachaTable>(Enums.Table.gacha)
                             where t.type == type && t.boyIdx == boyIdx
                             select t;
@@ -361,8 +360,7 @@ public partial class Scene_gacha : MonoBehaviour
             resultGrid.transform.GetChild(i).GetChild(1).GetChild(1).GetComponent<UILabel>().text = nameStr;
         }
         
-        var cloudMgr = SA.Common.Pattern.Singleton<FenbeNia.CloudDataManager>.Instance;
-        cloudMgr.TryCloudSave();
+        SA.Common.Pattern.Singleton<FenbeNia.CloudDataManager>.Instance.TryCloudSave();
         
         StartCoroutine(DelayTopBarUpdate(freeFlag));
     }
@@ -453,8 +451,8 @@ public partial class Scene_gacha : MonoBehaviour
         }
 
         Hashtable itemValue = new Hashtable();
-        itemValue.Add((object)"type", (object)_type);
-        itemValue.Add((object)"boyIdx", (object)_boyIdx);
+        itemValue.Add("type", _type);
+        itemValue.Add("boyIdx", _boyIdx);
         return itemValue;
     }
 

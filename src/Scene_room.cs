@@ -110,7 +110,7 @@ public class Scene_room : MonoBehaviour
 	{
 		// Fill ratio is GP over maxGp, so GP 250 with maxGp 500 gives 0.5. The slider value takes
 		// no clamp here, and a maxGp of 0 would make it divide by zero.
-		slideGp.value = (float)PData.GP / (float)XMLTable.ConstantsTable.GetTable( XMLTable.ConstantsTable.Type.maxGp, 0 ).Value;
+		slideGp.value = (float)PData.GP / XMLTable.ConstantsTable.GetTable( XMLTable.ConstantsTable.Type.maxGp, 0 ).Value;
 	}
 
 	private void UpdateSetItem()
