@@ -382,7 +382,7 @@ public class Scene_album : MonoBehaviour {
 		illustOpen = true;
 
 		// 연출
-		int durationTime = XMLTable.TableBase.GetTable<XMLTable.ConstantsTable>(Enums.Table.constants).Where(tbl => tbl.type == 0).ElementAt(0).Value;
+		int durationTime = XMLTable.TableBase.GetTable<XMLTable.ConstantsTable>(Enums.Table.constants).Where(tbl => tbl.type == (int)XMLTable.ConstantsTable.Type.timeFadeIO).ElementAt(0).Value;
 		UIFramework.Instance.WhiteAniFadeInOut(durationTime);
 		// The panel swaps in at the midpoint of the white fade, so the change is hidden. For
 		// example, a duration of 4 swaps after 2 seconds.
@@ -406,7 +406,7 @@ public class Scene_album : MonoBehaviour {
 		illustOpen = true;
 
 		// 연출
-		int durationTime = XMLTable.TableBase.GetTable<XMLTable.ConstantsTable>(Enums.Table.constants).Where(tbl => tbl.type == 0).ElementAt(0).Value;
+		int durationTime = XMLTable.TableBase.GetTable<XMLTable.ConstantsTable>(Enums.Table.constants).Where(tbl => tbl.type == (int)XMLTable.ConstantsTable.Type.timeFadeIO).ElementAt(0).Value;
 		UIFramework.Instance.WhiteAniFadeInOut(durationTime);
 		yield return new WaitForSeconds(durationTime / 2f);
 
