@@ -19,27 +19,27 @@ public class PuWealthEvent : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Slot i maps to a WealthEvent index: 0 to kkoYellow, 1 to sub_youtube, 2 to sub_facebook. Any
+	/// Slot i maps to a WealthEvent index: 0 to rec_twitter, 1 to kkoYellow, 2 to sub_kkoStory. Any
 	/// extra slot falls back to index 0, rec_kkoTalk.
 	/// </summary>
 	public void UpdateUI()
 	{
 		for(int i=0 ; i < goClearEvent.Length; ++i)
 		{
-			int temp = 0;
+			int eventIdx = 0;
 			switch(i)
 			{
 			case 0:
-				temp = 3;
+				eventIdx = (int)Enums.WealthEvent.rec_twitter;
 				break;
 			case 1:
-				temp = 7;
+				eventIdx = (int)Enums.WealthEvent.kkoYellow;
 				break;
 			case 2:
-				temp = 4;
+				eventIdx = (int)Enums.WealthEvent.sub_kkoStory;
 				break;
 			}
-			if( PDataBase.isClearWealthEvent[temp] )
+			if( PDataBase.isClearWealthEvent[eventIdx] )
 			{	
 				goClearEvent[i].SetActive(true);
 				// Hides the parent's fourth child (index 3); the parent must have at least four
