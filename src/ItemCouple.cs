@@ -50,7 +50,7 @@ public class ItemCouple : MonoBehaviour
         sp2d.sprite2D = Resources.Load<Sprite>("image/item/" + tbl.img);
         lbl.text = tbl.name;
 
-        bool buyami = false;
+        bool wearable = false;
         if (PDataBase.items.Contains(tbl.id))
         {
             // Couple items are compared only against the upper slot, slot 0.
@@ -61,7 +61,7 @@ public class ItemCouple : MonoBehaviour
             }
             else
             {
-                buyami = true;
+                wearable = true;
                 pt.UpdateUI(ItemState.wearable,
                     StringTable.GetMent(StringTableType.onStuff, 0));
             }
@@ -76,7 +76,7 @@ public class ItemCouple : MonoBehaviour
         {
             // Owned but unworn items get box_couple1, the same as unowned ones; only the worn one
             // gets box_couple2.
-            GetComponent<UIButton>().normalSprite = buyami ? "box_couple1" : "box_couple2";
+            GetComponent<UIButton>().normalSprite = wearable ? "box_couple1" : "box_couple2";
         }
         else
         {

@@ -34,7 +34,7 @@ public class ItemLobby : MonoBehaviour
         spPoint[0].GetComponentInChildren<UILabel>().text = "+" + tbl.cp;
         spPoint[1].GetComponentInChildren<UILabel>().text = "+" + tbl.gp;
 
-        bool buyami = false;
+        bool wearable = false;
         if (PDataBase.items.Contains(tbl.id))
         {
             // Worn means the item fills the player's slot for its part.
@@ -47,7 +47,7 @@ public class ItemLobby : MonoBehaviour
             }
             else
             {
-                buyami = true;
+                wearable = true;
                 pt.UpdateUI(ItemState.wearable,
                     StringTable.GetMent(StringTableType.onStuff, 0));
                 transform.GetChild(3).GetChild(0).GetComponent<UILabel>().text =
@@ -89,7 +89,7 @@ public class ItemLobby : MonoBehaviour
         {
             // Only the worn item gets box_item2; owned but unworn and unowned items both use
             // box_item1.
-            GetComponent<UIButton>().normalSprite2D = buyami ?
+            GetComponent<UIButton>().normalSprite2D = wearable ?
                 Resources.Load<Sprite>("image/0base/box_item1") :
                 Resources.Load<Sprite>("image/0base/box_item2");
         }
@@ -112,7 +112,7 @@ public class ItemLobby : MonoBehaviour
         spPoint[0].GetComponentInChildren<UILabel>().text = "+" + tbl.fp;
         spPoint[1].GetComponentInChildren<UILabel>().text = "+" + tbl.gp;
 
-        bool buyami = false;
+        bool wearable = false;
 
         if (PDataBase.items.Contains(tbl.id))
         {
@@ -125,7 +125,7 @@ public class ItemLobby : MonoBehaviour
             }
             else
             {
-                buyami = true;
+                wearable = true;
                 pt.UpdateUI(ItemState.wearable,
                     StringTable.GetMent(StringTableType.onStuff, 0));
             }
@@ -137,7 +137,7 @@ public class ItemLobby : MonoBehaviour
 
         if (PDataBase.items.Contains(tbl.id))
         {
-            GetComponent<UIButton>().normalSprite2D = buyami ?
+            GetComponent<UIButton>().normalSprite2D = wearable ?
                 Resources.Load<Sprite>("image/0base/box_item1") :
                 Resources.Load<Sprite>("image/0base/box_item2");
         }
