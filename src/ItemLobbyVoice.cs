@@ -86,9 +86,7 @@ public class ItemLobbyVoice : MonoBehaviour
         // Stops any other voice first so lines do not overlap.
         UIManagerBase<UIManager>.AudioStopCategory(AudioCategory.voice);
 
-        string szFname = tbl.fName;
-
-        PrinoToSingletonNewGameObject<UIManager>.Instance.AudioPlay(szFname);
+        PrinoToSingletonNewGameObject<UIManager>.Instance.AudioPlay(tbl.fName);
         if (activeFlag)
         {
             routine = StartCoroutine(_PlayVoice());
@@ -121,7 +119,6 @@ public class ItemLobbyVoice : MonoBehaviour
 
     public bool IsPlaying()
     {
-        string audioId = tbl.fName;
-        return AudioController.IsPlaying(audioId);
+        return AudioController.IsPlaying(tbl.fName);
     }
 }
