@@ -82,19 +82,19 @@ public class PuCoupon : MonoBehaviour
 		{
 			// Input is upper-cased and stripped of dashes, then regrouped as 4-4-rest:
 			// "abcd12345678x" becomes "ABCD-1234-5678X", and "abcdef" becomes "ABCD-EF".
-			string temp = mInputText.value.ToUpper().Replace("-", string.Empty);
+			string code = mInputText.value.ToUpper().Replace("-", string.Empty);
 			string couponNumber = string.Empty;
-			if(temp.Length > 8)
+			if(code.Length > 8)
 			{
-				couponNumber = temp.Substring(0, 4) + "-" + temp.Substring(4, 4) + "-" + temp.Substring(8, temp.Length - 8);
+				couponNumber = code.Substring(0, 4) + "-" + code.Substring(4, 4) + "-" + code.Substring(8, code.Length - 8);
 			}
-			else if(temp.Length > 4)
+			else if(code.Length > 4)
 			{
-				couponNumber = temp.Substring(0, 4) + "-" + temp.Substring(4, temp.Length - 4);
+				couponNumber = code.Substring(0, 4) + "-" + code.Substring(4, code.Length - 4);
 			}
 			else
 			{
-				couponNumber = temp;
+				couponNumber = code;
 			}
 			
 			Singleton<CouponManager>.Instance.CouponCheck(couponNumber);
