@@ -199,7 +199,7 @@ public class UIManager : UIManagerBase<UIManager>
     {
         // When not authenticated, this only starts login and nothing is posted. The post is
         // retried from OnTwitterAuth by replaying the last clicked button name.
-        if (!IsTwitterAuntifivated)
+        if (!IsTwitterAuthenticated)
         {
             AndroidTwitterManager.Instance.AuthenticateUser();
         }
@@ -211,7 +211,7 @@ public class UIManager : UIManagerBase<UIManager>
 
     void TwitterImageSend(string message, Sprite image)
     {
-        if (!IsTwitterAuntifivated)
+        if (!IsTwitterAuthenticated)
         {
             AndroidTwitterManager.Instance.AuthenticateUser();
         }
@@ -225,7 +225,7 @@ public class UIManager : UIManagerBase<UIManager>
 
     void TwitterImageSend(string message, Texture2D tex)
     {
-        if (!IsTwitterAuntifivated)
+        if (!IsTwitterAuthenticated)
         {
             AndroidTwitterManager.Instance.AuthenticateUser();
         }
@@ -237,7 +237,7 @@ public class UIManager : UIManagerBase<UIManager>
 
     IEnumerator TwitterScreenShotSend(string message)
     {
-        if (!IsTwitterAuntifivated)
+        if (!IsTwitterAuthenticated)
         {
             AndroidTwitterManager.Instance.AuthenticateUser();
         }
@@ -262,7 +262,7 @@ public class UIManager : UIManagerBase<UIManager>
         }
     }
 
-    static bool IsTwitterAuntifivated;
+    static bool IsTwitterAuthenticated;
 
     void OnTwitterInit(TWResult res)
     {
@@ -279,7 +279,7 @@ public class UIManager : UIManagerBase<UIManager>
 
         if (res.IsSucceeded)
         {
-            IsTwitterAuntifivated = true;
+            IsTwitterAuthenticated = true;
             // A new GameObject named after the last button is created only to drive OnClick again.
             // That object stays in the scene.
             OnClick(new GameObject(lastGUIName));
