@@ -102,8 +102,8 @@ public class UIManager : UIManagerBase<UIManager>
         {
             // Every primary touch or click spawns a particle at the touch point converted through
             // the particle camera. The spawned object is not destroyed here.
-            GameObject temp = Instantiate(mTouchParticleObj);
-            temp.transform.localPosition = mTouchParticleCamera.ScreenToWorldPoint(Input.mousePosition);
+            GameObject particle = Instantiate(mTouchParticleObj);
+            particle.transform.localPosition = mTouchParticleCamera.ScreenToWorldPoint(Input.mousePosition);
         }
     }
 
@@ -340,8 +340,8 @@ public class UIManager : UIManagerBase<UIManager>
         // below the table's limit. A missing key counts as zero done.
         if (PDataBase.dailyMission.ContainsKey(DailyMissionType.free))
         {
-            int temp = PDataBase.dailyMission[DailyMissionType.free];
-            if (temp < int.Parse(Constants.dailyMissionDatas[(int)DailyMissionType.free, (int)dailyMissionDataType.Cnt]))
+            int freeCount = PDataBase.dailyMission[DailyMissionType.free];
+            if (freeCount < int.Parse(Constants.dailyMissionDatas[(int)DailyMissionType.free, (int)dailyMissionDataType.Cnt]))
             {
                 point += int.Parse(Constants.dailyMissionDatas[(int)DailyMissionType.free, (int)dailyMissionDataType.Pnt]);
             }
@@ -416,8 +416,8 @@ public class UIManager : UIManagerBase<UIManager>
         int point = 0;
         if (PDataBase.dailyMission.ContainsKey(DailyMissionType.video))
         {
-            int temp = PDataBase.dailyMission[DailyMissionType.video];
-            if (temp < int.Parse(Constants.dailyMissionDatas[(int)DailyMissionType.video, (int)dailyMissionDataType.Cnt]))
+            int videoCount = PDataBase.dailyMission[DailyMissionType.video];
+            if (videoCount < int.Parse(Constants.dailyMissionDatas[(int)DailyMissionType.video, (int)dailyMissionDataType.Cnt]))
             {
                 point = int.Parse(Constants.dailyMissionDatas[(int)DailyMissionType.video, (int)dailyMissionDataType.Pnt]);
             }
@@ -677,13 +677,13 @@ public class UIManager : UIManagerBase<UIManager>
 
     public static T LoadAsset<T>(string path, string name, bool assetBundle = false, string abPath = null) where T : UnityEngine.Object
     {
-        UnityEngine.Object temp = null;
+        UnityEngine.Object asset = null;
         if (assetBundle == true)
-            temp = Singleton<AssetBundleManager>.Instance.getObject(name, typeof(T), abPath);
+            asset = Singleton<AssetBundleManager>.Instance.getObject(name, typeof(T), abPath);
         else
-            temp = Resources.Load<T>(path + name);
+            asset = Resources.Load<T>(path + name);
 
-        return temp as T;
+        return asset as T;
     }
     #region OpenPu ClosePu
 
@@ -1366,12 +1366,12 @@ public class UIManager : UIManagerBase<UIManager>
     {
         // The NGUI delegate calls OnValueChange by name, with the slider object as its parameter.
         // The method name must stay in sync with this string.
-        EventDelegate temp = new EventDelegate(this, "OnValueChange");
+        EventDelegate del = new EventDelegate(this, "OnValueChange");
         EventDelegate.Parameter p = new EventDelegate.Parameter(slider.gameObject);
-        temp.parameters[0] = p;
+        del.parameters[0] = p;
         // Each call adds another delegate, so calling it twice on one slider runs the handler
         // twice.
-        slider.onChange.Add(temp);
+        slider.onChange.Add(del);
     }
 
     public void OnValueChange(GameObject go)
@@ -1595,8 +1595,8 @@ public class UIManager : UIManagerBase<UIManager>
 
     public static void AddExclamationPoint(GameObject parent, int layer = -1)
     {
-        GameObject temp = NGUITools.AddChild(parent, Resources.Load("prefab/ep") as GameObject);
-        temp.GetComponent<UI2DSprite>().SetAnchor(parent);
+        GameObject mark = NGUITools.AddChild(parent, Resources.Load("prefab/ep") as GameObject);
+        mark.GetComponent<UI2DSprite>().SetAnchor(parent);
     }
     public static void TimeEventReward(DataServerEvent.Reward reward)
     {
