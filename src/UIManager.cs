@@ -1135,7 +1135,7 @@ public class UIManager : UIManagerBase<UIManager>
 
             // Item shares, from pDress_0_0 on, capture a fresh screenshot. Others post the texture
             // already stored in snsShareInfo.
-            if ((int)snsShareInfo.idx >= (int)SNSShareList.pDress_0_0)
+            if (snsShareInfo.idx >= SNSShareList.pDress_0_0)
             {
                 snsShareInfo.tex = FindObjectOfType<screenShot>().takeScreenShotTexture();
                 TwitterImageSend(snsShareInfo.ment, snsShareInfo.tex);
@@ -1432,9 +1432,9 @@ public class UIManager : UIManagerBase<UIManager>
             // under the single root object carrying a BCScene. Single throws if there are zero or
             // several such roots.
             if (GameObject.Find("start") != null)
-                Instance.topPanel.Push((GameObject)NGUITools.AddChild(BCSceneManager.Instance.CurrentScene().scene, Resources.Load<GameObject>(resPathOrName)));
+                Instance.topPanel.Push(NGUITools.AddChild(BCSceneManager.Instance.CurrentScene().scene, Resources.Load<GameObject>(resPathOrName)));
             else
-                Instance.topPanel.Push((GameObject)NGUITools.AddChild(SceneManager.GetActiveScene().GetRootGameObjects().Single(go => go.gameObject.GetComponent<BCScene>()), Resources.Load<GameObject>(resPathOrName)));
+                Instance.topPanel.Push(NGUITools.AddChild(SceneManager.GetActiveScene().GetRootGameObjects().Single(go => go.gameObject.GetComponent<BCScene>()), Resources.Load<GameObject>(resPathOrName)));
         }
 
         return Instance.topPanel.Peek();
@@ -1519,9 +1519,9 @@ public class UIManager : UIManagerBase<UIManager>
         Instance.AudioPlay("se_popup");
 
         if (GameObject.Find("start") != null)
-            Instance.topPanel.Push((GameObject)NGUITools.AddChild(BCSceneManager.Instance.CurrentScene().scene, Resources.Load<GameObject>("prefab/Panel_puCharge")));
+            Instance.topPanel.Push(NGUITools.AddChild(BCSceneManager.Instance.CurrentScene().scene, Resources.Load<GameObject>("prefab/Panel_puCharge")));
         else
-            Instance.topPanel.Push((GameObject)NGUITools.AddChild(SceneManager.GetActiveScene().GetRootGameObjects().Single(go => go.gameObject.GetComponent<BCScene>()), Resources.Load<GameObject>("prefab/Panel_puCharge")));
+            Instance.topPanel.Push(NGUITools.AddChild(SceneManager.GetActiveScene().GetRootGameObjects().Single(go => go.gameObject.GetComponent<BCScene>()), Resources.Load<GameObject>("prefab/Panel_puCharge")));
 
         PDataBase.UpdateWealthInfo();
     }
