@@ -617,9 +617,9 @@ public class UIManager : UIManagerBase<UIManager>
 		if (PDataBase.IsClearReview)
 			return;
 
-		PDataBase.IsClearReview = (true);
+		PDataBase.IsClearReview = true;
 
-		Application.OpenURL((Constants.storeURL[0]));
+		Application.OpenURL(Constants.storeURL[0]);
 	}
 
     public static void DownloadAssetBundle(bool typeFlag = false, bool allFlag = false)
@@ -1292,7 +1292,7 @@ public class UIManager : UIManagerBase<UIManager>
                 }
             case 7:
                 {
-                    UnityEngine.MonoBehaviour.print("add kko yellow");
+                    print("add kko yellow");
                     Application.OpenURL("http://pf.kakao.com/_example");
 
                     if (!PDataBase.isClearWealthEvent[7])
