@@ -43,16 +43,16 @@ public class PanelTopUI : MonoBehaviour
 			switch(i)
 			{
 				case 0:
-				idx = 8;
+				idx = (int)Enums.WealthEvent.sub_youtube;
 				break;
 				case 1:
-				idx = 9;
+				idx = (int)Enums.WealthEvent.sub_instagram;
 				break;
 				case 2:
-				idx = 6;
+				idx = (int)Enums.WealthEvent.sub_twitter;
 				break;
 				case 3:
-				idx = 5;
+				idx = (int)Enums.WealthEvent.sub_facebook;
 				break;
 			}
 			if(PDataBase.isClearWealthEvent[idx])

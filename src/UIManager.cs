@@ -298,7 +298,7 @@ public class UIManager : UIManagerBase<UIManager>
                 PDataBase.ShareSNS(UIManager.snsShareInfo.idx, Enums.SNSType.twitter, Enums.SNSShareState.reward);
             else
             {
-                PDataBase.ClearWealthEvent(3);
+                PDataBase.ClearWealthEvent((int)WealthEvent.rec_twitter);
                 PuWealthEvent scPuWealthEvent = GameObject.FindObjectOfType<PuWealthEvent>();
                 if (scPuWealthEvent) scPuWealthEvent.UpdateUI();
             }
@@ -319,7 +319,7 @@ public class UIManager : UIManagerBase<UIManager>
                 PDataBase.ShareSNS(UIManager.snsShareInfo.idx, Enums.SNSType.twitter, Enums.SNSShareState.reward);
             else
             {
-                PDataBase.ClearWealthEvent(3);
+                PDataBase.ClearWealthEvent((int)WealthEvent.rec_twitter);
                 PuWealthEvent scPuWealthEvent = GameObject.FindObjectOfType<PuWealthEvent>();
                 if (scPuWealthEvent) scPuWealthEvent.UpdateUI();
             }
@@ -1236,18 +1236,18 @@ public class UIManager : UIManagerBase<UIManager>
         // inside it. Index 2 is not handled.
         switch (idx)
         {
-            case 0:
+            case (int)WealthEvent.rec_kkoTalk:
                 {
                     print("rec kko talk");
                     break;
                 }
-            case 1:
+            case (int)WealthEvent.rec_kkoStory:
                 {
                     print("rec kko story");
 
                     break;
                 }
-            case 3:
+            case (int)WealthEvent.rec_twitter:
                 {
                     print("rec twitter");
 
@@ -1255,75 +1255,75 @@ public class UIManager : UIManagerBase<UIManager>
                     TwitterManager.Instance.OnCompose(string.Format(StringTable.GetMent(StringTableType.snsShareDress, 2), Constants.storeURL[0]), Resources.Load<Texture2D>("image/shareTW/twitter"));
                     break;
                 }
-            case 4:
+            case (int)WealthEvent.sub_kkoStory:
                 {
                     print("subscribe kko story");
                     Application.OpenURL("https://story.kakao.com/ch/studiogame");
 
                     // Subscription events are marked cleared as soon as the page opens, without
                     // any check that the user followed.
-                    if (!PDataBase.isClearWealthEvent[4])
+                    if (!PDataBase.isClearWealthEvent[(int)WealthEvent.sub_kkoStory])
                     {
-                        PDataBase.ClearWealthEvent(4);
+                        PDataBase.ClearWealthEvent((int)WealthEvent.sub_kkoStory);
                     }
                     break;
                 }
-            case 5:
+            case (int)WealthEvent.sub_facebook:
                 {
                     print("subscribe facebook");
                     Application.OpenURL("https://www.facebook.com/studiogames/");
 
-                    if (!PDataBase.isClearWealthEvent[5])
+                    if (!PDataBase.isClearWealthEvent[(int)WealthEvent.sub_facebook])
                     {
-                        PDataBase.ClearWealthEvent(5);
+                        PDataBase.ClearWealthEvent((int)WealthEvent.sub_facebook);
                     }
                     break;
                 }
-            case 6:
+            case (int)WealthEvent.sub_twitter:
                 {
                     print("subscribe facebook");
                     Application.OpenURL("https://twitter.com/studiogames");
 
-                    if (!PDataBase.isClearWealthEvent[6])
+                    if (!PDataBase.isClearWealthEvent[(int)WealthEvent.sub_twitter])
                     {
-                        PDataBase.ClearWealthEvent(6);
+                        PDataBase.ClearWealthEvent((int)WealthEvent.sub_twitter);
                     }
                     break;
                 }
-            case 7:
+            case (int)WealthEvent.kkoYellow:
                 {
                     print("add kko yellow");
                     Application.OpenURL("http://pf.kakao.com/_example");
 
-                    if (!PDataBase.isClearWealthEvent[7])
+                    if (!PDataBase.isClearWealthEvent[(int)WealthEvent.kkoYellow])
                     {
-                        PDataBase.ClearWealthEvent(7);
+                        PDataBase.ClearWealthEvent((int)WealthEvent.kkoYellow);
                     }
 
                     break;
                 }
-            case 8:
+            case (int)WealthEvent.sub_youtube:
                 {
                     print("subscribe youtube");
 
                     Application.OpenURL("https://www.youtube.com/channel/UCexamplechannel/featured?view_as=subscriber");
 
-                    if (!PDataBase.isClearWealthEvent[8])
+                    if (!PDataBase.isClearWealthEvent[(int)WealthEvent.sub_youtube])
                     {
-                        PDataBase.ClearWealthEvent(8);
+                        PDataBase.ClearWealthEvent((int)WealthEvent.sub_youtube);
                     }
 
                     break;
                 }
-            case 9:
+            case (int)WealthEvent.sub_instagram:
                 {
                     print("subscribe instagram");
 
                     Application.OpenURL("https://www.instagram.com/studio_games/");
 
-                    if (!PDataBase.isClearWealthEvent[9])
+                    if (!PDataBase.isClearWealthEvent[(int)WealthEvent.sub_instagram])
                     {
-                        PDataBase.ClearWealthEvent(9);
+                        PDataBase.ClearWealthEvent((int)WealthEvent.sub_instagram);
                     }
 
                     break;
