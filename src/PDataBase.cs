@@ -803,11 +803,11 @@ public class PDataBase
             ulong reward = 0;
 
             // 복장
-            if ((int)shareIdx >= (int)Enums.SNSShareList.pDress_0_0 && (int)shareIdx <= (int)Enums.SNSShareList.pDress_2_3)
+            if (shareIdx >= Enums.SNSShareList.pDress_0_0 && shareIdx <= Enums.SNSShareList.pDress_2_3)
                 reward = (ulong)Constants.wearShareReward[1];
-            else if ((int)shareIdx >= (int)Enums.SNSShareList.pDress_set_0 && (int)shareIdx <= (int)Enums.SNSShareList.pDress_set_2)
+            else if (shareIdx >= Enums.SNSShareList.pDress_set_0 && shareIdx <= Enums.SNSShareList.pDress_set_2)
                 reward = (ulong)Constants.wearShareReward[0];
-            else if ((int)shareIdx >= (int)Enums.SNSShareList.bDress_0_0 && (int)shareIdx <= (int)Enums.SNSShareList.bDress_5_1)
+            else if (shareIdx >= Enums.SNSShareList.bDress_0_0 && shareIdx <= Enums.SNSShareList.bDress_5_1)
                 reward = (ulong)Constants.wearShareReward[2];
             else if (shareIdx == Enums.SNSShareList.pDress_unity)
                 reward = (ulong)Constants.wearShareReward[0];
@@ -815,10 +815,10 @@ public class PDataBase
                 reward = (ulong)Constants.wearShareReward[0];
 
             // 소지품
-            else if ((int)shareIdx >= (int)Enums.SNSShareList.coupleDress_0_0 && (int)shareIdx <= (int)Enums.SNSShareList.coupleDress_5_1)
+            else if (shareIdx >= Enums.SNSShareList.coupleDress_0_0 && shareIdx <= Enums.SNSShareList.coupleDress_5_1)
                 reward = (ulong)Constants.wearShareReward[3];                        
             // 컷씬
-            else if ((int)shareIdx >= (int)Enums.SNSShareList.nDate_0_0 && (int)shareIdx <= (int)Enums.SNSShareList.nEnding)
+            else if (shareIdx >= Enums.SNSShareList.nDate_0_0 && shareIdx <= Enums.SNSShareList.nEnding)
                 reward = (ulong)Constants.wearShareReward[4];
             // 전체 공유
             else
