@@ -733,9 +733,9 @@ public class PData : PDataBase
 			return (roomItems.Contains(idx));
 		}
 
-		public static void BuyItem(int idx, bool missonFlag = true)
+		public static void BuyItem(int idx, bool missionFlag = true)
 		{
-			if (missonFlag == true)
+			if (missionFlag == true)
 				UpdateMission(Enums.MissionType.roomItem);
 
 			// No duplicate check, unlike Item.GetItem; buying twice stores the index twice and
