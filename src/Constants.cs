@@ -95,7 +95,7 @@ public class Constants  {
 	public static string mainSFXPuMint = "popup_mint";
 	public static string mainSFXGacha = "se_gacha";
 	public static string mainSFXMission = "se_miss_end";
-	public static string mainSFXChoceBcst = "se_choice";
+	public static string mainSFXChoiceBcst = "se_choice";
 	public static string mainSFXLookChange = "se_look_change";
 	public static string mainSFXLookChange2 = "se_look_change_2";
 	/// <summary>
