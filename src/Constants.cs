@@ -58,9 +58,7 @@ public class Constants  {
 	/// </summary>
 	public static uint[] CpnReward{
 		get{
-			string[] list = cpnReward;
-			Converter<string, uint> jp = uint.Parse; 
-			return  Array.ConvertAll(list, jp);
+			return Array.ConvertAll(cpnReward, uint.Parse);
 		}
 	}
 
