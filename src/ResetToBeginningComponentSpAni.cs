@@ -22,9 +22,9 @@ public class ResetToBeginningComponentSpAni : MonoBehaviour
 	
 	private void ResetToBeginning()
 	{
-		if((bool)GetComponent<UISpriteAnimation>())
+		if(GetComponent<UISpriteAnimation>())
 			GetComponent<UISpriteAnimation>().ResetToBeginning();
-		else if((bool)GetComponent<UI2DSpriteAnimation>())
+		else if(GetComponent<UI2DSpriteAnimation>())
 			GetComponent<UI2DSpriteAnimation>().ResetToBeginning();
 	}
 	
@@ -33,7 +33,7 @@ public class ResetToBeginningComponentSpAni : MonoBehaviour
 		while(true)
 		{
 			ResetToBeginning();
-			if((bool)GetComponent<UI2DSpriteAnimation>())
+			if(GetComponent<UI2DSpriteAnimation>())
 				GetComponent<UI2DSpriteAnimation>().enabled = true;
 			yield return new WaitForSeconds(delay != -1 ? delay : Random.Range(1, 7));
 		}
