@@ -15,7 +15,7 @@ public class UI_PriceTag : MonoBehaviour {
 
     public void UpdateUI(Enums.ItemState state, string price, string priceOriginal = null) {
         // States not listed keep the icon and anchor from the previous call.
-        switch ((Enums.ItemState)state) {
+        switch (state) {
             case Enums.ItemState.buyable:
                 img.SetActive(true);
                 // 31 leaves room for the currency icon; 5 is used when the icon is hidden.
