@@ -57,8 +57,8 @@ public class UI_Chr : MonoBehaviour, ICharacterUI {
         SetParts(PartsType.eyebrow0, tblFace.eyebrow0);
 
         // Child 3 of each head is shown only for character 1.
-        transform.GetChild(0).GetChild(3).gameObject.SetActive(idx == 1 ? true : false);
-        transform.GetChild(1).GetChild(3).gameObject.SetActive(idx == 1 ? true : false);
+        transform.GetChild(0).GetChild(3).gameObject.SetActive(idx == 1);
+        transform.GetChild(1).GetChild(3).gameObject.SetActive(idx == 1);
 
         // Shifts left by half the body width so the sprite, after MakePixelPerfect sized it, sits
         // centered on the parent.
