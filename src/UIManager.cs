@@ -102,8 +102,8 @@ public class UIManager : UIManagerBase<UIManager>
         {
             // Every primary touch or click spawns a particle at the touch point converted through
             // the particle camera. The spawned object is not destroyed here.
-            GameObject temp = Instantiate(mTouchParticleObj);
-            temp.transform.localPosition = mTouchParticleCamera.ScreenToWorldPoint(Input.mousePosition);
+            GameObject particle = Instantiate(mTouchParticleObj);
+            particle.transform.localPosition = mTouchParticleCamera.ScreenToWorldPoint(Input.mousePosition);
         }
     }
 
@@ -199,7 +199,7 @@ public class UIManager : UIManagerBase<UIManager>
     {
         // When not authenticated, this only starts login and nothing is posted. The post is
         // retried from OnTwitterAuth by replaying the last clicked button name.
-        if (!IsTwitterAuntifivated)
+        if (!IsTwitterAuthenticated)
         {
             AndroidTwitterManager.Instance.AuthenticateUser();
         }
@@ -211,7 +211,7 @@ public class UIManager : UIManagerBase<UIManager>
 
     void TwitterImageSend(string message, Sprite image)
     {
-        if (!IsTwitterAuntifivated)
+        if (!IsTwitterAuthenticated)
         {
             AndroidTwitterManager.Instance.AuthenticateUser();
         }
@@ -225,7 +225,7 @@ public class UIManager : UIManagerBase<UIManager>
 
     void TwitterImageSend(string message, Texture2D tex)
     {
-        if (!IsTwitterAuntifivated)
+        if (!IsTwitterAuthenticated)
         {
             AndroidTwitterManager.Instance.AuthenticateUser();
         }
@@ -237,7 +237,7 @@ public class UIManager : UIManagerBase<UIManager>
 
     IEnumerator TwitterScreenShotSend(string message)
     {
-        if (!IsTwitterAuntifivated)
+        if (!IsTwitterAuthenticated)
         {
             AndroidTwitterManager.Instance.AuthenticateUser();
         }
@@ -262,7 +262,7 @@ public class UIManager : UIManagerBase<UIManager>
         }
     }
 
-    static bool IsTwitterAuntifivated;
+    static bool IsTwitterAuthenticated;
 
     void OnTwitterInit(TWResult res)
     {
@@ -279,7 +279,7 @@ public class UIManager : UIManagerBase<UIManager>
 
         if (res.IsSucceeded)
         {
-            IsTwitterAuntifivated = true;
+            IsTwitterAuthenticated = true;
             // A new GameObject named after the last button is created only to drive OnClick again.
             // That object stays in the scene.
             OnClick(new GameObject(lastGUIName));
@@ -298,7 +298,7 @@ public class UIManager : UIManagerBase<UIManager>
                 PDataBase.ShareSNS(UIManager.snsShareInfo.idx, Enums.SNSType.twitter, Enums.SNSShareState.reward);
             else
             {
-                PDataBase.ClearWealthEvent(3);
+                PDataBase.ClearWealthEvent((int)WealthEvent.rec_twitter);
                 PuWealthEvent scPuWealthEvent = GameObject.FindObjectOfType<PuWealthEvent>();
                 if (scPuWealthEvent) scPuWealthEvent.UpdateUI();
             }
@@ -319,7 +319,7 @@ public class UIManager : UIManagerBase<UIManager>
                 PDataBase.ShareSNS(UIManager.snsShareInfo.idx, Enums.SNSType.twitter, Enums.SNSShareState.reward);
             else
             {
-                PDataBase.ClearWealthEvent(3);
+                PDataBase.ClearWealthEvent((int)WealthEvent.rec_twitter);
                 PuWealthEvent scPuWealthEvent = GameObject.FindObjectOfType<PuWealthEvent>();
                 if (scPuWealthEvent) scPuWealthEvent.UpdateUI();
             }
@@ -340,8 +340,8 @@ public class UIManager : UIManagerBase<UIManager>
         // below the table's limit. A missing key counts as zero done.
         if (PDataBase.dailyMission.ContainsKey(DailyMissionType.free))
         {
-            int temp = PDataBase.dailyMission[DailyMissionType.free];
-            if (temp < int.Parse(Constants.dailyMissionDatas[(int)DailyMissionType.free, (int)dailyMissionDataType.Cnt]))
+            int freeCount = PDataBase.dailyMission[DailyMissionType.free];
+            if (freeCount < int.Parse(Constants.dailyMissionDatas[(int)DailyMissionType.free, (int)dailyMissionDataType.Cnt]))
             {
                 point += int.Parse(Constants.dailyMissionDatas[(int)DailyMissionType.free, (int)dailyMissionDataType.Pnt]);
             }
@@ -416,8 +416,8 @@ public class UIManager : UIManagerBase<UIManager>
         int point = 0;
         if (PDataBase.dailyMission.ContainsKey(DailyMissionType.video))
         {
-            int temp = PDataBase.dailyMission[DailyMissionType.video];
-            if (temp < int.Parse(Constants.dailyMissionDatas[(int)DailyMissionType.video, (int)dailyMissionDataType.Cnt]))
+            int videoCount = PDataBase.dailyMission[DailyMissionType.video];
+            if (videoCount < int.Parse(Constants.dailyMissionDatas[(int)DailyMissionType.video, (int)dailyMissionDataType.Cnt]))
             {
                 point = int.Parse(Constants.dailyMissionDatas[(int)DailyMissionType.video, (int)dailyMissionDataType.Pnt]);
             }
@@ -617,9 +617,9 @@ public class UIManager : UIManagerBase<UIManager>
 		if (PDataBase.IsClearReview)
 			return;
 
-		PDataBase.IsClearReview = (true);
+		PDataBase.IsClearReview = true;
 
-		Application.OpenURL((Constants.storeURL[0]));
+		Application.OpenURL(Constants.storeURL[0]);
 	}
 
     public static void DownloadAssetBundle(bool typeFlag = false, bool allFlag = false)
@@ -677,13 +677,13 @@ public class UIManager : UIManagerBase<UIManager>
 
     public static T LoadAsset<T>(string path, string name, bool assetBundle = false, string abPath = null) where T : UnityEngine.Object
     {
-        UnityEngine.Object temp = null;
+        UnityEngine.Object asset = null;
         if (assetBundle == true)
-            temp = Singleton<AssetBundleManager>.Instance.getObject(name, typeof(T), abPath);
+            asset = Singleton<AssetBundleManager>.Instance.getObject(name, typeof(T), abPath);
         else
-            temp = Resources.Load<T>(path + name);
+            asset = Resources.Load<T>(path + name);
 
-        return temp as T;
+        return asset as T;
     }
     #region OpenPu ClosePu
 
@@ -1135,7 +1135,7 @@ public class UIManager : UIManagerBase<UIManager>
 
             // Item shares, from pDress_0_0 on, capture a fresh screenshot. Others post the texture
             // already stored in snsShareInfo.
-            if ((int)snsShareInfo.idx >= (int)SNSShareList.pDress_0_0)
+            if (snsShareInfo.idx >= SNSShareList.pDress_0_0)
             {
                 snsShareInfo.tex = FindObjectOfType<screenShot>().takeScreenShotTexture();
                 TwitterImageSend(snsShareInfo.ment, snsShareInfo.tex);
@@ -1236,18 +1236,18 @@ public class UIManager : UIManagerBase<UIManager>
         // inside it. Index 2 is not handled.
         switch (idx)
         {
-            case 0:
+            case (int)WealthEvent.rec_kkoTalk:
                 {
                     print("rec kko talk");
                     break;
                 }
-            case 1:
+            case (int)WealthEvent.rec_kkoStory:
                 {
                     print("rec kko story");
 
                     break;
                 }
-            case 3:
+            case (int)WealthEvent.rec_twitter:
                 {
                     print("rec twitter");
 
@@ -1255,75 +1255,75 @@ public class UIManager : UIManagerBase<UIManager>
                     TwitterManager.Instance.OnCompose(string.Format(StringTable.GetMent(StringTableType.snsShareDress, 2), Constants.storeURL[0]), Resources.Load<Texture2D>("image/shareTW/twitter"));
                     break;
                 }
-            case 4:
+            case (int)WealthEvent.sub_kkoStory:
                 {
                     print("subscribe kko story");
                     Application.OpenURL("https://story.kakao.com/ch/studiogame");
 
                     // Subscription events are marked cleared as soon as the page opens, without
                     // any check that the user followed.
-                    if (!PDataBase.isClearWealthEvent[4])
+                    if (!PDataBase.isClearWealthEvent[(int)WealthEvent.sub_kkoStory])
                     {
-                        PDataBase.ClearWealthEvent(4);
+                        PDataBase.ClearWealthEvent((int)WealthEvent.sub_kkoStory);
                     }
                     break;
                 }
-            case 5:
+            case (int)WealthEvent.sub_facebook:
                 {
                     print("subscribe facebook");
                     Application.OpenURL("https://www.facebook.com/studiogames/");
 
-                    if (!PDataBase.isClearWealthEvent[5])
+                    if (!PDataBase.isClearWealthEvent[(int)WealthEvent.sub_facebook])
                     {
-                        PDataBase.ClearWealthEvent(5);
+                        PDataBase.ClearWealthEvent((int)WealthEvent.sub_facebook);
                     }
                     break;
                 }
-            case 6:
+            case (int)WealthEvent.sub_twitter:
                 {
                     print("subscribe facebook");
                     Application.OpenURL("https://twitter.com/studiogames");
 
-                    if (!PDataBase.isClearWealthEvent[6])
+                    if (!PDataBase.isClearWealthEvent[(int)WealthEvent.sub_twitter])
                     {
-                        PDataBase.ClearWealthEvent(6);
+                        PDataBase.ClearWealthEvent((int)WealthEvent.sub_twitter);
                     }
                     break;
                 }
-            case 7:
+            case (int)WealthEvent.kkoYellow:
                 {
-                    UnityEngine.MonoBehaviour.print("add kko yellow");
+                    print("add kko yellow");
                     Application.OpenURL("http://pf.kakao.com/_example");
 
-                    if (!PDataBase.isClearWealthEvent[7])
+                    if (!PDataBase.isClearWealthEvent[(int)WealthEvent.kkoYellow])
                     {
-                        PDataBase.ClearWealthEvent(7);
+                        PDataBase.ClearWealthEvent((int)WealthEvent.kkoYellow);
                     }
 
                     break;
                 }
-            case 8:
+            case (int)WealthEvent.sub_youtube:
                 {
                     print("subscribe youtube");
 
                     Application.OpenURL("https://www.youtube.com/channel/UCexamplechannel/featured?view_as=subscriber");
 
-                    if (!PDataBase.isClearWealthEvent[8])
+                    if (!PDataBase.isClearWealthEvent[(int)WealthEvent.sub_youtube])
                     {
-                        PDataBase.ClearWealthEvent(8);
+                        PDataBase.ClearWealthEvent((int)WealthEvent.sub_youtube);
                     }
 
                     break;
                 }
-            case 9:
+            case (int)WealthEvent.sub_instagram:
                 {
                     print("subscribe instagram");
 
                     Application.OpenURL("https://www.instagram.com/studio_games/");
 
-                    if (!PDataBase.isClearWealthEvent[9])
+                    if (!PDataBase.isClearWealthEvent[(int)WealthEvent.sub_instagram])
                     {
-                        PDataBase.ClearWealthEvent(9);
+                        PDataBase.ClearWealthEvent((int)WealthEvent.sub_instagram);
                     }
 
                     break;
@@ -1366,12 +1366,12 @@ public class UIManager : UIManagerBase<UIManager>
     {
         // The NGUI delegate calls OnValueChange by name, with the slider object as its parameter.
         // The method name must stay in sync with this string.
-        EventDelegate temp = new EventDelegate(this, "OnValueChange");
+        EventDelegate del = new EventDelegate(this, "OnValueChange");
         EventDelegate.Parameter p = new EventDelegate.Parameter(slider.gameObject);
-        temp.parameters[0] = p;
+        del.parameters[0] = p;
         // Each call adds another delegate, so calling it twice on one slider runs the handler
         // twice.
-        slider.onChange.Add(temp);
+        slider.onChange.Add(del);
     }
 
     public void OnValueChange(GameObject go)
@@ -1432,9 +1432,9 @@ public class UIManager : UIManagerBase<UIManager>
             // under the single root object carrying a BCScene. Single throws if there are zero or
             // several such roots.
             if (GameObject.Find("start") != null)
-                Instance.topPanel.Push((GameObject)NGUITools.AddChild(BCSceneManager.Instance.CurrentScene().scene, Resources.Load<GameObject>(resPathOrName)));
+                Instance.topPanel.Push(NGUITools.AddChild(BCSceneManager.Instance.CurrentScene().scene, Resources.Load<GameObject>(resPathOrName)));
             else
-                Instance.topPanel.Push((GameObject)NGUITools.AddChild(SceneManager.GetActiveScene().GetRootGameObjects().Single(go => go.gameObject.GetComponent<BCScene>()), Resources.Load<GameObject>(resPathOrName)));
+                Instance.topPanel.Push(NGUITools.AddChild(SceneManager.GetActiveScene().GetRootGameObjects().Single(go => go.gameObject.GetComponent<BCScene>()), Resources.Load<GameObject>(resPathOrName)));
         }
 
         return Instance.topPanel.Peek();
@@ -1519,9 +1519,9 @@ public class UIManager : UIManagerBase<UIManager>
         Instance.AudioPlay("se_popup");
 
         if (GameObject.Find("start") != null)
-            Instance.topPanel.Push((GameObject)NGUITools.AddChild(BCSceneManager.Instance.CurrentScene().scene, Resources.Load<GameObject>("prefab/Panel_puCharge")));
+            Instance.topPanel.Push(NGUITools.AddChild(BCSceneManager.Instance.CurrentScene().scene, Resources.Load<GameObject>("prefab/Panel_puCharge")));
         else
-            Instance.topPanel.Push((GameObject)NGUITools.AddChild(SceneManager.GetActiveScene().GetRootGameObjects().Single(go => go.gameObject.GetComponent<BCScene>()), Resources.Load<GameObject>("prefab/Panel_puCharge")));
+            Instance.topPanel.Push(NGUITools.AddChild(SceneManager.GetActiveScene().GetRootGameObjects().Single(go => go.gameObject.GetComponent<BCScene>()), Resources.Load<GameObject>("prefab/Panel_puCharge")));
 
         PDataBase.UpdateWealthInfo();
     }
@@ -1595,8 +1595,8 @@ public class UIManager : UIManagerBase<UIManager>
 
     public static void AddExclamationPoint(GameObject parent, int layer = -1)
     {
-        GameObject temp = NGUITools.AddChild(parent, Resources.Load("prefab/ep") as GameObject);
-        temp.GetComponent<UI2DSprite>().SetAnchor(parent);
+        GameObject mark = NGUITools.AddChild(parent, Resources.Load("prefab/ep") as GameObject);
+        mark.GetComponent<UI2DSprite>().SetAnchor(parent);
     }
     public static void TimeEventReward(DataServerEvent.Reward reward)
     {
