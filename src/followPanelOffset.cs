@@ -6,7 +6,7 @@ using UnityEngine;
 /// </summary>
 
 [ExecuteInEditMode]
-public class followPaneloffset : MonoBehaviour
+public class followPanelOffset : MonoBehaviour
 {
     /// <summary>
     /// Panel that we will be altering with this script
