@@ -15,8 +15,8 @@ public class UI_Player : MonoBehaviour, ICharacterUI {
         // Slots holding -1 are empty and left as they are.
         for (int i = 0; i < PDataBase.parts.Length; ++i) {
             if (PDataBase.parts[i] == -1) continue;
-            XMLTable.PlayerPartsTable tmp = XMLTable.ItemTable.GetTableFromId<XMLTable.PlayerPartsTable>(Enums.Table.playerItem, PDataBase.parts[i]);
-            SetParts((PartsType)i, tmp.imgBody, tmp.extraHair);
+            XMLTable.PlayerPartsTable tbl = XMLTable.ItemTable.GetTableFromId<XMLTable.PlayerPartsTable>(Enums.Table.playerItem, PDataBase.parts[i]);
+            SetParts((PartsType)i, tbl.imgBody, tbl.extraHair);
         }
 	}
     void OnEnable () {
@@ -26,8 +26,8 @@ public class UI_Player : MonoBehaviour, ICharacterUI {
             snsShareFlag = false;
             for (int i = 0; i < PDataBase.parts.Length; ++i) {
                 if (PDataBase.parts[i] == -1) continue;
-                XMLTable.PlayerPartsTable tmp = XMLTable.ItemTable.GetTableFromId<XMLTable.PlayerPartsTable>(Enums.Table.playerItem, PDataBase.parts[i]);
-                SetParts((PartsType)i, tmp.imgBody, tmp.extraHair);
+                XMLTable.PlayerPartsTable tbl = XMLTable.ItemTable.GetTableFromId<XMLTable.PlayerPartsTable>(Enums.Table.playerItem, PDataBase.parts[i]);
+                SetParts((PartsType)i, tbl.imgBody, tbl.extraHair);
             }
         }
 	}
