@@ -1051,10 +1051,10 @@ public class Scene_story : DialogManager
 
 		// Saved choice points are moved into Fp2 and then cleared. tempFpArr keeps them in
 		// dictionary order, and the grid below pairs entry i with tbl.Chr[i].
-		foreach(KeyValuePair<int, int> temp in PDataBase.storyChoice)
+		foreach(KeyValuePair<int, int> choice in PDataBase.storyChoice)
 		{
-			PData.boy[temp.Key].Fp2 += temp.Value;
-			tempFpArr.Add(temp.Value);
+			PData.boy[choice.Key].Fp2 += choice.Value;
+			tempFpArr.Add(choice.Value);
 		}
 
 		PData.StoryChoice.RemoveAllStoryChoice();
@@ -1124,10 +1124,10 @@ public class Scene_story : DialogManager
 
 		List<int> tempFpArr = new List<int>();
 
-		foreach(KeyValuePair<int, int> temp in PDataBase.storyChoice)
+		foreach(KeyValuePair<int, int> choice in PDataBase.storyChoice)
 		{
-			PData.boy[temp.Key].Fp2 += temp.Value;
-			tempFpArr.Add(temp.Value);
+			PData.boy[choice.Key].Fp2 += choice.Value;
+			tempFpArr.Add(choice.Value);
 		}
 
 		PData.StoryChoice.RemoveAllStoryChoice();
@@ -1318,10 +1318,10 @@ public class Scene_story : DialogManager
 
 		List<int> tempFpArr = new List<int>();
 
-		foreach(KeyValuePair<int, int> temp in PDataBase.storyChoice)
+		foreach(KeyValuePair<int, int> choice in PDataBase.storyChoice)
 		{
-			PData.boy[temp.Key].Fp2 += temp.Value;
-			tempFpArr.Add(temp.Value);
+			PData.boy[choice.Key].Fp2 += choice.Value;
+			tempFpArr.Add(choice.Value);
 		}
 
 		PData.StoryChoice.RemoveAllStoryChoice();
